@@ -1,0 +1,40 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class CheckConnectionSpeed : MonoBehaviour
+{
+    private float timerStart;
+    public Text textBox;
+    private bool isCalculating;
+    SignalRConnectionController signalRConnection;
+    // Use this for initialization
+    void Start ()
+	{
+	    signalRConnection = GameObject.Find("SignalRConnection").GetComponent<SignalRConnectionController>();
+
+        // CheckNetwordState also assigns getPong on its connection. Whichever assignment runs last
+        // receives the pongs.
+        signalRConnection.getPong = getPong;
+
+        gameObject.GetComponent<Button>().onClick.AddListener(() =>
+        {
+            timerStart = Time.time;
+            isCalculating = true;
+            signalRConnection.SendPing(0);
+        });
+    }
+
+    void getPong(int i)
+    {
+        isCalculating = false;
+    }
+	// Update is called once per frame
+	void Update ()
+	{
+	    if (isCalculating)
+	    {
+	        // Shows the seconds since the click until the pong arrives, then keeps the last value.
+	        textBox.text = (Time.time - timerStart).ToString();
+	    }
+	}
+}
