@@ -5,8 +5,6 @@ using TapsellSDK;
 using UnityEngine;
 using UnityStandardAssets.ImageEffects;
 
-using UPersian;
-using UPersian.Components;
 using UPersian.Utils;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using BestHTTP;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine;
@@ -6,7 +5,6 @@ using System.Collections;
 using UnityEngine.EventSystems;
 using System.Collections.Generic;
 using System.Linq;
-using BestHTTP.JSON;
 /// <summary>
 /// Sells a fanned stack of _Count copies of one bullet for OilReq oil. BulletId, OilReq, isSpecial,
 /// socket and _Count must be set before Initial runs.

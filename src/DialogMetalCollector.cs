@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Assets.Scripts;
 
 /// <summary>
 /// Shows the metal collector's rates, storage and upgrade cost. It upgrades with metal or gems, or

@@ -1,10 +1,8 @@
-using Assets.Scripts.Model;
 using DG.Tweening;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityExtension;
 
 public class DialogOilShop : Dialog
 {

@@ -1,10 +1,8 @@
-using BestHTTP;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using System.Collections.Generic;
-using BestHTTP.JSON;
 using UPersian.Utils;
 /// <summary>
 /// Shows the ranges of oil, metal, resources and ammo a chest can give, and buys it for gems after

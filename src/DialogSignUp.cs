@@ -1,4 +1,3 @@
-using BestHTTP;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine;

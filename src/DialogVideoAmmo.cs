@@ -1,4 +1,3 @@
-using BestHTTP;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine;
@@ -6,7 +5,6 @@ using System.Collections;
 using UnityEngine.EventSystems;
 using System.Collections.Generic;
 using System.Linq;
-using BestHTTP.JSON;
 using TapsellSDK;
 /// <summary>
 /// Gives _Count copies of one bullet after a rewarded video. It uses the same card stack and

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UPersian.Utils;
 using UnityEngine.UI;
-using ArabicSupport;
 
 /// <summary>
 /// Text subclass whose getter returns the stored string rewrapped for right-to-left scripts;

@@ -6,7 +6,6 @@ using Random = UnityEngine.Random;
 
 using System.Linq;
 using DG.Tweening;
-using ArabicSupport;
 
 /// <summary>
 /// One battle tank. It drives along the terrain polyline on fuel, aims by angle and power, tracks
