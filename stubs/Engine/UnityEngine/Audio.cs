@@ -1,0 +1,17 @@
+// Stands in for UnityEngine's AudioSource and AudioClip: play state only, nothing sounds.
+namespace UnityEngine
+{
+    public class AudioClip : Object { }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public bool loop { get; set; }
+        public bool mute { get; set; }
+        public bool isPlaying { get; private set; }
+
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
+    }
+}

@@ -1,0 +1,56 @@
+// Stands in for UnityEngine.Vector2: a 2D float vector.
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Vector2
+    {
+        public float x;
+        public float y;
+
+        public Vector2(float x, float y) { this.x = x; this.y = y; }
+
+        public static Vector2 zero { get { return new Vector2(0f, 0f); } }
+        public static Vector2 up { get { return new Vector2(0f, 1f); } }
+
+        public float magnitude { get { return Mathf.Sqrt(x * x + y * y); } }
+        public float sqrMagnitude { get { return x * x + y * y; } }
+
+        public Vector2 normalized
+        {
+            get
+            {
+                float m = magnitude;
+                return m > 1E-05f ? new Vector2(x / m, y / m) : zero;
+            }
+        }
+
+        public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
+
+        public static float Angle(Vector2 from, Vector2 to)
+        {
+            float denominator = Mathf.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
+            if (denominator < 1E-15f) return 0f;
+            float dot = Mathf.Clamp((from.x * to.x + from.y * to.y) / denominator, -1f, 1f);
+            return (float)Math.Acos(dot) * Mathf.Rad2Deg;
+        }
+
+        public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
+        public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
+        public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
+        public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
+        public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
+        public static Vector2 operator *(Vector2 a, Vector2 b) { return new Vector2(a.x * b.x, a.y * b.y); }
+        public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
+        public static bool operator ==(Vector2 a, Vector2 b) { return (a - b).sqrMagnitude < 9.99999944E-11f; }
+        public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
+
+        public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
+        public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
+
+        public override bool Equals(object other) { return other is Vector2 v && x == v.x && y == v.y; }
+        public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
+        public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
+    }
+}
