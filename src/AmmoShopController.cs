@@ -304,6 +304,10 @@ public class AmmoShopController : MonoBehaviour
     {
         connection.RequestPlayerAmmo();
     }
+    void GetShop()
+    {
+        connection.GetShop();
+    }
 
     /// <summary>
     /// The poll is cancelled first, so a later tick cannot rebuild the buttons a second time. The

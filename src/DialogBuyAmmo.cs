@@ -64,7 +64,7 @@ public class DialogBuyAmmo : Dialog
     /// Button listeners are added on every call, so call this once per dialog instance. The level
     /// used everywhere below is at least 1.
     /// </summary>
-    public void Initial(int ammoLevel,bool disableUpgradeBtn,int _count)
+    public void Initial(int ammoLevel,bool disableUpgradeBtn,int _count = 0)
     {
         bool isShield = C_AmmoInfo.IsShieldAmmo(BulletId);
         bool isHealth = C_AmmoInfo.IsHealthyAmmo(BulletId);

@@ -114,8 +114,8 @@ public class DialogManager : MonoBehaviour
         }
     }
 
-    public Dialog Show(string DialogName, string Caption, string Text,
-        Action<Dialog> OKAction, Action<Dialog> CancelAction, Vector3? defaultPosition = null)
+    public dynamic Show(string DialogName, string Caption = "", string Text = "",
+        Action<Dialog> OKAction = null, Action<Dialog> CancelAction = null, Vector3? pos = null, Action<Dialog> onSelected = null, Action<Dialog> onClosed = null)
     {
         BackPanel.enabled = true;
         Dialog dialog = null;
@@ -164,17 +164,17 @@ public class DialogManager : MonoBehaviour
 
             // The clone is parented to BackPanel so it draws above the dimmed backdrop. It is
             // placed at the given position, or at the panel's own.
-            var newOject = defaultPosition == null
+            var newOject = pos == null
                 ? Instantiate(dialog, BackPanel.transform.position, Quaternion.identity, BackPanel.transform)
-                : Instantiate(dialog, defaultPosition.GetValueOrDefault(), Quaternion.identity, BackPanel.transform);
+                : Instantiate(dialog, pos.GetValueOrDefault(), Quaternion.identity, BackPanel.transform);
 
             Dialog newDialog = (Dialog)newOject;
 
             newDialog._Text = Text;
             newDialog._Caption = Caption;
             newDialog.FadeIn();
-            newDialog.OkAction = OKAction;
-            newDialog.CancelAction = CancelAction;
+            newDialog.OkAction = OKAction ?? onSelected;
+            newDialog.CancelAction = CancelAction ?? onClosed;
             newDialog.transform.localScale = Vector3.one;
             newDialog.parentDialogManager = gameObject.GetComponent<DialogManager>();
             dialogStack.Add(newOject);

@@ -26,7 +26,7 @@ public class MoveHealper : MonoBehaviour
         gameObject.active = false;
     }
 
-    public void Show(bool lArrow, bool rArrow, bool lPanel, bool rPanel)
+    public void Show(bool lArrow, bool rArrow, bool lPanel = false, bool rPanel = false)
     {
         gameObject.active = true;
         // True only when exactly one arrow is shown, e.g. (true,false) or (false,true); both or

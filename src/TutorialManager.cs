@@ -1275,7 +1275,7 @@ public class TutorialManager : MonoBehaviour {
     /// <summary>
     /// Moves to any step and sub-step with a single Show. Change is not raised.
     /// </summary>
-    public void SetStep(int stp, int subStp)
+    public void SetStep(int stp, int subStp = 0)
     {
         stepNumber = stp;
         subStepNumber = subStp;

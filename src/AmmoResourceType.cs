@@ -1,0 +1,9 @@
+/// <summary>
+/// Rarity of an ammo resource.
+/// </summary>
+public enum AmmoResourceType
+{
+    Common,
+    Rare,
+    Scarce
+}

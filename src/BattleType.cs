@@ -1,0 +1,6 @@
+public enum BattleType
+{
+    Battle,
+    ClanBattle2v2,
+    ClanBattle3v3
+}

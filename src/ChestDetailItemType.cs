@@ -1,0 +1,11 @@
+/// <summary>
+/// What one reward of an opened chest is.
+/// </summary>
+public enum ChestDetailItemType
+{
+    Metal,
+    Oil,
+    Gem,
+    Bullet,
+    AmmoResource
+}

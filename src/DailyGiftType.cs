@@ -1,0 +1,6 @@
+public enum DailyGiftType
+{
+    LightAmmo,
+    AmmoType2,
+    AmmoType3
+}

@@ -1,0 +1,5 @@
+public enum SFXType
+{
+    UI,
+    GamePlay
+}

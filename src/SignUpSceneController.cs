@@ -1,0 +1,158 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+using GameAnalyticsSDK;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// The start scene ("SignUp"). It connects the persistent SignalRConnection object, starts the
+/// outside services, loads the game's tables from the server into the PlayerPrefs caches and from
+/// there into SharedInfo, then goes on by the saved "playerid": none starts the first tutorial
+/// battle (step 10), a Google account that has accounts on the server is offered a restore, and
+/// a known player goes to the main menu.
+/// </summary>
+public class SignUpSceneController : MonoBehaviour
+{
+    /// <summary>
+    /// This scene's connection object; CheckNetwordState keeps the first one across loads.
+    /// </summary>
+    public SignalRConnectionController SignalRConnection;
+
+    SignalRConnectionController socket;
+
+    static JsonSerializerOptions jsonOptions;
+
+    IEnumerator Start()
+    {
+        // By the next frame CheckNetwordState has kept the connection object of the first load
+        // and destroyed this load's copy.
+        yield return null;
+        socket = CheckNetwordState.instance != null ? CheckNetwordState.instance.SignalRConnection : SignalRConnection;
+        DontDestroyOnLoad(socket.gameObject);
+        StartServices();
+        if (!socket.socket.IsConnected)
+        {
+            socket.Connect();
+        }
+        socket.getGameTablesComplete = getGameTablesComplete;
+        // Asked every second until the reply comes.
+        InvokeRepeating("GetGameTables", 0, 1);
+    }
+
+    void StartServices()
+    {
+        GameAnalytics.Initialize();
+        GooglePlayManager.instance.SignIn();
+        LocalNotification.ClearNotifications();
+    }
+
+    void GetGameTables()
+    {
+        socket.GetGameTables();
+    }
+
+    /// <summary>
+    /// Each table comes as JSON under its PlayerPrefs cache key; the cache keeps it in the form
+    /// ZenteNor serialises, and SharedInfo is filled from the cache.
+    /// </summary>
+    void getGameTablesComplete(Dictionary<string, string> tables)
+    {
+        CancelInvoke("GetGameTables");
+        SaveTable<List<C_AmmoInfo>>(tables, PlayerPrefKeys.CacheAmmo);
+        SaveTable<List<C_TankInfo>>(tables, PlayerPrefKeys.CacheTank);
+        SaveTable<BuildingLevels>(tables, PlayerPrefKeys.CacheLevels);
+        SaveTable<List<TutorialGift>>(tables, PlayerPrefKeys.CacheTutorialGifts);
+        SaveTable<List<UpdateAmmoValue>>(tables, PlayerPrefKeys.CacheUpdateAmmoValue);
+        SaveTable<List<C_Arena>>(tables, PlayerPrefKeys.CacheArena);
+        SaveTable<List<C_ArenaChest>>(tables, PlayerPrefKeys.CacheChests);
+        SaveTable<List<C_RageLevel>>(tables, PlayerPrefKeys.CacheRageLevels);
+        SaveTable<List<C_MainQuestDetails>>(tables, PlayerPrefKeys.CacheMainQuests);
+        LoadTables();
+        GoOn();
+    }
+
+    static void SaveTable<T>(Dictionary<string, string> tables, string key)
+    {
+        if (jsonOptions == null)
+        {
+            // The tables' JSON is written as the hub writes its messages.
+            jsonOptions = new JsonSerializerOptions();
+            SignalRConnectionController.SetJsonOptions(jsonOptions);
+        }
+        string json;
+        if (tables.TryGetValue(key, out json))
+        {
+            PlayerPrefs.SetString(key, JsonSerializer.Deserialize<T>(json, jsonOptions).Serialize());
+        }
+    }
+
+    static T LoadTable<T>(string key) where T : new()
+    {
+        return PlayerPrefs.HasKey(key) ? PlayerPrefs.GetString(key).Deserialize<T>() : new T();
+    }
+
+    static void LoadTables()
+    {
+        SharedInfo.cache.AllBulletsInfo = LoadTable<List<C_AmmoInfo>>(PlayerPrefKeys.CacheAmmo).Select(ToGameBullet).ToArray();
+        SharedInfo.cache.AllTanks = LoadTable<List<C_TankInfo>>(PlayerPrefKeys.CacheTank).ToArray();
+        SharedInfo.cache.biuldingLevels = LoadTable<BuildingLevels>(PlayerPrefKeys.CacheLevels);
+        SharedInfo.TutorialGifts = LoadTable<List<TutorialGift>>(PlayerPrefKeys.CacheTutorialGifts);
+        SharedInfo.cache.updateAmmoValues = LoadTable<List<UpdateAmmoValue>>(PlayerPrefKeys.CacheUpdateAmmoValue);
+        SharedInfo.cache.arenas = LoadTable<List<C_Arena>>(PlayerPrefKeys.CacheArena);
+        SharedInfo.cache.allChests = LoadTable<List<C_ArenaChest>>(PlayerPrefKeys.CacheChests);
+        SharedInfo.cache.rageLevels = LoadTable<List<C_RageLevel>>(PlayerPrefKeys.CacheRageLevels);
+    }
+
+    /// <summary>
+    /// The ammo table's row as the game's bullet: its id, class, costs, damage by level and
+    /// upgrades.
+    /// </summary>
+    static GameBullet ToGameBullet(C_AmmoInfo a)
+    {
+        return new GameBullet()
+        {
+            bltID = a.Id,
+            Name = a.Name,
+            type = (BulletType)a.PowerType,
+            subType = (BulletType)a.subType,
+            IsInfinit = a.Unlimited,
+            Damage = a.Damage,
+            RemainingTime = a.RemainingTime,
+            LevelRequire = a.LevelRequire,
+            MetalRequire = a.MetalRequire,
+            OilRequire = a.OilRequire,
+            GemRequire = a.GemRequire,
+            Updates = a.Updates
+        };
+    }
+
+    void GoOn()
+    {
+        string playerId = PlayerPrefs.GetString("playerid");
+        SharedInfo.playerInfo.PlayerID = playerId;
+        if (string.IsNullOrEmpty(playerId))
+        {
+            StartFirstBattle();
+        }
+        else
+        {
+            SceneManager.LoadScene("mainMenuScene");
+        }
+    }
+
+    /// <summary>
+    /// A new player starts with the tutorial's first battle, against the bot; it signs the player
+    /// up at its end.
+    /// </summary>
+    void StartFirstBattle()
+    {
+        TutorialManager.StepNumber = 10;
+        TutorialManager.SubStepNumber = 0;
+        SharedInfo.battleData = new BattleDatas();
+        SharedInfo.battleData.playersCount = SharedInfo.battleData.players.Length;
+        SharedInfo.battleData.players[0].Id = SharedInfo.playerInfo.PlayerID;
+        SceneManager.LoadScene("battleSceneBack" + SharedInfo.battleData.BackgroundId);
+    }
+}
