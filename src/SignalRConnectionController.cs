@@ -122,10 +122,19 @@ public class SignalRConnectionController : MonoBehaviour
 
     /// <summary>
     /// Opens the hub connection with the player's id (PlayerPrefs "playerid", "" before sign-up)
-    /// in the query string. It connects in the background; socket.IsConnected tells when it is up.
+    /// in the query string, or starts a stopped one again. It connects in the background;
+    /// socket.IsConnected tells when it is up.
     /// </summary>
     public void Connect()
     {
+        if (socket != null)
+        {
+            if (socket.hub.State == HubConnectionState.Disconnected)
+            {
+                StartHub(socket.hub);
+            }
+            return;
+        }
         if (string.IsNullOrEmpty(ServerUrl))
         {
             Debug.LogError("SignalRConnection: no server address set");
@@ -188,6 +197,11 @@ public class SignalRConnectionController : MonoBehaviour
         hub.On("AIRequestNextTurnComplete", () => Post(() => AIRequestNextTurnComplete?.Invoke()));
 
         socket = new HubSocket { hub = hub };
+        StartHub(hub);
+    }
+
+    void StartHub(HubConnection hub)
+    {
         hub.StartAsync().ContinueWith(t =>
         {
             if (t.IsFaulted)
