@@ -1,4 +1,7 @@
-// Stands in for UnityEngine's 2D physics: bodies move under gravity and forces at the fixed step; colliders are registered for contact detection.
+// Stands in for UnityEngine's 2D physics: bodies move under gravity and forces at the fixed step; circle, box,
+// capsule and polygon colliders touch, stop or bounce dynamic bodies and send collision and trigger messages
+// (the simulation is in Physics2DWorld.cs); circle and point queries; layers by name.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -6,22 +9,24 @@ namespace UnityEngine
 {
     public enum ForceMode2D { Force, Impulse }
 
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
+    public enum CapsuleDirection2D { Vertical, Horizontal }
 
     public class Rigidbody2D : Component
     {
+        float massValue = 1f;
+
         public Vector2 velocity { get; set; }
         public float angularVelocity { get; set; }
         public float gravityScale { get; set; } = 1f;
-        public float mass { get; set; } = 1f;
         public bool isKinematic { get; set; }
         public bool freezeRotation { get; set; }
-        public bool simulated { get; set; } = true;
 
-        public Vector2 position { get { return transform.position; } set { transform.position = new Vector3(value.x, value.y, transform.position.z); } }
+        /// <summary>Kept above 0.0001, as Unity keeps it.</summary>
+        public float mass { get { return massValue; } set { massValue = Mathf.Max(value, 0.0001f); } }
 
         public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
 
+        /// <summary>A force acts for one fixed step; an impulse at once. Kinematic bodies take neither.</summary>
         public void AddForce(Vector2 force, ForceMode2D mode)
         {
             if (isKinematic) return;
@@ -30,52 +35,55 @@ namespace UnityEngine
 
         internal override void Attached() { Physics2D.bodies.Add(this); }
         internal override void Detached() { Physics2D.bodies.Remove(this); }
+    }
 
-        /// <summary>One fixed step: gravity into velocity, velocity into position, spin into rotation.</summary>
-        internal void Step(float dt)
-        {
-            if (isKinematic || !simulated || !gameObject.activeInHierarchy) return;
-            velocity += Physics2D.gravity * gravityScale * dt;
-            Vector3 p = transform.position;
-            transform.position = new Vector3(p.x + velocity.x * dt, p.y + velocity.y * dt, p.z);
-            if (!freezeRotation && angularVelocity != 0f) transform.Rotate(0f, 0f, angularVelocity * dt);
-        }
+    /// <summary>Only the bounciness: a hit faster than 1 unit/s bounces back with that share of its speed.</summary>
+    public class PhysicsMaterial2D : Object
+    {
+        public float bounciness { get; set; }
     }
 
     public class Collider2D : Behaviour
     {
+        [NonSerialized] internal int id;
+
         public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
+        public PhysicsMaterial2D sharedMaterial { get; set; }
 
-        internal override void Attached() { Physics2D.colliders.Add(this); }
+        internal override void Attached() { id = ++Physics2D.lastId; Physics2D.colliders.Add(this); }
         internal override void Detached() { Physics2D.colliders.Remove(this); }
 
-        internal Vector2 Center { get { return transform.TransformPoint(offset); } }
-
-        /// <summary>Half the size of the axis-aligned box around the collider, in world units.</summary>
-        internal virtual Vector2 Extents { get { return Vector2.zero; } }
-
-        internal bool Overlaps(Vector2 point, float radius)
+        /// <summary>The body it moves with: a Rigidbody2D on its object or the nearest parent.</summary>
+        internal Rigidbody2D Body
         {
-            Vector2 d = point - Center;
-            Vector2 e = Extents;
-            float dx = Mathf.Max(0f, Mathf.Abs(d.x) - e.x), dy = Mathf.Max(0f, Mathf.Abs(d.y) - e.y);
-            return dx * dx + dy * dy <= radius * radius;
+            get
+            {
+                for (Transform t = transform; t != null; t = t.parent)
+                {
+                    Rigidbody2D body = t.gameObject.GetComponent<Rigidbody2D>();
+                    if (body != null) return body;
+                }
+                return null;
+            }
         }
+
+        internal bool Live { get { return !destroyed && enabled && gameObject.InScene && gameObject.activeInHierarchy; } }
+
+        internal Vector2 World(Vector2 local) { return transform.TransformPoint(local + offset); }
+
+        /// <summary>The collider in world space: position, rotation and lossy scale applied.</summary>
+        internal virtual Shape Shape() { return new Shape(new[] { World(Vector2.zero) }, 0f); }
     }
 
     public class CircleCollider2D : Collider2D
     {
         public float radius { get; set; } = 0.5f;
 
-        internal override Vector2 Extents
+        internal override Shape Shape()
         {
-            get
-            {
-                Vector3 s = transform.lossyScale;
-                float r = radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y));
-                return new Vector2(r, r);
-            }
+            Vector3 s = transform.lossyScale;
+            return new Shape(new[] { World(Vector2.zero) }, radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y)));
         }
     }
 
@@ -83,39 +91,39 @@ namespace UnityEngine
     {
         public Vector2 size { get; set; } = new Vector2(1f, 1f);
 
-        internal override Vector2 Extents
+        internal override Shape Shape()
         {
-            get { Vector3 s = transform.lossyScale; return new Vector2(size.x * Mathf.Abs(s.x), size.y * Mathf.Abs(s.y)) / 2f; }
+            float x = size.x / 2f, y = size.y / 2f;
+            return new Shape(new[] { World(new Vector2(-x, -y)), World(new Vector2(x, -y)), World(new Vector2(x, y)), World(new Vector2(-x, y)) }, 0f);
         }
     }
 
+    /// <summary>A segment along its direction with round ends: width (vertical) or height (horizontal) is the diameter.</summary>
     public class CapsuleCollider2D : Collider2D
     {
         public Vector2 size { get; set; } = new Vector2(1f, 1f);
+        public CapsuleDirection2D direction { get; set; }
 
-        internal override Vector2 Extents
+        internal override Shape Shape()
         {
-            get { Vector3 s = transform.lossyScale; return new Vector2(size.x * Mathf.Abs(s.x), size.y * Mathf.Abs(s.y)) / 2f; }
+            Vector3 s = transform.lossyScale;
+            bool vertical = direction == CapsuleDirection2D.Vertical;
+            float length = vertical ? size.y * Mathf.Abs(s.y) : size.x * Mathf.Abs(s.x);
+            float r = Mathf.Min(length, vertical ? size.x * Mathf.Abs(s.x) : size.y * Mathf.Abs(s.y)) / 2f;
+            Vector2 centre = World(Vector2.zero);
+            Vector2 axis = (World(vertical ? Vector2.up : new Vector2(1f, 0f)) - centre).normalized * (length / 2f - r);
+            return new Shape(new[] { centre - axis, centre + axis }, r);
         }
     }
 
+    /// <summary>One path (path 0), closed.</summary>
     public class PolygonCollider2D : Collider2D
     {
         public Vector2[] points { get; set; } = new Vector2[0];
 
         public void SetPath(int index, Vector2[] path) { points = (Vector2[])path.Clone(); }
 
-        internal override Vector2 Extents
-        {
-            get
-            {
-                if (points.Length == 0) return Vector2.zero;
-                Vector3 s = transform.lossyScale;
-                float x = points.Max(p => Mathf.Abs(p.x - offset.x)) * Mathf.Abs(s.x);
-                float y = points.Max(p => Mathf.Abs(p.y - offset.y)) * Mathf.Abs(s.y);
-                return new Vector2(x, y);
-            }
-        }
+        internal override Shape Shape() { return new Shape(points.Select(World).ToArray(), 0f); }
     }
 
     public struct ContactPoint2D
@@ -164,42 +172,59 @@ namespace UnityEngine
         public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
     }
 
-    public static class Physics2D
+    public static partial class Physics2D
     {
+        /// <summary>Every layer but "Ignore Raycast".</summary>
+        public const int DefaultRaycastLayers = ~(1 << 2);
+
         internal static readonly List<Rigidbody2D> bodies = new List<Rigidbody2D>();
         internal static readonly List<Collider2D> colliders = new List<Collider2D>();
+        internal static int lastId;
+        static readonly int[] ignoredLayers = new int[32];
 
         public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
 
-        internal static void Step(float dt)
+        /// <summary>The layer collision matrix: colliders on those two layers neither touch nor trigger.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
         {
-            foreach (Rigidbody2D body in bodies.ToArray())
-                if (!body.destroyed && body.gameObject.InScene) body.Step(dt);
+            if (ignore)
+            {
+                ignoredLayers[layer1] |= 1 << layer2;
+                ignoredLayers[layer2] |= 1 << layer1;
+            }
+            else
+            {
+                ignoredLayers[layer1] &= ~(1 << layer2);
+                ignoredLayers[layer2] &= ~(1 << layer1);
+            }
         }
 
-        static IEnumerable<Collider2D> Live(int layerMask)
+        internal static bool Ignored(int layer1, int layer2) { return (ignoredLayers[layer1] & (1 << layer2)) != 0; }
+
+        /// <summary>Colliders (triggers too) whose shape lies within radius of the point, nearest the camera (lowest z) first.</summary>
+        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers)
         {
-            return colliders.Where(c => !c.destroyed && c.enabled && c.gameObject.InScene && c.gameObject.activeInHierarchy
-                && (layerMask & (1 << c.gameObject.layer)) != 0).ToArray();
+            return Query(new Shape(new[] { point }, radius), layerMask);
         }
 
-        /// <summary>Colliders whose bounding box comes within radius of the point.</summary>
-        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = -1)
-        {
-            return Live(layerMask).Where(c => c.Overlaps(point, radius)).ToArray();
-        }
-
-        /// <summary>Only the point form: the first collider whose bounding box holds the origin.</summary>
+        /// <summary>Only the point form (the code casts with Vector2.zero): the collider holding the origin that is nearest the camera.</summary>
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
         {
-            Collider2D hit = Live(-1).FirstOrDefault(c => c.Overlaps(origin, 0f));
-            return new RaycastHit2D { collider = hit, point = origin };
+            return new RaycastHit2D { collider = Query(new Shape(new[] { origin }, 0f), DefaultRaycastLayers).FirstOrDefault(), point = origin };
+        }
+
+        static Collider2D[] Query(Shape shape, int layerMask)
+        {
+            return colliders.Where(c => c.Live && (layerMask & (1 << c.gameObject.layer)) != 0 && Separate(shape, c.Shape()).separation <= 0f)
+                .OrderBy(c => c.transform.position.z).ToArray();
         }
 
         internal static void Reset()
         {
             bodies.Clear();
             colliders.Clear();
+            touching.Clear();
+            Array.Clear(ignoredLayers, 0, ignoredLayers.Length);
             gravity = new Vector2(0f, -9.81f);
         }
     }
