@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
@@ -10,29 +9,22 @@ using UnityEngine.SceneManagement;
 /// The start scene ("SignUp"). It connects the persistent SignalRConnection object, starts the
 /// outside services, loads the game's tables from the server into the PlayerPrefs caches and from
 /// there into SharedInfo, then goes on by the saved "playerid": none starts the first tutorial
-/// battle (step 10), a Google account that has accounts on the server is offered a restore, and
-/// a known player goes to the main menu.
+/// battle (step 10); a known player goes to the main menu.
 /// </summary>
 public class SignUpSceneController : MonoBehaviour
 {
-    /// <summary>
-    /// This scene's connection object; CheckNetwordState keeps the first one across loads.
-    /// </summary>
-    public SignalRConnectionController SignalRConnection;
-
     SignalRConnectionController socket;
 
     static JsonSerializerOptions jsonOptions;
 
-    IEnumerator Start()
+    void Start()
     {
-        // By the next frame CheckNetwordState has kept the connection object of the first load
-        // and destroyed this load's copy.
-        yield return null;
-        socket = CheckNetwordState.instance != null ? CheckNetwordState.instance.SignalRConnection : SignalRConnection;
-        DontDestroyOnLoad(socket.gameObject);
+        // The first connection object is the one kept across loads (a reloaded scene's copy
+        // stands aside). It connects itself when it starts; a connection that is up, or on its
+        // way, is kept.
+        socket = SignalRConnectionController.instance;
         StartServices();
-        if (!socket.socket.IsConnected)
+        if (socket.socket == null)
         {
             socket.Connect();
         }
