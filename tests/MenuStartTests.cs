@@ -1,10 +1,3 @@
-using System;
-using System.Diagnostics;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -13,78 +6,12 @@ using Xunit;
 /// The start of the program as the host runs it: the SignUp scene and the main menu built by the
 /// host's own scene builders, against the game server's stand-in started in-process.
 /// </summary>
-public class MenuStartTests : IDisposable
+public class MenuStartTests : GameTest
 {
-    readonly string prefsPath = EngineHost.PrefsPath;
-    readonly string tempPrefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
-    readonly string url = "http://127.0.0.1:" + FreePort();
-    IDisposable server;
-
-    public MenuStartTests()
-    {
-        EngineHost.PrefsPath = tempPrefs;
-        EngineHost.Reset();
-    }
-
-    public void Dispose()
-    {
-        EngineHost.Reset();
-        EngineHost.PrefsPath = prefsPath;
-        File.Delete(tempPrefs);
-        if (server != null)
-        {
-            server.Dispose();
-        }
-    }
-
-    static int FreePort()
-    {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
-    /// <summary>
-    /// Runs frames, with a short real wait before each for the network, until the condition holds
-    /// (15 s at most).
-    /// </summary>
-    static void FramesUntil(Func<bool> condition)
-    {
-        Stopwatch watch = Stopwatch.StartNew();
-        while (!condition())
-        {
-            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(15), "timed out on this screen:\n" + Commands.Look());
-            Thread.Sleep(2);
-            EngineHost.Frame();
-        }
-    }
-
-    static string TextOf(string path)
-    {
-        GameObject go = GameObject.Find(path);
-        return go == null ? null : go.GetComponent<Text>().text;
-    }
-
-    /// <summary>
-    /// The server's record of a player, made as on first sight of the id.
-    /// </summary>
-    GameServer.Player ServerPlayer(string id)
-    {
-        object app = server.GetType().GetField("app", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server);
-        IServiceProvider services = (IServiceProvider)app.GetType().GetProperty("Services").GetValue(app);
-        GameServer.GameWorld world = (GameServer.GameWorld)services.GetService(typeof(GameServer.GameWorld));
-        lock (world)
-        {
-            return world.Connect(id, null);
-        }
-    }
-
     [Fact]
     public void AReturningPlayerSeesTheirDataFromTheServerInTheMenu()
     {
-        server = GameServer.GameServerApp.Start(url);
+        StartServer();
         GameServer.Player player = ServerPlayer("returning-player");
         player.Tanks.Add(new C_PlayerTank { TankId = 2, Level = 3 });
         C_PlayerInfo info = player.Info;

@@ -1,8 +1,4 @@
 using System;
-using System.Diagnostics;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
@@ -12,34 +8,11 @@ using Xunit;
 /// The game's connection against the game server's stand-in, started in-process on a free
 /// loopback port. Frames are driven by hand, with a short real wait between them for the network.
 /// </summary>
-public class ServerConnectionTests : IDisposable
+public class ServerConnectionTests : GameTest
 {
-    readonly string prefsPath = EngineHost.PrefsPath;
-    readonly string tempPrefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
-    readonly string url;
-    IDisposable server;
-
     public ServerConnectionTests()
     {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        url = "http://127.0.0.1:" + port;
-        server = GameServer.GameServerApp.Start(url);
-        EngineHost.PrefsPath = tempPrefs;
-        EngineHost.Reset();
-    }
-
-    public void Dispose()
-    {
-        EngineHost.Reset();
-        EngineHost.PrefsPath = prefsPath;
-        File.Delete(tempPrefs);
-        if (server != null)
-        {
-            server.Dispose();
-        }
+        StartServer();
     }
 
     /// <summary>
@@ -50,21 +23,6 @@ public class ServerConnectionTests : IDisposable
         SignalRConnectionController connection = new GameObject("SignalRConnection").AddComponent<SignalRConnectionController>();
         connection.ServerUrl = url + GameServer.GameServerApp.HubPath;
         return connection;
-    }
-
-    /// <summary>
-    /// Runs frames, waiting a little real time before each, until the condition holds (10 s at
-    /// most).
-    /// </summary>
-    static void FramesUntil(Func<bool> condition)
-    {
-        Stopwatch watch = Stopwatch.StartNew();
-        while (!condition())
-        {
-            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(10), "timed out");
-            Thread.Sleep(5);
-            EngineHost.Frame();
-        }
     }
 
     [Fact]

@@ -34,20 +34,28 @@ namespace GameServer
         /// Starts the server on the address (for example http://127.0.0.1:5000); disposing the
         /// result stops it.
         /// </summary>
-        public static IDisposable Start(string url)
+        public static Running Start(string url)
         {
             WebApplication app = Build(new[] { "--urls", url });
             app.StartAsync().GetAwaiter().GetResult();
             return new Running(app);
         }
 
-        class Running : IDisposable
+        public class Running : IDisposable
         {
             readonly WebApplication app;
 
             public Running(WebApplication app)
             {
                 this.app = app;
+            }
+
+            /// <summary>
+            /// The server's players and battles, for a test to set up or read.
+            /// </summary>
+            public GameWorld World
+            {
+                get { return app.Services.GetRequiredService<GameWorld>(); }
             }
 
             public void Dispose()
