@@ -11,7 +11,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The typed commands that stand in for the player's hands and eyes: click, press/release, key,
-/// type, wait, look, quit.
+/// type, wait, look, pause/resume (the app sent to the background and back), quit.
 /// </summary>
 public static class Commands
 {
@@ -57,10 +57,14 @@ public static class Commands
                 case "look":
                     output.Write(Look());
                     return true;
+                case "pause":
+                case "resume":
+                    Background(parts[0].ToLower() == "pause");
+                    break;
                 case "quit":
                     return false;
                 default:
-                    output.WriteLine("unknown command: " + parts[0] + " (click NAME, press X Y, release, key NAME, type NAME TEXT, wait SECONDS, look, quit)");
+                    output.WriteLine("unknown command: " + parts[0] + " (click NAME, press X Y, release, key NAME, type NAME TEXT, wait SECONDS, look, pause, resume, quit)");
                     return true;
             }
         }
@@ -73,6 +77,19 @@ public static class Commands
         return true;
     }
 
+    /// <summary>
+    /// The app going to the background (pause) or coming back (resume), as the device tells every
+    /// active script.
+    /// </summary>
+    static void Background(bool paused)
+    {
+        foreach (GameObject go in EngineHost.SceneObjects.Where(x => x.activeInHierarchy).ToArray())
+        {
+            go.SendMessage("OnApplicationPause", paused);
+            go.SendMessage("OnApplicationFocus", !paused);
+        }
+    }
+
     static float ParseFloat(string s)
     {
         return float.Parse(s, CultureInfo.InvariantCulture);
@@ -80,11 +97,15 @@ public static class Commands
 
     /// <summary>
     /// The active button of that name (the last one found, i.e. the one on top), else the active
-    /// pointer handlers of that name. A name may be a path ending, such as "DialogSettings/btnAbout".
+    /// pointer handlers of that name. A name may be a path ending, such as "DialogSettings/btnAbout",
+    /// and may end in #N for the Nth of the objects of that name, in the order look lists them
+    /// (the tiles a list makes from one prefab share their name).
     /// </summary>
     static void Click(string name, TextWriter output)
     {
-        List<GameObject> found = ActiveObjects().Where(go => Matches(go, name)).ToList();
+        List<GameObject> found = ActiveObjects().Where(go => Matches(go, name.Split('#')[0])).ToList();
+        if (name.Contains("#"))
+            found = found.Skip(int.Parse(name.Split('#')[1]) - 1).Take(1).ToList();
         GameObject target = found.LastOrDefault(go => go.GetComponent<Button>() != null)
             ?? found.LastOrDefault(go => go.GetComponents<MonoBehaviour>().Any(IsPointerHandler));
         if (target == null)
@@ -204,7 +225,8 @@ public static class Commands
 
     /// <summary>
     /// The screen, in words: each active object indented by its depth, with what it shows (its
-    /// text, its image's sprite, colour and fill, its button's state).
+    /// text, its image's sprite, colour and fill, its button's state), then the addresses the game
+    /// has opened.
     /// </summary>
     public static string Look()
     {
@@ -212,6 +234,9 @@ public static class Commands
         sb.AppendLine("scene " + EngineHost.ActiveScene);
         foreach (GameObject root in Roots())
             Describe(root, 0, sb);
+        // What the device would have opened outside the game (a browser, another app).
+        foreach (string url in Application.OpenedUrls)
+            sb.AppendLine("opened " + url);
         return sb.ToString();
     }
 
@@ -223,6 +248,12 @@ public static class Commands
         Text text = go.GetComponent<Text>();
         if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
             sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
+        // Things standing in the world (tanks, shells) show where they are.
+        if (go.GetComponent<SpriteRenderer>() != null && go.transform.parent == null)
+            sb.Append(string.Format(CultureInfo.InvariantCulture, " at ({0:0}, {1:0})", go.transform.position.x, go.transform.position.y));
+        TextMesh mesh = go.GetComponent<TextMesh>();
+        if (mesh != null && !string.IsNullOrEmpty(mesh.text))
+            sb.Append(" \"").Append(mesh.text).Append('"');
         InputField input = go.GetComponent<InputField>();
         if (input != null)
             sb.Append(" [input \"").Append(input.text).Append("\"]");

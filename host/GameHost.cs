@@ -35,6 +35,14 @@ public static class GameHost
         ServerUrl = serverUrl;
         EngineHost.RegisterScene("SignUp", SignUpScene.Build);
         EngineHost.RegisterScene("mainMenuScene", MainMenuScene.Build);
+        EngineHost.RegisterScene("AboutScene", AboutSceneBuilder.Build);
+        EngineHost.RegisterScene("Garage", GarageScene.Build);
+        EngineHost.RegisterScene("AmmoShopScene", AmmoShopScene.Build);
+        EngineHost.RegisterScene("ShopScene", ShopScene.Build);
+        EngineHost.RegisterScene("weaponSelect", WeaponSelectScene.Build);
+        EngineHost.RegisterScene("battleScene", BattleScene.Build);
+        for (int i = 1; i <= BattleScene.BackgroundCount; i++)
+            EngineHost.RegisterScene("battleSceneBack" + i, BattleScene.Build);
         EngineHost.LoadScene("SignUp");
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -128,6 +129,79 @@ public static class SceneBuilder
         }
         foreach (KeyValuePair<string, Type> alias in dialogAliases)
             manager.dialogs.Add((Dialog)Prefab(alias.Value, alias.Key));
+        CompleteShopDialogs(manager.dialogs);
+    }
+
+    /// <summary>
+    /// The crafting materials, ids 1 to 19 (GameBullet.GetAmmoResId).
+    /// </summary>
+    public const int AmmoResourceCount = 19;
+
+    /// <summary>
+    /// The art and prefabs the shops' dialogs pick by id: ammo icons, material icons, the card that
+    /// flies off for each round bought, a picture of each chest kind and a drawing of each tank.
+    /// </summary>
+    static void CompleteShopDialogs(List<Dialog> dialogs)
+    {
+        GameObject flyingCard = Prefab(typeof(BulletIconChanger), "BulletIconBuy").gameObject;
+        List<GameObject> chests = new List<GameObject>();
+        foreach (ChestType chest in Enum.GetValues(typeof(ChestType)))
+            chests.Add(Prefab("Chest" + chest));
+        foreach (Dialog dialog in dialogs)
+        {
+            if (dialog is DialogBuyAmmo buy)
+            {
+                buy.bulletSprites.sprites = BulletSprites();
+                buy.sprAmmoResources.sprites = Sprites("AmmoResource", AmmoResourceCount);
+                buy.BulletIconBuyPrefab = flyingCard;
+            }
+            else if (dialog is DialogHalfPriceAmmo deal)
+            {
+                deal.bulletSprites.sprites = BulletSprites();
+                deal.BulletIconBuyPrefab = flyingCard;
+            }
+            else if (dialog is DialogVideoAmmo video)
+            {
+                video.bulletSprites.sprites = BulletSprites();
+                video.BulletIconBuyPrefab = flyingCard;
+            }
+            else if (dialog is DialogShopChestPreview preview)
+                preview.prevChests = chests;
+            else if (dialog is DialogBuyHalfPriceChest halfPrice)
+                halfPrice.prevChests = chests;
+            else if (dialog is DialogUpgradeTank upgrade)
+                upgrade.tanks = CanvasTanks(upgrade.gameObject);
+            else if (dialog is DialogTankInfo info)
+                info.tanks = CanvasTanks(info.gameObject);
+        }
+    }
+
+    /// <summary>
+    /// The ammo icons, at the index of each ammo id of the game's table (named "Ammo" + id).
+    /// </summary>
+    public static List<Sprite> BulletSprites()
+    {
+        List<Sprite> list = new List<Sprite>();
+        int count = SharedInfo.cache.AllBulletsInfo.Length == 0 ? 0 : SharedInfo.cache.AllBulletsInfo.Max(x => x.bltID.Get()) + 1;
+        for (int id = 0; id < count; id++)
+            list.Add(new Sprite { name = "Ammo" + id });
+        return list;
+    }
+
+    /// <summary>
+    /// A hidden drawing of each tank of the game's table, for a card or dialog to show its own.
+    /// </summary>
+    public static CanvasTankController[] CanvasTanks(GameObject parent)
+    {
+        List<CanvasTankController> tanks = new List<CanvasTankController>();
+        foreach (int id in SharedInfo.cache.AllTanks.Select(x => x.Id).Distinct())
+        {
+            CanvasTankController tank = Add<CanvasTankController>(Child(parent, "CanvasTank" + id, false));
+            tank.TankId = id;
+            Fill(tank);
+            tanks.Add(tank);
+        }
+        return tanks.ToArray();
     }
 
     /// <summary>

@@ -37,12 +37,15 @@ public class AchivementsPanel : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The rows are made while the achievements tab may still be hidden.
+    /// </summary>
     Button AddRow(string text)
     {
         GameObject row = Instantiate(rowPrefab, rowsLocation);
-        row.GetComponentInChildren<Text>().text = text;
+        row.GetComponentInChildren<Text>(true).text = text;
         rows.Add(row);
-        return row.GetComponentInChildren<Button>();
+        return row.GetComponentInChildren<Button>(true);
     }
 
     /// <summary>

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 /// <summary>
 /// One arena page of the arena dialog. An arena the player has not reached is dark and locked;
 /// a newly reached one plays its unlock and, when that is over, calls back so the dialog lets the
-/// player scroll again.
+/// player scroll again. Its chest button opens the list of what this arena's chests hold.
 /// </summary>
 public class ArenaController : MonoBehaviour
 {
@@ -13,8 +13,21 @@ public class ArenaController : MonoBehaviour
     public GameObject lockObject;
     public Animator animator;
     public float unlockTime = 2f;
+    public int ArenaId;
+    public Button btnChestInfo;
 
     private Action unlockComplete;
+
+    void Start()
+    {
+        btnChestInfo.onClick.AddListener(btnChestInfo_Click);
+    }
+
+    void btnChestInfo_Click()
+    {
+        DialogArenaChestInfo dialog = DialogManager.instance.Show("DialogArenaChestInfo", string.Format(MessaageManager.GetMessage(225), ArenaId));
+        dialog.Initialize(ArenaId);
+    }
 
     public void Dark()
     {

@@ -2211,10 +2211,11 @@ public class InputManager : MonoBehaviour
                         metalRewardDisplayed = true;
                     }
                 }
-                if (isMouseDown && !mouseIsDown)
-                {
-                    isMouseDown = false;
-                }
+            }
+            // The release of that tap comes once metalRewardDisplayed is set; it ends the tap too.
+            if (isMouseDown && !mouseIsDown)
+            {
+                isMouseDown = false;
             }
         }
         else if (gameStatus == GameStatus.ShowResult)
@@ -2854,7 +2855,8 @@ public class InputManager : MonoBehaviour
             {
                 oldRageLevel = oldRatt.Level;
             }
-            var ratt = SharedInfo.cache.rageLevels.FirstOrDefault(x => value >= x.From && value < x.To);
+            // Rage below the first level shows level 0, its bar running from 0 to that level.
+            var ratt = SharedInfo.cache.rageLevels.FirstOrDefault(x => value >= x.From && value < x.To) ?? new C_RageLevel { To = SharedInfo.cache.rageLevels.Min(x => x.From) };
 
             int rageLevel = 0;
             if (ratt != null)
@@ -2888,7 +2890,8 @@ public class InputManager : MonoBehaviour
             {
                 oldRageLevel = oldRatt.Level;
             }
-            var ratt = SharedInfo.cache.rageLevels.FirstOrDefault(x => value >= x.From && value < x.To);
+            // Rage below the first level shows level 0, its bar running from 0 to that level.
+            var ratt = SharedInfo.cache.rageLevels.FirstOrDefault(x => value >= x.From && value < x.To) ?? new C_RageLevel { To = SharedInfo.cache.rageLevels.Min(x => x.From) };
 
             int rageLevel = 0;
             if (ratt != null)

@@ -1,15 +1,15 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 /// <summary>
 /// The garage's strip of tank cards, one NewTankButton per tank, that settles on one card at a
 /// time. A swipe of more than 100 px (as bgTouchController counts it) moves one card; OnChange then
-/// gets the tank in the middle and whether the strip went to the card on the right. DoScroll moves
-/// to a card without OnChange, for a caller that already shows that tank.
+/// gets the tank in the middle and whether the strip went to the card on the right. Swipes made
+/// while a dialog is open do not move it. DoScroll moves to a card without OnChange, for a caller
+/// that already shows that tank.
 /// </summary>
-public class MySnapScrolling : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
+public class MySnapScrolling : MonoBehaviour
 {
     public NewTankButton tankButtonPrefab;
     public RectTransform content;
@@ -20,6 +20,7 @@ public class MySnapScrolling : MonoBehaviour, IPointerDownHandler, IPointerUpHan
     private List<NewTankButton> buttons = new List<NewTankButton>();
     private int page;
     private float pointerStartX;
+    private bool swiping;
     private float velocity;
     private float swipeThreshold = 100;
 
@@ -70,17 +71,11 @@ public class MySnapScrolling : MonoBehaviour, IPointerDownHandler, IPointerUpHan
         buttons[GetTankId(tankId)].Upgrade(level);
     }
 
-    public void OnPointerDown(PointerEventData eventData)
-    {
-        pointerStartX = eventData.position.x;
-    }
-
     /// <summary>
     /// Swiping left brings in the card on the right. The ends of the strip do not wrap.
     /// </summary>
-    public void OnPointerUp(PointerEventData eventData)
+    void Swipe(float travel)
     {
-        float travel = eventData.position.x - pointerStartX;
         int next = page;
         if (travel < -swipeThreshold)
         {
@@ -105,6 +100,17 @@ public class MySnapScrolling : MonoBehaviour, IPointerDownHandler, IPointerUpHan
 
     void Update()
     {
+        if (Input.GetMouseButtonDown(0))
+        {
+            pointerStartX = Input.mousePosition.x;
+            swiping = !DialogManager.instance.HasDialog();
+        }
+        else if (Input.GetMouseButtonUp(0) && swiping)
+        {
+            swiping = false;
+            Swipe(Input.mousePosition.x - pointerStartX);
+        }
+
         // Glides the strip until the current card is in the middle.
         Vector2 position = content.anchoredPosition;
         position.x = Mathf.SmoothDamp(position.x, -page * cardWidth, ref velocity, snapTime);

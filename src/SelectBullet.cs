@@ -172,11 +172,11 @@ public class SelectBullet : MonoBehaviour
         // which puts the slots at -195, -65, 65 and 195. A single slot sits at 0.
         float halfOfList = space * (lightCount - 1) / 2;
 
-        // The slot arrays are only allocated when the cache holds a tank with the selected id. The
+        // The slot arrays are only allocated when the cache holds the selected tank at its level. The
         // loops and locks below index them.
         foreach (var item in SharedInfo.cache.AllTanks)
         {
-            if (item.Id == SharedInfo.profileData.SelectedTankId)
+            if (item.Id == SharedInfo.profileData.SelectedTankId && item.Level == SharedInfo.profileData.SelectedTankLevel)
             {
                 lightCount = item.LightDeckCount.Get();
                 mediumCount = item.MediumDeckCount.Get();

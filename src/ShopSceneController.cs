@@ -63,6 +63,31 @@ public class ShopSceneController : MonoBehaviour
             getShopComplete(SharedInfo.cache.ShopDetails);
         }
 
+        // The menu fetches the bundles only when the arena changes; with none at hand they are
+        // fetched here.
+        socket.getBundlesComplete = getBundlesComplete;
+        if (SharedInfo.cache.ArenaBundles.Count + SharedInfo.cache.SpecialBundles.Count == 0)
+        {
+            socket.GetBundles();
+        }
+        else
+        {
+            ShowBundles();
+        }
+
+        scrollRect.verticalNormalizedPosition = SharedInfo.ShopSceneScrollTo == "Gem" ? gemScrollPosition : 1;
+        RequestTapsellAd();
+    }
+
+    private void getBundlesComplete(C_ArenaBundle[] arenaBundles, C_ArenaBundle[] specialBundles)
+    {
+        SharedInfo.cache.ArenaBundles = arenaBundles.ToList();
+        SharedInfo.cache.SpecialBundles = specialBundles.ToList();
+        ShowBundles();
+    }
+
+    void ShowBundles()
+    {
         foreach (C_ArenaBundle bundle in SharedInfo.cache.ArenaBundles.Concat(SharedInfo.cache.SpecialBundles))
         {
             ShopBundleButton button = Instantiate(bundlePrefab, bundlesLocation);
@@ -71,9 +96,6 @@ public class ShopSceneController : MonoBehaviour
             button.Init();
             bundleButtons.Add(button);
         }
-
-        scrollRect.verticalNormalizedPosition = SharedInfo.ShopSceneScrollTo == "Gem" ? gemScrollPosition : 1;
-        RequestTapsellAd();
     }
 
     void GetShop()

@@ -9,7 +9,8 @@ using UnityEngine.SceneManagement;
 /// The start scene ("SignUp"). It connects the persistent SignalRConnection object, starts the
 /// outside services, loads the game's tables from the server into the PlayerPrefs caches and from
 /// there into SharedInfo, then goes on by the saved "playerid": none starts the first tutorial
-/// battle (step 10); a known player goes to the main menu.
+/// battle (step 10); a known player goes to the main menu. An app older than the version the
+/// server names goes nowhere: it asks for the update.
 /// </summary>
 public class SignUpSceneController : MonoBehaviour
 {
@@ -62,7 +63,28 @@ public class SignUpSceneController : MonoBehaviour
         SaveTable<List<C_RageLevel>>(tables, PlayerPrefKeys.CacheRageLevels);
         SaveTable<List<C_MainQuestDetails>>(tables, PlayerPrefKeys.CacheMainQuests);
         LoadTables();
+        if (IsOutdated(tables))
+        {
+            DialogManager.instance.disableBackPanelClick = true;
+            DialogManager.instance.Show("DialogUpdate");
+            return;
+        }
         GoOn();
+    }
+
+    /// <summary>
+    /// The server sends the game's current version with the tables, under the version keys; a
+    /// version code is major * 1000 + minor, as the menu's release notes count it.
+    /// </summary>
+    static bool IsOutdated(Dictionary<string, string> tables)
+    {
+        string major, minor;
+        if (!tables.TryGetValue(PlayerPrefKeys.VersionMajor, out major) || !tables.TryGetValue(PlayerPrefKeys.VersionMinor, out minor))
+        {
+            return false;
+        }
+        string[] app = Application.version.Split('.');
+        return int.Parse(major) * 1000 + int.Parse(minor) > int.Parse(app[0]) * 1000 + int.Parse(app[1]);
     }
 
     static void SaveTable<T>(Dictionary<string, string> tables, string key)

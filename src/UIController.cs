@@ -1039,7 +1039,7 @@ public class UIController : MonoBehaviour
                 UpdateBuildingData();
                 SharedInfo.menuData.TankShop.BuildingUpdated = true;
                 // Experience is passed as the new total, after a 1.5 s delay.
-                int exp = SharedInfo.resources.XP.Get() + SharedInfo.cache.biuldingLevels.AmmoShop.Find(x => x.LLevel == item.UpLevel).EarnXp;
+                int exp = SharedInfo.resources.XP.Get() + SharedInfo.cache.biuldingLevels.TankShop.Find(x => x.LLevel == item.UpLevel).EarnXp;
                 StartCoroutine(CollectResources(ResourceType.Experience, exp, 1.5f));
             }
         }
@@ -1204,7 +1204,7 @@ public class UIController : MonoBehaviour
                     TutorialManager.SubStepNumber++;
                     Invoke("ShowLastTutorialStep", 3);
                 }
-                int exp = SharedInfo.resources.XP.Get() + SharedInfo.cache.biuldingLevels.AmmoShop.Find(x => x.LLevel == item.UpLevel).EarnXp;
+                int exp = SharedInfo.resources.XP.Get() + SharedInfo.cache.biuldingLevels.MetalColector.Find(x => x.LLevel == item.UpLevel).EarnXp;
                 StartCoroutine(CollectResources(ResourceType.Experience, exp, 1.5f));
             }
         }
@@ -1215,7 +1215,7 @@ public class UIController : MonoBehaviour
             {
                 socket.RequestMetalColect();
                 // The request is sent at once, but the new total is assigned 1 s later.
-                StartCoroutine(CollectResources(ResourceType.Metal, SharedInfo.resources.Metal + SharedInfo.menuData.MetalCollector.CollectorValue, 1));
+                StartCoroutine(CollectResources(ResourceType.Metal, Mathf.Min(SharedInfo.resources.Metal + SharedInfo.menuData.MetalCollector.CollectorValue, ResourceBarController.instance.barMetal.Max), 1));
 
                 if (SharedInfo.resources.Metal > ResourceBarController.instance.barMetal.Max)
                 {
@@ -1383,7 +1383,7 @@ public class UIController : MonoBehaviour
                 // storage level changes.
                 ResourceBarController.instance.barMetal.Max = SharedInfo.menuData.MetalCollector.Capacity();
                 ResourceBarController.instance.barOil.Max = SharedInfo.menuData.OilCollector.Capacity();
-                int exp = SharedInfo.resources.XP.Get() + SharedInfo.cache.biuldingLevels.AmmoShop.Find(x => x.LLevel == item.UpLevel).EarnXp;
+                int exp = SharedInfo.resources.XP.Get() + SharedInfo.cache.biuldingLevels.StorageLevel.Find(x => x.LLevel == item.UpLevel).EarnXp;
                 StartCoroutine(CollectResources(ResourceType.Experience, exp, 1.5f));
             }
         }
@@ -1519,7 +1519,7 @@ public class UIController : MonoBehaviour
                 if (fillAmount > 0.05f)
                 {
                     socket.RequestOilColect();
-                    StartCoroutine(CollectResources(ResourceType.Oil, SharedInfo.resources.Oil + SharedInfo.menuData.OilCollector.CollectorValue, 1));
+                    StartCoroutine(CollectResources(ResourceType.Oil, Mathf.Min(SharedInfo.resources.Oil + SharedInfo.menuData.OilCollector.CollectorValue, ResourceBarController.instance.barOil.Max), 1));
                     if (SharedInfo.resources.Oil > ResourceBarController.instance.barOil.Max)
                     {
                         SharedInfo.resources.Oil = ResourceBarController.instance.barOil.Max;
@@ -2197,10 +2197,10 @@ public class UIController : MonoBehaviour
             SharedInfo.profileData.Arena = arena;
             PlayerPrefs.SetInt("lastarena", arena);
 
-            if (arena != lastArena)
+            if (arena != lastArena || SharedInfo.cache.ArenaBundles.Count + SharedInfo.cache.SpecialBundles.Count == 0)
             {
                 // Bundles are requested every second until getBundlesComplete cancels the loop.
-                // When the arena is unchanged, the cached bundles are used for the badge instead.
+                // When the arena is unchanged and bundles are cached, they are used for the badge instead.
                 InvokeRepeating("RequestBundle", 0, 1);
                 btnArena.image.sprite = ArenaSprites[arena - 1];
                 int maxArena = PlayerPrefs.GetInt("maxarena");

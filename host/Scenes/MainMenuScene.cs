@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// "mainMenuScene": the menu (UIController and the buildings, tank, avatar, badges and resource
@@ -33,9 +34,6 @@ public static class MainMenuScene
         flyer.CupPrefab = SceneBuilder.Prefab("Cup");
         flyer.XPPrefab = SceneBuilder.Prefab("XP");
 
-        DialogManager dialogs = SceneBuilder.Add<DialogManager>(SceneBuilder.Root("DialogManager"));
-        SceneBuilder.FillDialogManager(dialogs);
-
         TutorialManager tutorial = SceneBuilder.Add<TutorialManager>(SceneBuilder.Root("TutorialManager"));
         SceneBuilder.Fill(tutorial);
 
@@ -64,6 +62,11 @@ public static class MainMenuScene
         menu.MessagesNotificationText = Badge(menuObject, "MessagesNotification", out menu.MessagesNotification);
         menu.Music1Prefab = SceneBuilder.Add<AudioSource>(SceneBuilder.Prefab("Music1"));
         menu.ArenaSprites = SceneBuilder.Sprites("Arena", SharedInfo.cache.arenas.Count).ToArray();
+        // The chest a quest chest or the tutorial's end opens, and the card of a daily gift.
+        ListOfSprites bulletSprites = SceneBuilder.Add<ListOfSprites>(SceneBuilder.Child(menuObject, "BulletSprites", false));
+        bulletSprites.sprites = SceneBuilder.BulletSprites();
+        menu.chestDisplayer = AmmoShopScene.ChestDisplayer(menuObject, bulletSprites);
+        menu.cardDisplayer = CardDisplayer(menuObject, bulletSprites);
         SceneBuilder.Fill(menu);
         // The trophy count plays its own animation when it changes.
         SceneBuilder.Add<Animator>(menu.txtTrophy.gameObject);
@@ -72,16 +75,160 @@ public static class MainMenuScene
         menu.TankDisplayer.AllTanks = MenuTankPrefabs();
         // Shown by the code when there is something to show.
         foreach (GameObject hidden in new[] { menu.ammoShopNotification, menu.tankNotification, menu.ribbonGameObject, menu.StartBattleCanvas,
-            menu.cardDisplayer.gameObject, menu.chestDisplayer.gameObject })
+            menu.cardDisplayer.gameObject })
         {
             hidden.SetActive(false);
         }
+
+        // The dialogs come last: they show on top of the menu.
+        DialogManager dialogs = SceneBuilder.Add<DialogManager>(SceneBuilder.Root("DialogManager"));
+        SceneBuilder.FillDialogManager(dialogs);
+        CompleteMenuDialogs(dialogs.dialogs);
     }
 
     /// <summary>
     /// The avatar art: one picture for each avatar of the game.
     /// </summary>
     const int AvatarCount = 12;
+
+    static CardDisplayer CardDisplayer(GameObject parent, ListOfSprites bulletSprites)
+    {
+        CardDisplayer card = SceneBuilder.Add<CardDisplayer>(SceneBuilder.Child(parent, "cardDisplayer"));
+        card.ChestItemBullet1 = (ChestItemController)SceneBuilder.Prefab(typeof(ChestItemController), "ChestItemBullet1");
+        card.ChestItemBullet2 = (ChestItemController)SceneBuilder.Prefab(typeof(ChestItemController), "ChestItemBullet2");
+        card.ChestItemBullet3 = (ChestItemController)SceneBuilder.Prefab(typeof(ChestItemController), "ChestItemBullet3");
+        card.BulletSprites = bulletSprites;
+        SceneBuilder.Fill(card);
+        return card;
+    }
+
+    /// <summary>
+    /// The menu's own dialogs, as their prefabs are laid out: the parts the code finds by type or
+    /// makes copies of, and the tabs and panels it shows and hides.
+    /// </summary>
+    static void CompleteMenuDialogs(List<Dialog> dialogs)
+    {
+        foreach (Dialog dialog in dialogs)
+        {
+            if (dialog is DialogQuest quest)
+                CompleteQuests(quest);
+            else if (dialog is DialogArena arena)
+                CompleteArena(arena);
+            else if (dialog is DialogProfile profile)
+                CompleteProfile(profile);
+            else if (dialog is DialogBuyAvatar buyAvatar)
+            {
+                buyAvatar.BuyAvatarButtonPrefab.SetActive(false);
+                buyAvatar.BuyAvatarButtonPrefab = AvatarButtonPrefab("BuyAvatarButton", typeof(ButAvatarButton));
+            }
+            else if (dialog is DialogSettings settings)
+            {
+                // Closing is the close button's (both ways save the settings).
+                settings.OKButton.gameObject.SetActive(false);
+                settings.CancelButton.gameObject.SetActive(false);
+            }
+            else if (dialog is DialogUpdateFeatures features)
+            {
+                // The release notes close with their OK, once it is enabled.
+                features.CloseButton.gameObject.SetActive(false);
+                features.CloseButton = features.btnOK;
+            }
+        }
+    }
+
+    /// <summary>
+    /// The daily quests tab (two quest slots that show themselves when filled, the three gifts)
+    /// and the hidden achievements tab with its rows; the chest and card shows are the menu's.
+    /// </summary>
+    static void CompleteQuests(DialogQuest quest)
+    {
+        foreach (QuestButton slot in new[] { quest.dQuest1, quest.dQuest2 })
+        {
+            SceneBuilder.Add<Animator>(slot.gameObject);
+            slot.transform.SetParent(quest.panelDailyQuests.transform, false);
+            slot.gameObject.SetActive(false);
+        }
+        quest.dQuest3.gameObject.SetActive(false);
+        DailyGiftButton[] gifts = { quest.btnDailyGift1, quest.btnDailyGift2, quest.btnDailyGift3 };
+        for (int i = 0; i < gifts.Length; i++)
+        {
+            DailyGiftButton gift = gifts[i];
+            gift.Step = i + 1;
+            // The gift is its own button.
+            gift.btn.gameObject.SetActive(false);
+            gift.btn = gift.GetComponent<Button>();
+            gift.bulletSprites.sprites = SceneBuilder.BulletSprites();
+            gift.bulletSprites.gameObject.SetActive(false);
+            gift.transform.SetParent(quest.panelDailyQuests.transform, false);
+        }
+        quest.dailyGiftsPanelAnimator.transform.SetParent(quest.panelDailyQuests.transform, false);
+        quest.achivementsPanel.transform.SetParent(quest.panelAchivements.transform, false);
+        quest.achivementsPanel.rowPrefab.SetActive(false);
+        quest.achivementsPanel.rowPrefab = SceneBuilder.Prefab("AchivementRow");
+        SceneBuilder.Add<Text>(quest.achivementsPanel.rowPrefab);
+        SceneBuilder.Button(quest.achivementsPanel.rowPrefab, "btnClaim").GetComponentInChildren<Text>().text = "Claim";
+        quest.AchivementNotificationText.transform.SetParent(quest.AchivementNotification.transform, false);
+        quest.panelAchivements.SetActive(false);
+        quest.chestDisplayer.gameObject.SetActive(false);
+        quest.cardDisplayer.gameObject.SetActive(false);
+    }
+
+    /// <summary>
+    /// The arenas tab: a page for each arena of the game's table, scrolled by the snap; the
+    /// leaderboard tab starts hidden.
+    /// </summary>
+    static void CompleteArena(DialogArena arena)
+    {
+        GameObject pages = arena.arenaScroll.gameObject;
+        SceneBuilder.Add<ScrollRect>(pages);
+        arena.TabArenas.Add(pages);
+        arena.TabLeaderBoard.Add(SceneBuilder.Child(arena.gameObject, "Leaderboard", false));
+        foreach (C_Arena table in SharedInfo.cache.arenas)
+        {
+            ArenaController page = SceneBuilder.Add<ArenaController>(SceneBuilder.Child(pages, "Arena" + table.Id));
+            page.ArenaId = table.Id;
+            SceneBuilder.Fill(page);
+            page.imgArena.sprite = new Sprite { name = "Arena" + table.Id };
+            arena.arenaControllers.Add(page);
+        }
+    }
+
+    /// <summary>
+    /// The avatar picker's button, and a medal for each kind of achievement that gives one, its
+    /// grades from the lowest up (as the game's achievements table lists them).
+    /// </summary>
+    static void CompleteProfile(DialogProfile profile)
+    {
+        profile.SelectAvatarButtonPrefab.SetActive(false);
+        profile.SelectAvatarButtonPrefab = AvatarButtonPrefab("SelectAvatarButton", typeof(SelectAvatarButton));
+        List<C_MainQuestDetails> achievements = PlayerPrefs.HasKey(PlayerPrefKeys.CacheMainQuests)
+            ? PlayerPrefs.GetString(PlayerPrefKeys.CacheMainQuests).Deserialize<List<C_MainQuestDetails>>() : new List<C_MainQuestDetails>();
+        List<ProfileMedalController> medals = new List<ProfileMedalController>();
+        foreach (IGrouping<string, C_MainQuestDetails> kind in achievements.Where(x => x.HasMedal).OrderBy(x => x.Order).GroupBy(x => x.Type))
+        {
+            ProfileMedalController medal = SceneBuilder.Add<ProfileMedalController>(SceneBuilder.Child(profile.gameObject, "medal" + kind.Key));
+            medal.subAchivementsId = kind.Select(x => x.Id).ToList();
+            medal.gradeSprites = kind.Select(x => new Sprite { name = "Medal" + x.Id }).ToArray();
+            SceneBuilder.Fill(medal);
+            medals.Add(medal);
+        }
+        profile.achivementMedals = medals.ToArray();
+    }
+
+    /// <summary>
+    /// An avatar button of an avatar list, showing its avatar's picture.
+    /// </summary>
+    static GameObject AvatarButtonPrefab(string name, System.Type type)
+    {
+        GameObject prefab = SceneBuilder.Prefab(name);
+        SceneBuilder.Add<Button>(prefab);
+        Component button = SceneBuilder.Add(prefab, type);
+        SceneBuilder.Fill(button);
+        ListOfSprites avatars = button is SelectAvatarButton select ? select.avatars : ((ButAvatarButton)button).avatars;
+        avatars.sprites = SceneBuilder.Sprites("Avatar", AvatarCount);
+        avatars.gameObject.SetActive(false);
+        return prefab;
+    }
 
     static LevelUpController Building(GameObject menu, string name)
     {

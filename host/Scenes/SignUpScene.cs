@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// "SignUp", the first scene: the connection object (with the host's server address), the
-/// network-state panel that keeps it, and the start controller.
+/// network-state panel that keeps it, the dialogs and the start controller.
 /// </summary>
 public static class SignUpScene
 {
@@ -27,6 +27,14 @@ public static class SignUpScene
         state.LowSpeed = SceneBuilder.Label(state.panel, "LowSpeed", "Slow connection", false);
         state.Disconnected2 = SceneBuilder.Child(state.panel, "Disconnected2", false);
         state.BattleBackGround = SceneBuilder.Child(stateObject, "BattleBackGround", false);
+
+        // The update prompt, when the server asks for a newer app, has no way out but the store.
+        DialogManager dialogs = SceneBuilder.Add<DialogManager>(SceneBuilder.Root("DialogManager"));
+        SceneBuilder.FillDialogManager(dialogs);
+        DialogUpdate update = (DialogUpdate)dialogs.dialogs.Find(x => x is DialogUpdate);
+        update.CloseButton.gameObject.SetActive(false);
+        update.CloseButton = null;
+        update.YesButton.GetComponentInChildren<Text>().text = "Update";
 
         SceneBuilder.Add<SignUpSceneController>(SceneBuilder.Root("SignUp"));
     }

@@ -630,6 +630,13 @@ namespace GameServer
             me.Info.Oil += bundle.Oil;
             me.Info.Gem += bundle.Gem;
             C_ArenaChest chest = tables.CacheChests.FirstOrDefault(x => (int)x.chestType == bundle.ChestId);
+            // A bundle with a tank level gives a tank the player has not got, at that level.
+            int[] newTanks = tables.CacheTank.Select(x => x.Id).Distinct().Where(id => !me.Tanks.Any(t => t.TankId == id)).ToArray();
+            int tankId = bundle.TankLevel > 0 && newTanks.Length > 0 ? newTanks[random.Next(newTanks.Length)] : 0;
+            if (tankId != 0)
+            {
+                me.Tanks.Add(new C_PlayerTank { TankId = tankId, Level = bundle.TankLevel });
+            }
             Send(me, "orderBundleComplete", new C_BundleDetails
             {
                 BundleId = bundleId,
@@ -637,6 +644,7 @@ namespace GameServer
                 Oil = bundle.Oil,
                 Gem = bundle.Gem,
                 chestDetail = chest == null ? null : OpenChest(me, chest.chestType, bundle.ChestId),
+                TankId = tankId,
                 tankLevel = bundle.TankLevel,
                 status = 1,
                 purchase_token = purchaseToken ?? ""

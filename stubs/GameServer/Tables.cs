@@ -59,7 +59,8 @@ namespace GameServer
         public int[] Maps;
 
         /// <summary>
-        /// Each Cache* key of PlayerPrefKeys with its table's JSON text.
+        /// Each Cache* key of PlayerPrefKeys with its table's JSON text, and the game's current
+        /// version under the two version keys.
         /// </summary>
         public Dictionary<string, string> CacheJson = new Dictionary<string, string>();
 
@@ -80,7 +81,7 @@ namespace GameServer
                 {
                     PlayerPrefKeys.CacheAmmo, PlayerPrefKeys.CacheTank, PlayerPrefKeys.CacheLevels, PlayerPrefKeys.CacheTutorialGifts,
                     PlayerPrefKeys.CacheUpdateAmmoValue, PlayerPrefKeys.CacheArena, PlayerPrefKeys.CacheChests,
-                    PlayerPrefKeys.CacheRageLevels, PlayerPrefKeys.CacheMainQuests
+                    PlayerPrefKeys.CacheRageLevels, PlayerPrefKeys.CacheMainQuests, PlayerPrefKeys.VersionMajor, PlayerPrefKeys.VersionMinor
                 };
                 foreach (string key in keys)
                 {

@@ -1,4 +1,5 @@
-// Stands in for the Tapsell ad SDK (TapsellSDK): every request answers "no ad available".
+// Stands in for the Tapsell ad SDK (TapsellSDK): every request answers "no ad available", unless a
+// test's own call to SetAd has put an ad in place.
 using System;
 
 namespace TapsellSDK
@@ -33,16 +34,44 @@ namespace TapsellSDK
 
     public static class Tapsell
     {
-        /// <summary>No ad is available: onNoAdAvailable is called at once with the zone.</summary>
+        static TapsellAdFinishedResult nextAd;
+        static bool adShown;
+
+        /// <summary>
+        /// For tests: later requests find an ad, whose showing ends as given (watched to the end,
+        /// rewarded); null goes back to "no ad".
+        /// </summary>
+        public static void SetAd(TapsellAdFinishedResult ad)
+        {
+            nextAd = ad;
+            adShown = false;
+        }
+
+        /// <summary>No ad is available (onNoAdAvailable is called at once with the zone), unless a
+        /// test set one (onAdAvailable).</summary>
         public static void requestAd(string zoneId, bool cached, Action<TapsellAd> onAdAvailable, Action<string> onNoAdAvailable,
             Action<TapsellError> onError, Action<string> onNoNetwork, Action<TapsellAd> onExpiring)
         {
-            onNoAdAvailable?.Invoke(zoneId);
+            if (nextAd != null)
+                onAdAvailable?.Invoke(new TapsellAd { adId = "ad", zoneId = zoneId });
+            else
+                onNoAdAvailable?.Invoke(zoneId);
         }
 
-        /// <summary>There is no ad to show: nothing happens and no reward follows.</summary>
-        public static void showAd(TapsellAd ad, TapsellShowOptions showOptions) { }
+        /// <summary>Shows the test's ad; with none, nothing happens and no reward follows.</summary>
+        public static void showAd(TapsellAd ad, TapsellShowOptions showOptions)
+        {
+            adShown = nextAd != null;
+        }
 
-        public static void setRewardListener(Action<TapsellAdFinishedResult> onFinished) { }
+        /// <summary>The ad just shown has played: the listener gets how it ended.</summary>
+        public static void setRewardListener(Action<TapsellAdFinishedResult> onFinished)
+        {
+            if (adShown)
+            {
+                adShown = false;
+                onFinished(nextAd);
+            }
+        }
     }
 }

@@ -37,10 +37,11 @@ namespace UnityEngine
         internal override void Detached() { Physics2D.bodies.Remove(this); }
     }
 
-    /// <summary>Only the bounciness: a hit faster than 1 unit/s bounces back with that share of its speed.</summary>
+    /// <summary>A hit faster than 1 unit/s bounces back with the bounciness's share of its speed; friction slows a body along the surface it touches.</summary>
     public class PhysicsMaterial2D : Object
     {
         public float bounciness { get; set; }
+        public float friction { get; set; } = 0.4f;
     }
 
     public class Collider2D : Behaviour

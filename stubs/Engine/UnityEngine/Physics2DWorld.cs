@@ -1,7 +1,7 @@
 // Part of the engine stand-in's 2D physics (see Physics2D.cs): the fixed step. Bodies are swept in sub-steps so
 // fast shells do not pass through the terrain or a tank; a dynamic body that meets a solid collider is put back
-// at its surface and loses the speed into it (or bounces by its material); then Enter/Stay/Exit messages go to
-// the scripts on both objects.
+// at its surface and loses the speed into it (or bounces by its material) and some along it (friction); then
+// Enter/Stay/Exit messages go to the scripts on both objects.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -147,6 +147,10 @@ namespace UnityEngine
                             {
                                 float bounce = -into > BounceThreshold ? Mathf.Max(Bounciness(c), Bounciness(other)) : 0f;
                                 body.velocity -= contact.normal * (into * (1f + bounce));
+                                // Friction takes from the speed along the surface up to its share of the speed into it.
+                                Vector2 along = body.velocity - contact.normal * Dot(body.velocity, contact.normal);
+                                float slow = Mathf.Sqrt(Friction(c) * Friction(other)) * -into;
+                                body.velocity -= along.magnitude <= slow ? along : along.normalized * slow;
                             }
                         }
                         Record(now, c, other, false, contact.point);
@@ -157,6 +161,9 @@ namespace UnityEngine
         }
 
         static float Bounciness(Collider2D c) { return c.sharedMaterial == null ? 0f : c.sharedMaterial.bounciness; }
+
+        /// <summary>Unity's default friction without a material.</summary>
+        static float Friction(Collider2D c) { return c.sharedMaterial == null ? 0.4f : c.sharedMaterial.friction; }
 
         static void Translate(Rigidbody2D body, Vector2 by)
         {
