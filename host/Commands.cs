@@ -254,6 +254,10 @@ public static class Commands
         TextMesh mesh = go.GetComponent<TextMesh>();
         if (mesh != null && !string.IsNullOrEmpty(mesh.text))
             sb.Append(" \"").Append(mesh.text).Append('"');
+        // A voiced tutorial line is heard, not seen: its id is shown while it plays.
+        AudioDialogManager voice = go.GetComponent<AudioDialogManager>();
+        if (voice != null && voice.playing != null && voice.playing != "-1")
+            sb.Append(" (voice line ").Append(voice.playing).Append(')');
         InputField input = go.GetComponent<InputField>();
         if (input != null)
             sb.Append(" [input \"").Append(input.text).Append("\"]");

@@ -2855,8 +2855,7 @@ public class InputManager : MonoBehaviour
             {
                 oldRageLevel = oldRatt.Level;
             }
-            // Rage below the first level shows level 0, its bar running from 0 to that level.
-            var ratt = SharedInfo.cache.rageLevels.FirstOrDefault(x => value >= x.From && value < x.To) ?? new C_RageLevel { To = SharedInfo.cache.rageLevels.Min(x => x.From) };
+            var ratt = SharedInfo.cache.rageLevels.FirstOrDefault(x => value >= x.From && value < x.To);
 
             int rageLevel = 0;
             if (ratt != null)
@@ -2890,8 +2889,7 @@ public class InputManager : MonoBehaviour
             {
                 oldRageLevel = oldRatt.Level;
             }
-            // Rage below the first level shows level 0, its bar running from 0 to that level.
-            var ratt = SharedInfo.cache.rageLevels.FirstOrDefault(x => value >= x.From && value < x.To) ?? new C_RageLevel { To = SharedInfo.cache.rageLevels.Min(x => x.From) };
+            var ratt = SharedInfo.cache.rageLevels.FirstOrDefault(x => value >= x.From && value < x.To);
 
             int rageLevel = 0;
             if (ratt != null)

@@ -97,7 +97,7 @@ public class bltBackRoller : Shellik
             Vector2[] TerrainVertices = TerrainManager.vertices;
             float myDegreeLine = 0;
             // Without a break, the last matching segment sets the angle.
-            for (int i = 0; i < TerrainVertices.Length; i++)
+            for (int i = 0; i < TerrainVertices.Length - 1; i++)
             {
                 if (XX >= TerrainVertices[i].x && XX <= TerrainVertices[i + 1].x)
                 {
@@ -159,7 +159,7 @@ public class bltBackRoller : Shellik
     /// </summary>
     public float GetLineLength(Vector2[] mainGround, float x)
     {
-        for (int i = 0; i < mainGround.Length; i++)
+        for (int i = 0; i < mainGround.Length - 1; i++)
             if (x >= mainGround[i].x && x <= mainGround[i + 1].x)
                 return Vector2.Distance(mainGround[i], mainGround[i + 1]);
         return 1;
@@ -170,7 +170,7 @@ public class bltBackRoller : Shellik
         float OffsetY = yOffset;
         float XX = transform.position.x;
         mainGround = TerrainManager.vertices;
-        for (int i = 0; i < mainGround.Length; i++)
+        for (int i = 0; i < mainGround.Length - 1; i++)
         {
             if (XX >= mainGround[i].x && XX <= mainGround[i + 1].x)
             {

@@ -98,7 +98,7 @@ public class bltRoller : Shellik
             Vector2[] TerrainVertices = TerrainManager.vertices;
             float myDegreeLine = 0;
             // No break here, so at a shared vertex the later segment's angle wins.
-            for (int i = 0; i < TerrainVertices.Length; i++)
+            for (int i = 0; i < TerrainVertices.Length - 1; i++)
             {
                 if (XX >= TerrainVertices[i].x && XX <= TerrainVertices[i + 1].x)
                 {
@@ -162,7 +162,7 @@ public class bltRoller : Shellik
     /// </summary>
     public float GetLineLength(Vector2[] mainGround, float x)
     {
-        for (int i = 0; i < mainGround.Length; i++)
+        for (int i = 0; i < mainGround.Length - 1; i++)
             if (x >= mainGround[i].x && x <= mainGround[i + 1].x)
                 return Vector2.Distance(mainGround[i], mainGround[i + 1]);
         return 1;
@@ -173,7 +173,7 @@ public class bltRoller : Shellik
         float OffsetY = yOffset;
         float XX = transform.position.x;
         mainGround = TerrainManager.vertices;
-        for (int i = 0; i < mainGround.Length; i++)
+        for (int i = 0; i < mainGround.Length - 1; i++)
         {
             if (XX >= mainGround[i].x && XX <= mainGround[i + 1].x)
             {

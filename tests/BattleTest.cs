@@ -14,10 +14,12 @@ public abstract class BattleTest : GameTest
 
     /// <summary>
     /// From the menu's battle button: two light bullets 0 and 3 and a light 0, two medium 1, a
-    /// heavy 2; then start, until the battle scene shows both tanks.
+    /// heavy 2; then start (after what the test does first), until the battle scene shows both tanks.
     /// </summary>
-    protected void StartTheBattle(string id)
+    protected void StartTheBattle(string id, System.Action beforeStart = null)
     {
+        // The bot's choices are random: a fixed seed makes each battle repeatable.
+        EngineHost.Seed(1);
         player = StartInTheMenu(id, p =>
         {
             p.Info.AmmoShopLevel = 1;
@@ -31,6 +33,7 @@ public abstract class BattleTest : GameTest
         Pick("Bar2", 0, 1);
         Pick("Bar2", 1, 1);
         Pick("Bar3", 0, 2);
+        beforeStart?.Invoke();
         Click("SelectBullet/btnStartBattle");
         FramesUntil(() => EngineHost.ActiveScene.StartsWith("battleSceneBack") && Tank(false) != null && Tank(true) != null);
     }

@@ -13,7 +13,7 @@ public static class AmmoShopScene
     {
         SceneBuilder.Begin();
         GarageScene.Helpers();
-        SceneBuilder.Fill(SceneBuilder.Add<TutorialManager>(SceneBuilder.Root("TutorialManager")));
+        TutorialOverlay.Build();
 
         ListOfSprites bulletSprites = GarageScene.BulletSprites();
         CardUpdaterController card = SceneBuilder.Add<CardUpdaterController>(SceneBuilder.Root("CardUpdater"));

@@ -76,8 +76,8 @@ public static class BattleScene
         SceneBuilder.Add<SFXManager>(SceneBuilder.Root("SFX"));
         DialogManager dialogs = SceneBuilder.Add<DialogManager>(SceneBuilder.Root("DialogManager"));
         SceneBuilder.FillDialogManager(dialogs);
-        TutorialManager tutorial = SceneBuilder.Add<TutorialManager>(SceneBuilder.Root("TutorialManager"));
-        SceneBuilder.Fill(tutorial);
+        TutorialOverlay.SignUpDialog(dialogs);
+        TutorialOverlay.Build();
         CameraShock shock = SceneBuilder.Add<CameraShock>(SceneBuilder.Root("CameraShock"));
         SceneBuilder.Fill(shock);
 
@@ -129,6 +129,7 @@ public static class BattleScene
         BuildPrefabs(im);
         im.testAmmoLevel = 1;
         SceneBuilder.Fill(im);
+        TutorialOverlay.AimTarget(im.HadafTarget);
         im.bloodCameraEffect.enabled = false;
         im.objOpponentAnswer.SetActive(false);
         SceneBuilder.Add<Animator>(im.dlgBulletDescription);
@@ -233,6 +234,7 @@ public static class BattleScene
     }
 
     const int AvatarCount = 12;
+    const int ChatCount = 4;
 
     static HealthBarController HealthBar(GameObject hud, string name)
     {
@@ -251,6 +253,12 @@ public static class BattleScene
         SceneBuilder.Fill(bar.chatDialogController);
         SceneBuilder.Fill(bar.battleProfileController);
         SceneBuilder.Fill(bar.messageController);
+        // The chat: a button for each message in the dialog, and its bubble beside the bar.
+        for (int i = 0; i < ChatCount; i++)
+        {
+            bar.chatDialogController.buttons.Add(SceneBuilder.Button(bar.chatDialogController.gameObject, "Chat" + i));
+            bar.messageController.messages.Add(SceneBuilder.Label(bar.messageController.gameObject, "Msg" + i, "message " + i, false));
+        }
         SceneBuilder.Fill(bar);
         return bar;
     }
@@ -371,9 +379,75 @@ public static class BattleScene
             circle.sharedMaterial = new PhysicsMaterial2D { bounciness = Bounciness };
         }
         shell.rg = body;
+        // Fireworks 30 bursts in two parts; the cactus's capsule is off until just after launch;
+        // the homing missile lights its trail when it starts to circle.
+        if (index == 30)
+            ((bltFireworks)shell)._3Fireworks = false;
+        if (type == typeof(bltCactus))
+            SceneBuilder.Add<CapsuleCollider2D>(go).enabled = false;
+        if (type == typeof(bltRadyab))
+            shell.Particles = new[] { SceneBuilder.Add<ParticleSystem>(SceneBuilder.Child(go, "Trail", false)) };
+        // A roller crawls half its blast radius above the ground, low enough to run into a hull.
+        if (shell is bltRoller || shell is bltBackRoller)
+        {
+            shell.radius = 30;
+            circle.radius = 8;
+        }
+        // The snake and the ghosts pass through the terrain by triggers: the snake dives in and out
+        // three times with its body trailing; the ghosts weave by their transforms, free of gravity.
+        if (shell is bltSnake snake)
+        {
+            circle.isTrigger = true;
+            shell.bounceCount = 3;
+            snake.trfBodyParts = Enumerable.Range(0, 5).Select(i => SceneBuilder.Child(go, "Body" + i).transform).ToArray();
+        }
+        // The beam stays at the muzzle; its line, 2000 long, is a trigger the shell switches on.
+        if (shell is bltLaser2 laser)
+        {
+            body.isKinematic = true;
+            GameObject line = SceneBuilder.Child(go, "Beam");
+            line.transform.localPosition = new Vector3(1000, 0, 0);
+            CapsuleCollider2D beam = SceneBuilder.Add<CapsuleCollider2D>(line);
+            beam.size = new Vector2(2000, 4);
+            beam.direction = CapsuleDirection2D.Horizontal;
+            beam.isTrigger = true;
+            beam.enabled = false;
+            laser.myCollider = beam;
+        }
+        if (shell is bltDrone drone)
+            drone.droneObject = Turret(index == 31 ? typeof(dronePart) : typeof(MinigunPart), explosion, particle);
+        if (shell is bltGhost ghost)
+        {
+            circle.isTrigger = true;
+            body.gravityScale = 0;
+            ghost.MoveSpeed = 300;
+            ghost.magnitude = 10;
+        }
         Parts(shell, explosion, particle);
         SceneBuilder.Fill(shell);
         return shell;
+    }
+
+    /// <summary>
+    /// What a drone shell leaves where it lands: the drone (31) or the minigun (32), its gun raised
+    /// above the ground with the muzzle at its tip, firing small shells at tanks within 600.
+    /// </summary>
+    static GameObject Turret(Type type, GameObject explosion, GameObject particle)
+    {
+        GameObject go = SceneBuilder.Prefab(type.Name);
+        SceneBuilder.Add<SpriteRenderer>(go);
+        Animator anim = SceneBuilder.Add<Animator>(go);
+        GameObject gun = SceneBuilder.Child(go, "Gun");
+        gun.transform.localPosition = new Vector3(0, 30, 0);
+        GameObject tip = SceneBuilder.Child(gun, "BulletStart");
+        tip.transform.localPosition = new Vector3(10, 0, 0);
+        Shellik bullet = Shell(type.Name + "Bullet", typeof(Shellik), 2, explosion, particle);
+        Component part = SceneBuilder.Add(go, type);
+        foreach ((string name, object value) in new (string, object)[] { ("GunTransform", gun.transform), ("bulletStartPos", tip.transform),
+            ("bulletStartTransform", tip.transform), ("BulletPrefabs", bullet.gameObject), ("maxDistance", 600), ("anim", anim) })
+            type.GetField(name)?.SetValue(part, value);
+        SceneBuilder.Fill(part);
+        return go;
     }
 
     /// <summary>

@@ -13,7 +13,7 @@ public static class GarageScene
     {
         SceneBuilder.Begin();
         Helpers();
-        SceneBuilder.Fill(SceneBuilder.Add<TutorialManager>(SceneBuilder.Root("TutorialManager")));
+        TutorialOverlay.Build();
 
         GameObject garage = SceneBuilder.Root("Garage");
         TankShopController shop = SceneBuilder.Add<TankShopController>(garage);

@@ -34,8 +34,7 @@ public static class MainMenuScene
         flyer.CupPrefab = SceneBuilder.Prefab("Cup");
         flyer.XPPrefab = SceneBuilder.Prefab("XP");
 
-        TutorialManager tutorial = SceneBuilder.Add<TutorialManager>(SceneBuilder.Root("TutorialManager"));
-        SceneBuilder.Fill(tutorial);
+        TutorialOverlay.Build();
 
         GameObject avatarObject = SceneBuilder.Root("Avatar");
         SceneBuilder.Add<UnityEngine.UI.Image>(avatarObject);

@@ -19,8 +19,7 @@ public static class WeaponSelectScene
         DialogManager dialogs = SceneBuilder.Add<DialogManager>(SceneBuilder.Root("DialogManager"));
         SceneBuilder.FillDialogManager(dialogs);
         FillBulletPicker(dialogs);
-        TutorialManager tutorial = SceneBuilder.Add<TutorialManager>(SceneBuilder.Root("TutorialManager"));
-        SceneBuilder.Fill(tutorial);
+        TutorialOverlay.Build();
         DoorCanvaseController door = Door();
 
         GameObject screen = SceneBuilder.Root("SelectBullet");
