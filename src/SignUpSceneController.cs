@@ -146,7 +146,13 @@ public class SignUpSceneController : MonoBehaviour
     {
         string playerId = PlayerPrefs.GetString("playerid");
         SharedInfo.playerInfo.PlayerID = playerId;
-        if (string.IsNullOrEmpty(playerId))
+        string gmail = PlayerPrefs.GetString(PlayerPrefKeys.GoogleLoggedIn).ToLower().Trim();
+        if (string.IsNullOrEmpty(playerId) && gmail != "")
+        {
+            socket.RequestAccountComplete = RequestAccountComplete;
+            socket.RequestAccount(gmail);
+        }
+        else if (string.IsNullOrEmpty(playerId))
         {
             StartFirstBattle();
         }
@@ -154,6 +160,31 @@ public class SignUpSceneController : MonoBehaviour
         {
             SceneManager.LoadScene("mainMenuScene");
         }
+    }
+
+    /// <summary>
+    /// A player signed in to Google (the gmail saved under GoogleLoggedIn) whose gmail has an
+    /// account is offered it: OK adopts its id and starts again as that player; cancel starts as a
+    /// new player.
+    /// </summary>
+    void RequestAccountComplete(string list)
+    {
+        if (list == "")
+        {
+            StartFirstBattle();
+            return;
+        }
+        DialogRestoreAccount dialog = DialogManager.instance.Show("DialogRestoreAccount", "", "", res =>
+        {
+            // The connection carries the player's id from when it opened: as a reconnect does,
+            // it goes with its state panel, and the SignUp scene opens one with the adopted id.
+            PlayerPrefs.SetString("playerid", list.Split(':')[0]);
+            DestroyImmediate(CheckNetwordState.instance.gameObject);
+            DestroyImmediate(socket.gameObject);
+            SceneManager.LoadScene("SignUp");
+        }, res => StartFirstBattle()) as DialogRestoreAccount;
+        dialog.list = list;
+        dialog.Init();
     }
 
     /// <summary>

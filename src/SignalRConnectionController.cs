@@ -49,6 +49,7 @@ public class SignalRConnectionController : MonoBehaviour
     public Action WaitForServerUpdate;
     public Action QuestAchive;
     public Action<string, string> signUpComplete;
+    public Action<string> RequestAccountComplete;
     public Action<C_PlayerInfo> getPlayerDetailsComplete;
     public Action<List<C_DeferredUpdate>> getDeferredUBuildingComplete;
     public Action<C_ShopDetail> getShopComplete;
@@ -153,6 +154,7 @@ public class SignalRConnectionController : MonoBehaviour
         hub.On("WaitForServerUpdate", () => Post(() => WaitForServerUpdate?.Invoke()));
         hub.On("QuestAchive", () => Post(() => QuestAchive?.Invoke()));
         hub.On<string, string>("signUpComplete", (a, b) => Post(() => signUpComplete?.Invoke(a, b)));
+        hub.On<string>("RequestAccountComplete", a => Post(() => RequestAccountComplete?.Invoke(a)));
         hub.On<C_PlayerInfo>("getPlayerDetailsComplete", a => Post(() => getPlayerDetailsComplete?.Invoke(a)));
         hub.On<List<C_DeferredUpdate>>("getDeferredUBuildingComplete", a => Post(() => getDeferredUBuildingComplete?.Invoke(a)));
         hub.On<C_ShopDetail>("getShopComplete", a => Post(() => getShopComplete?.Invoke(a)));
@@ -281,6 +283,7 @@ public class SignalRConnectionController : MonoBehaviour
     public bool SendPing(int value) { return Send("SendPing", value); }
     public bool GetGameTables() { return Send("GetGameTables"); }
     public bool SignUp(string gmail, string displayName, int avatarId, int majorVersion) { return Send("SignUp", gmail, displayName, avatarId, majorVersion); }
+    public bool RequestAccount(string gmail) { return Send("RequestAccount", gmail); }
     public bool NextTutorialStep(int step) { return Send("NextTutorialStep", step); }
     public bool GetPlayerDetails() { return Send("GetPlayerDetails"); }
     public bool GetDeferredUBuilding() { return Send("GetDeferredUBuilding"); }

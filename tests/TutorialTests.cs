@@ -106,6 +106,26 @@ public class TutorialTests : BattleTest
     }
 
     /// <summary>
+    /// Signed in to Google (the saved gmail) with no player id: the account signed up with that
+    /// gmail is offered, and OK starts again as that player.
+    /// </summary>
+    [Fact]
+    public void ASignedInPlayerWithoutAnIdRestoresTheAccountOfTheGmail()
+    {
+        StartServer();
+        GameServer.Player account = ServerPlayer("restored");
+        account.Info.Gmail = "pilot@example.com";
+        account.Info.DisplayName = "Ace";
+        PlayerPrefs.SetString(PlayerPrefKeys.GoogleLoggedIn, " Pilot@Example.com");
+        GameHost.Start(url);
+        FramesUntil(() => GameObject.Find("DialogRestoreAccount(Clone)") != null);
+        Assert.Equal(string.Format(MessaageManager.GetMessage(65), "Ace"), TextOf("DialogRestoreAccount(Clone)/txtComments"));
+        Do("click OKButton");
+        FramesUntil(() => EngineHost.ActiveScene == "mainMenuScene" && TextOf("MainMenu/txtDisplayName") == "Ace");
+        Assert.Equal("restored", PlayerPrefs.GetString("playerid"));
+    }
+
+    /// <summary>
     /// A player who signed up starts the menu's tutorial at step 20; the buildings' first levels
     /// take a few seconds here.
     /// </summary>

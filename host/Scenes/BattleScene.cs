@@ -233,7 +233,8 @@ public static class BattleScene
         canvas.panels = new List<GameObject> { timer, modes, fuel, aim, ammo, test, im.joystick };
     }
 
-    const int AvatarCount = 12;
+    // The step-50 tutorial's bot has avatar 100 (SelectBullet.TutorialJoinBattleComplete).
+    const int AvatarCount = 100;
     const int ChatCount = 4;
 
     static HealthBarController HealthBar(GameObject hud, string name)

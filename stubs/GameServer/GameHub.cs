@@ -46,6 +46,7 @@ namespace GameServer
         public void SendPing(int value) { Call(p => world.SendPing(p, value)); }
         public void GetGameTables() { Call(p => world.GetGameTables(p)); }
         public void SignUp(string gmail, string displayName, int avatarId, int majorVersion) { Call(p => world.SignUp(p, gmail, displayName, avatarId, majorVersion)); }
+        public void RequestAccount(string gmail) { Call(p => world.RequestAccount(p, gmail)); }
         public void NextTutorialStep(int step) { Call(p => world.NextTutorialStep(p, step)); }
         public void GetPlayerDetails() { Call(p => world.GetPlayerDetails(p)); }
         public void GetDeferredUBuilding() { Call(p => world.GetDeferredUBuilding(p)); }

@@ -105,6 +105,15 @@ namespace GameServer
         }
 
         /// <summary>
+        /// The account signed up with this gmail, as "id:name", or "" when there is none.
+        /// </summary>
+        public void RequestAccount(Player me, string gmail)
+        {
+            Player account = players.Values.FirstOrDefault(x => x != me && x.Info.Gmail != "" && x.Info.Gmail == gmail);
+            Send(me, "RequestAccountComplete", account == null ? "" : account.Id + ":" + account.Info.DisplayName);
+        }
+
+        /// <summary>
         /// The step is done: its gift is given and the player goes on to the step after it.
         /// </summary>
         public void NextTutorialStep(Player me, int step)
