@@ -126,35 +126,37 @@ public class TutorialTests : BattleTest
     }
 
     /// <summary>
-    /// A player who signed up starts the menu's tutorial at step 20; the buildings' first levels
-    /// take a few seconds here.
+    /// A player whom the server has at a step of the menu's tutorial (20 after sign-up), in the
+    /// menu at that step; the buildings' first levels take a few seconds here.
     /// </summary>
-    GameServer.Player StartTheMenuTutorial(string id)
+    GameServer.Player StartTheMenuTutorial(string id, int step, int subStep)
     {
         StartServer();
         GameServer.Player player = ServerPlayer(id);
+        player.Info.TutorialStep = step;
         GameServer.Tables tables = server.World.tables;
         tables.CacheJson[PlayerPrefKeys.CacheLevels] = tables.CacheJson[PlayerPrefKeys.CacheLevels].Replace("\"PHUpdateTime\": 0.05,", "\"PHUpdateTime\": 0.0005,");
         PlayerPrefs.SetString("playerid", id);
         GameHost.Start(url);
-        FramesUntil(() => EngineHost.ActiveScene == "mainMenuScene" && At(20, 1));
+        FramesUntil(() => EngineHost.ActiveScene == "mainMenuScene" && At(step, subStep));
         return player;
     }
 
     /// <summary>
-    /// Upgrades the building the tutorial points at and, once it is built, claims it.
+    /// Upgrades the building the tutorial points at and, once it is built (at the step's sub-step
+    /// that waits for it), claims it.
     /// </summary>
-    static void BuildAndClaim(string building, int step)
+    static void BuildAndClaim(string building, int step, int built = 5)
     {
         Do("click MainMenu/" + building, "click btnResourceLevelup", "click DialogAcceptBuy(Clone)/OkButton");
-        FramesUntil(() => At(step, 5) && GameObject.Find("MainMenu/" + building + "/updateComplete") != null);
+        FramesUntil(() => At(step, built) && GameObject.Find("MainMenu/" + building + "/updateComplete") != null);
         Do("click MainMenu/" + building);
     }
 
     [Fact]
     public void TheMenuStepsUnlockTheirBuildingInTurnAndGiveTheirGifts()
     {
-        GameServer.Player player = StartTheMenuTutorial("tutorial-steps");
+        GameServer.Player player = StartTheMenuTutorial("tutorial-steps", 20, 1);
         var metal = player.Info.Metal;
         var gem = player.Info.Gem;
         // Only the building the tutorial points at opens.
@@ -173,5 +175,133 @@ public class TutorialTests : BattleTest
         FramesUntil(() => player.Info.TutorialStep == 40);
         Assert.Equal(gem + 20, player.Info.Gem);
         FramesUntil(() => At(40, 0));
+    }
+
+    [Fact]
+    public void TheGarageStepBuysTheTankItPointsAt()
+    {
+        GameServer.Player player = StartTheMenuTutorial("tutorial-garage", 40, 0);
+        Do("click MainMenu/TankShop", "click btnEnterTankShop");
+        FramesUntil(() => At(40, 3));
+        // The next tank is one to buy, so the finger moves on to the buy button.
+        Do("press 600 300", "press 200 300", "release");
+        Assert.True(At(40, 4));
+        Do("click btnBuyUpgrade", "click DialogTankUpgrade(Clone)/OkButton", "click DialogAcceptBuy(Clone)/OkButton");
+        Assert.True(At(40, 7));
+        FramesUntil(() => player.Info.TutorialStep == 50);
+        Assert.Contains(player.Tanks, x => x.TankId == 2);
+        Do("click btnBack");
+        FramesUntil(() => EngineHost.ActiveScene == "mainMenuScene" && At(50, 0));
+    }
+
+    /// <summary>
+    /// The step-50 battle is the game's own, against its trainer: it teaches moving, then lasts as
+    /// many turns as the deck has bullets, the last ending in the bomb on the trainer.
+    /// </summary>
+    [Fact]
+    public void TheSecondBattleTeachesMovingAndItsLastTurnsBombWinsIt()
+    {
+        GameServer.Player player = StartTheMenuTutorial("tutorial-battle", 50, 0);
+        double metal = player.Info.Metal;
+        Do("click MainMenu/BattleButton");
+        FramesUntil(() => EngineHost.ActiveScene == "weaponSelect" && At(50, 1));
+        Pick("Bar1", 0, 0);
+        Pick("Bar1", 1, 3);
+        Pick("Bar1", 2, 0);
+        Assert.True(At(50, 3));
+        Click("SelectBullet/btnStartBattle");
+        FramesUntil(() => At(50, 7));
+        Assert.Equal("100.0%", TextOf("BattleCanvas/HealthBar2/HealthText"));
+        float x = Tank(false).transform.position.x;
+        Do("press 1000 300", "wait 0.6", "release");
+        Assert.True(At(50, 8) && Tank(false).transform.position.x > x);
+        Do("press 200 300", "wait 0.6", "release", "click TutorialManager/btnTransparentPanel");
+        Assert.True(At(50, 10));
+        foreach (int slot in new[] { 0, 1, 2, 6 })
+        {
+            UntilPhase(GameStatus.Target);
+            Do("click btnTir" + slot, "click btnFire");
+            UntilPhase(GameStatus.Shot);
+        }
+        FramesUntil(() => Battle.gameStatus == GameStatus.ShowResult && GameObject.Find("Victory") != null);
+        Assert.Equal(0f, Tank(true).health);
+        Do("press 640 360", "release");
+        FramesUntil(() => EngineHost.ActiveScene == "mainMenuScene" && At(60, 0));
+        Assert.Equal(60, player.Info.TutorialStep);
+        Assert.Equal(metal + 300, player.Info.Metal);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void TheLaterMenuStepsBuildAndBuyInTurnToTheTutorialsChest()
+    {
+        GameServer.Player player = StartTheMenuTutorial("tutorial-end", 60, 1);
+        BuildAndClaim("AmmoShop", 60);
+        FramesUntil(() => At(70, 1));
+        BuildAndClaim("OilCollector", 70);
+        FramesUntil(() => At(70, 7));
+        int oil = SharedInfo.resources.Oil;
+        Do("click MainMenu/OilCollector");
+        FramesUntil(() => player.Info.TutorialStep == 80 && At(80, 0) && TextOf("ResourceBar/barOil/text").StartsWith(oil + 200 + "/"));
+
+        Do("click MainMenu/AmmoShop", "click btnEnterAmmoShop");
+        FramesUntil(() => At(80, 4));
+        // The finger's bullet: the first heavy one that is bought by the round.
+        Click(Object.FindObjectsOfType<BuyBulletButton>().First(b => b.BulletId == SharedInfo.AmmoShopScrollToBulletId).GetComponent<Button>());
+        int count = player.GetAmmo(SharedInfo.AmmoShopScrollToBulletId).Count;
+        Do("click btn1x", "click DialogBuyAmmo(Clone)/CloseButton");
+        Assert.True(At(80, 7));
+        FramesUntil(() => player.Info.TutorialStep == 90 && player.GetAmmo(SharedInfo.AmmoShopScrollToBulletId).Count == count + 1);
+        Do("click AmmoShop/btnBack");
+
+        FramesUntil(() => EngineHost.ActiveScene == "mainMenuScene" && At(90, 0));
+        BuildAndClaim("MetalCollector", 90, 4);
+        FramesUntil(() => player.Info.TutorialStep == 95 && GameObject.Find("shopChestDisplayer/ChestLocation/ChestRoyalPack(Clone)") != null);
+        int metal = SharedInfo.resources.Metal;
+        while (GameObject.Find("shopChestDisplayer/ChestLocation").transform.childCount > 0)
+        {
+            Do("press 10 10", "release", "wait 1");
+        }
+        Assert.Equal(metal + 500, SharedInfo.resources.Metal);
+    }
+
+    /// <summary>
+    /// Step 95 unlocks the loadout's slots; the step it leads to, 96, shows in the next battle,
+    /// whose third turn's shot explains the rage.
+    /// </summary>
+    [Fact]
+    public void TheLoadoutUnlocksItsSlotsAndTheNextBattleExplainsTheRage()
+    {
+        EngineHost.Seed(1);
+        GameServer.Player player = StartTheMenuTutorial("tutorial-rage", 95, 0);
+        Do("click MainMenu/BattleButton");
+        FramesUntil(() => At(95, 3));
+        Assert.True(GameObject.Find("SelectBullet/Bar3").transform.GetChild(0).GetComponent<Button>().interactable);
+        Do("click TutorialManager/btnTransparentPanel");
+        FramesUntil(() => player.Info.TutorialStep == 96);
+        Do("click SelectBullet/btnClose");
+        FramesUntil(() => EngineHost.ActiveScene == "mainMenuScene" && TutorialManager.StepNumber == 96);
+
+        Do("click MainMenu/BattleButton");
+        FramesUntil(() => EngineHost.ActiveScene == "weaponSelect" && GameObject.Find("SelectBullet/Loading") == null);
+        Pick("Bar1", 0, 0);
+        Pick("Bar1", 1, 3);
+        Pick("Bar1", 2, 0);
+        Pick("Bar2", 0, 1);
+        Pick("Bar2", 1, 1);
+        Pick("Bar3", 0, 2);
+        Click("SelectBullet/btnStartBattle");
+        FramesUntil(() => EngineHost.ActiveScene.StartsWith("battleSceneBack") && Tank(false) != null);
+        for (int turn = 1; turn <= 3; turn++)
+        {
+            UntilPhase(GameStatus.Target);
+            Do("click btnFire");
+            UntilPhase(GameStatus.Shot);
+        }
+        Assert.True(GameObject.Find("dlgBulletDescription").activeSelf);
+        Do("click btnRage");
+        Assert.Null(GameObject.Find("dlgBulletDescription"));
+        Assert.Equal(97, TutorialManager.StepNumber);
+        FramesUntil(() => player.Info.TutorialStep == 97);
     }
 }
