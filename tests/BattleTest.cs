@@ -27,15 +27,23 @@ public abstract class BattleTest : GameTest
         });
         Click("MainMenu/BattleButton");
         FramesUntil(() => EngineHost.ActiveScene == "weaponSelect" && GameObject.Find("SelectBullet/Loading") == null);
+        PickTheDeck();
+        beforeStart?.Invoke();
+        Click("SelectBullet/btnStartBattle");
+        FramesUntil(() => EngineHost.ActiveScene.StartsWith("battleSceneBack") && Tank(false) != null && Tank(true) != null);
+    }
+
+    /// <summary>
+    /// Fills every slot of the loadout: bullets 0, 3 and 0 light, 1 and 1 medium, 2 heavy.
+    /// </summary>
+    protected static void PickTheDeck()
+    {
         Pick("Bar1", 0, 0);
         Pick("Bar1", 1, 3);
         Pick("Bar1", 2, 0);
         Pick("Bar2", 0, 1);
         Pick("Bar2", 1, 1);
         Pick("Bar3", 0, 2);
-        beforeStart?.Invoke();
-        Click("SelectBullet/btnStartBattle");
-        FramesUntil(() => EngineHost.ActiveScene.StartsWith("battleSceneBack") && Tank(false) != null && Tank(true) != null);
     }
 
     /// <summary>

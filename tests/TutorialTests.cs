@@ -284,12 +284,7 @@ public class TutorialTests : BattleTest
 
         Do("click MainMenu/BattleButton");
         FramesUntil(() => EngineHost.ActiveScene == "weaponSelect" && GameObject.Find("SelectBullet/Loading") == null);
-        Pick("Bar1", 0, 0);
-        Pick("Bar1", 1, 3);
-        Pick("Bar1", 2, 0);
-        Pick("Bar2", 0, 1);
-        Pick("Bar2", 1, 1);
-        Pick("Bar3", 0, 2);
+        PickTheDeck();
         Click("SelectBullet/btnStartBattle");
         FramesUntil(() => EngineHost.ActiveScene.StartsWith("battleSceneBack") && Tank(false) != null);
         for (int turn = 1; turn <= 3; turn++)
