@@ -149,6 +149,18 @@ public abstract class BattleTest : GameTest
     }
 
     /// <summary>
+    /// A tap on the screen, then frames until what it leads to.
+    /// </summary>
+    protected static void Tap(System.Func<bool> then)
+    {
+        EngineHost.Touch(new Vector2(640, 360));
+        EngineHost.Frame();
+        EngineHost.Release();
+        EngineHost.Frame();
+        FramesUntil(then);
+    }
+
+    /// <summary>
     /// Runs frames until the battle is in that phase.
     /// </summary>
     protected static void UntilPhase(GameStatus phase)

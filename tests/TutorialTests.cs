@@ -225,8 +225,7 @@ public class TutorialTests : BattleTest
         }
         FramesUntil(() => Battle.gameStatus == GameStatus.ShowResult && GameObject.Find("Victory") != null);
         Assert.Equal(0f, Tank(true).health);
-        Do("press 640 360", "release");
-        FramesUntil(() => EngineHost.ActiveScene == "mainMenuScene" && At(60, 0));
+        Tap(() => EngineHost.ActiveScene == "mainMenuScene" && At(60, 0));
         Assert.Equal(60, player.Info.TutorialStep);
         Assert.Equal(metal + 300, player.Info.Metal);
         Assert.Empty(EngineHost.Exceptions);
