@@ -204,7 +204,7 @@ public class TutorialTests : BattleTest
         GameServer.Player player = StartTheMenuTutorial("tutorial-battle", 50, 0);
         double metal = player.Info.Metal;
         Do("click MainMenu/BattleButton");
-        FramesUntil(() => EngineHost.ActiveScene == "weaponSelect" && At(50, 1));
+        FramesUntil(() => EngineHost.ActiveScene == "weaponSelect" && At(50, 1) && GameObject.Find("SelectBullet/Loading") == null);
         Pick("Bar1", 0, 0);
         Pick("Bar1", 1, 3);
         Pick("Bar1", 2, 0);
