@@ -43,7 +43,8 @@ public class MenuBuildingTests : MenuTests
         }
         // Each building's level 2 gives its own experience: 20 + 40 + 24 + 30 + 30.
         FramesUntil(() => TextOf("ResourceBar/barXP/text").StartsWith("144/"));
-        Assert.Equal(144, player.Info.Exp);
+        // The menu shows the amounts before the server's answer: the server's are awaited.
+        FramesUntil(() => player.Info.Exp == 144);
         Assert.Equal(300 - 5 * 2, player.Info.Gem);
         // Paid in metal and oil, each building's level 2 price.
         Assert.Equal(2000 - 300 - 300 - 240 - 240 - 300, player.Info.Metal);
@@ -68,8 +69,7 @@ public class MenuBuildingTests : MenuTests
         UntilText("ResourceBar/barOil/text", "920/2500");
         Assert.Equal(0, SpriteFill("MainMenu/MetalCollector/collectorBar"));
         Assert.Equal(0, SpriteFill("MainMenu/OilCollector/collectorBar"));
-        Assert.Equal(2120, player.Info.Metal);
-        Assert.Equal(920, player.Info.Oil);
+        FramesUntil(() => player.Info.Metal == 2120 && player.Info.Oil == 920);
     }
 
     [Fact]
@@ -97,7 +97,7 @@ public class MenuBuildingTests : MenuTests
         UntilText("ResourceBar/barGem/text", "270");
         // Each level's experience: 40 and 60.
         UntilText("ResourceBar/barXP/text", "100/100");
-        Assert.Equal(3, player.Tanks.Find(x => x.TankId == 1).Level);
+        FramesUntil(() => player.Tanks.Find(x => x.TankId == 1).Level == 3);
         Assert.Equal(100, player.Info.Metal);
         Assert.Equal(270, player.Info.Gem);
     }
@@ -150,7 +150,7 @@ public class MenuBuildingTests : MenuTests
         Do("click DialogAcceptBuy(Clone)/OkButton");
         UntilText("ResourceBar/barGem/text", "269");
         FramesUntil(() => Shows("MainMenu/Storage/updateComplete"));
-        Assert.Equal(269, player.Info.Gem);
+        FramesUntil(() => player.Info.Gem == 269);
     }
 
     /// <summary>

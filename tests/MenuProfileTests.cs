@@ -34,9 +34,8 @@ public class MenuProfileTests : MenuTests
         Do("click DialogAcceptBuy(Clone)/OkButton");
         UntilText("ResourceBar/barGem/text", "270");
         Assert.Equal("Avatar6", SpriteOf("Avatar").name);
-        FramesUntil(() => player.Info.Avatar == 6);
+        FramesUntil(() => player.Info.Avatar == 6 && player.Info.Gem == 270);
         Assert.Contains(6, player.Avatars);
-        Assert.Equal(270, player.Info.Gem);
     }
 
     /// <summary>
