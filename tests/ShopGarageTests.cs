@@ -54,13 +54,14 @@ public class ShopGarageTests : ShopTests
         Swipe(true);
         BuyOrUpgrade();
         FramesUntil(() => TextOf("Garage/btnBuyUpgrade/Text") == "Upgrade" && SharedInfo.resources.Metal == 100);
-        Assert.True(OnServer(p => p.Tanks.Exists(t => t.TankId == 2) && p.Info.Metal == 100 && p.Info.Gem == 25));
+        // The garage shows a purchase before the server's answer: the server's record is awaited.
+        FramesUntil(() => OnServer(p => p.Tanks.Exists(t => t.TankId == 2) && p.Info.Metal == 100 && p.Info.Gem == 25));
 
         // Tank 3 costs 400 metal or 20 gems.
         Swipe(true);
         BuyOrUpgrade();
         FramesUntil(() => TextOf("Garage/btnBuyUpgrade/Text") == "Upgrade" && SharedInfo.resources.Gem == 5);
-        Assert.True(OnServer(p => p.Tanks.Exists(t => t.TankId == 3) && p.Info.Metal == 100 && p.Info.Gem == 5));
+        FramesUntil(() => OnServer(p => p.Tanks.Exists(t => t.TankId == 3) && p.Info.Metal == 100 && p.Info.Gem == 5));
         Assert.Empty(EngineHost.Exceptions);
     }
 
@@ -87,7 +88,7 @@ public class ShopGarageTests : ShopTests
         EnterTheGarage("garage-upgrade", 500, 0);
         BuyOrUpgrade();
         FramesUntil(() => TextOf("Garage/txtTankLevel") == "2" && SharedInfo.resources.Metal == 100);
-        Assert.True(OnServer(p => p.Tanks.Find(t => t.TankId == 1).Level == 2 && p.Info.Metal == 100));
+        FramesUntil(() => OnServer(p => p.Tanks.Find(t => t.TankId == 1).Level == 2 && p.Info.Metal == 100));
         Assert.Empty(EngineHost.Exceptions);
     }
 
