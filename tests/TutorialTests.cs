@@ -243,7 +243,8 @@ public class TutorialTests : BattleTest
         Do("click MainMenu/OilCollector");
         FramesUntil(() => player.Info.TutorialStep == 80 && At(80, 0) && TextOf("ResourceBar/barOil/text").StartsWith(oil + 200 + "/"));
 
-        Do("click MainMenu/AmmoShop", "click btnEnterAmmoShop");
+        // The shop's first second in real time, so that one answer builds its tiles (ShopAmmoTests).
+        Do("click MainMenu/AmmoShop", "click btnEnterAmmoShop", "wait 1.5");
         FramesUntil(() => At(80, 4));
         // The finger's bullet: the first heavy one that is bought by the round.
         Click(Object.FindObjectsOfType<BuyBulletButton>().First(b => b.BulletId == SharedInfo.AmmoShopScrollToBulletId).GetComponent<Button>());
