@@ -22,10 +22,8 @@ public class ShopAmmoTests : ShopTests
         });
         // The shop's offers, which the menu fetched, are dropped: the ammo shop fetches them itself.
         SharedInfo.cache.ShopDetails = null;
-        // The shop asks for the tanks every second until an answer comes, and each answer builds
-        // the ammo's tiles: its first second runs in real time, so that one answer comes.
-        Do("click MainMenu/AmmoShop", "click DialogAmmoShop(Clone)/btnEnterAmmoShop", "wait 1.5");
-        FramesUntil(() => EngineHost.ActiveScene == "AmmoShopScene" && GameObject.Find("AmmoShop/Loading") == null);
+        Enter("MainMenu/AmmoShop", "DialogAmmoShop(Clone)/btnEnterAmmoShop", "AmmoShopScene", "AmmoShop/txtChestsHeader");
+        FramesUntil(() => GameObject.Find("AmmoShop/Loading") == null);
     }
 
     /// <summary>

@@ -181,7 +181,8 @@ public class TutorialTests : BattleTest
     public void TheGarageStepBuysTheTankItPointsAt()
     {
         GameServer.Player player = StartTheMenuTutorial("tutorial-garage", 40, 0);
-        Do("click MainMenu/TankShop", "click btnEnterTankShop");
+        // The garage's first second in real time, as ShopTests.Enter has it.
+        Do("click MainMenu/TankShop", "click btnEnterTankShop", "wait 1.5");
         FramesUntil(() => At(40, 3));
         // The next tank is one to buy, so the finger moves on to the buy button.
         Do("press 600 300", "press 200 300", "release");
@@ -243,7 +244,7 @@ public class TutorialTests : BattleTest
         Do("click MainMenu/OilCollector");
         FramesUntil(() => player.Info.TutorialStep == 80 && At(80, 0) && TextOf("ResourceBar/barOil/text").StartsWith(oil + 200 + "/"));
 
-        // The shop's first second in real time, so that one answer builds its tiles (ShopAmmoTests).
+        // The shop's first second in real time, as ShopTests.Enter has it.
         Do("click MainMenu/AmmoShop", "click btnEnterAmmoShop", "wait 1.5");
         FramesUntil(() => At(80, 4));
         // The finger's bullet: the first heavy one that is bought by the round.
