@@ -21,19 +21,22 @@ public class ShopAmmoTests : ShopTests
             p.Info.Res_Rope = 1;
         });
         // The shop's offers, which the menu fetched, are dropped: the ammo shop fetches them itself.
+        // So is the tutorial's ammo that the shop scrolls to: the program keeps it for its whole
+        // run, and the tutorial tests run in this process too.
         SharedInfo.cache.ShopDetails = null;
+        SharedInfo.AmmoShopScrollToBulletId = -1;
         Enter("MainMenu/AmmoShop", "DialogAmmoShop(Clone)/btnEnterAmmoShop", "AmmoShopScene", "AmmoShop/txtChestsHeader");
         FramesUntil(() => GameObject.Find("AmmoShop/Loading") == null);
     }
 
     /// <summary>
-    /// The name the host clicks an ammo's tile by: the tiles share one name, so its place in the
-    /// list.
+    /// The name the host clicks an ammo's tile by: the tiles share one name, so its place among
+    /// the shown ones.
     /// </summary>
     static string Tile(int ammoId)
     {
-        Transform list = GameObject.Find("AmmoShop/scrollRect/scrollablePanel").transform;
-        return "btnBuyAmmo(Clone)#" + (Enumerable.Range(0, list.childCount).First(i => list.GetChild(i).GetComponent<BuyBulletButton>().BulletId == ammoId) + 1);
+        BuyBulletButton[] shown = GameObject.Find("AmmoShop/scrollRect/scrollablePanel").GetComponentsInChildren<BuyBulletButton>();
+        return "btnBuyAmmo(Clone)#" + (System.Array.FindIndex(shown, b => b.BulletId == ammoId) + 1);
     }
 
     [Fact]
