@@ -60,7 +60,7 @@ public class CheckNetwordState : MonoBehaviour
     /// Everything except objects named [DOTween] or TapsellManager (trimmed, case-insensitive) is
     /// destroyed, so those survive the SignUp reload.
     /// </summary>
-    void DestroyAllObjects()
+    public void DestroyAllObjects()
     {
         var arr = FindObjectsOfType<GameObject>();
         for (int i = arr.Length - 1; i >= 0; i--)

@@ -176,11 +176,10 @@ public class SignUpSceneController : MonoBehaviour
         }
         DialogRestoreAccount dialog = DialogManager.instance.Show("DialogRestoreAccount", "", "", res =>
         {
-            // The connection carries the player's id from when it opened: as a reconnect does,
-            // it goes with its state panel, and the SignUp scene opens one with the adopted id.
+            // The connection carries the player's id from when it opened: the game starts again
+            // as a reconnect does, and the SignUp scene opens one with the adopted id.
             PlayerPrefs.SetString("playerid", list.Split(':')[0]);
-            DestroyImmediate(CheckNetwordState.instance.gameObject);
-            DestroyImmediate(socket.gameObject);
+            CheckNetwordState.instance.DestroyAllObjects();
             SceneManager.LoadScene("SignUp");
         }, res => StartFirstBattle()) as DialogRestoreAccount;
         dialog.list = list;
