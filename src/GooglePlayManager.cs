@@ -4,8 +4,9 @@ using UnityEngine;
 
 /// <summary>
 /// The player's Google Play account. Signed in means PlayerPrefs "IsGoogleLoggedIn" holds the
-/// account's gmail. Google Play Games signs nobody in here, so SignIn leaves the state as it was;
-/// SignOut clears it. ChangeState hears the outcome of both (true: signed in).
+/// account's gmail: SignIn asks Google Play Games and keeps the gmail of the account it signs in
+/// (the state stays as it was when it says no); SignOut clears it. ChangeState hears the outcome of
+/// both (true: signed in).
 /// </summary>
 public class GooglePlayManager
 {
@@ -13,12 +14,14 @@ public class GooglePlayManager
 
     public Action<bool> ChangeState;
 
-    /// <summary>
-    /// The sign-in fails: Google Play Games has no account to give on this host.
-    /// </summary>
     public void SignIn()
     {
-        Report(false);
+        PlayGamesPlatform.Instance.Authenticate(success =>
+        {
+            if (success)
+                PlayerPrefs.SetString(PlayerPrefKeys.GoogleLoggedIn, PlayGamesPlatform.Instance.GetUserEmail());
+            Report(success);
+        });
     }
 
     public void SignOut()
