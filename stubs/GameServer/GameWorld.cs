@@ -406,8 +406,11 @@ namespace GameServer
         /// </summary>
         public void UpdateAmmo(Player me, int ammoId, int level)
         {
-            C_PlayerAmmo ammo = me.GetAmmo(ammoId);
             C_AmmoInfo info = tables.Ammo(ammoId);
+            // An ammo never held is at level 1 with none in stock, as the game shows it.
+            if (info != null && me.GetAmmo(ammoId) == null)
+                me.AddAmmo(ammoId, 0);
+            C_PlayerAmmo ammo = me.GetAmmo(ammoId);
             AmmoUpdateRequire req = info == null ? null : info.GetUpdateRequires(level);
             int state = 0;
             if (ammo != null && ammo.Level == level && req != null)
