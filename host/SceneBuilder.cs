@@ -140,6 +140,7 @@ public static class SceneBuilder
     /// <summary>
     /// The art and prefabs the shops' dialogs pick by id: ammo icons, material icons, the card that
     /// flies off for each round bought, a picture of each chest kind and a drawing of each tank.
+    /// The cancel buttons that the tank upgrade's and the restore's code never wires are left out.
     /// </summary>
     static void CompleteShopDialogs(List<Dialog> dialogs)
     {
@@ -170,7 +171,16 @@ public static class SceneBuilder
             else if (dialog is DialogBuyHalfPriceChest halfPrice)
                 halfPrice.prevChests = chests;
             else if (dialog is DialogUpgradeTank upgrade)
+            {
                 upgrade.tanks = CanvasTanks(upgrade.gameObject);
+                UnityEngine.Object.DestroyImmediate(upgrade.CancelButton.gameObject);
+                upgrade.CancelButton = null;
+            }
+            else if (dialog is DialogRestoreAccount restore)
+            {
+                UnityEngine.Object.DestroyImmediate(restore.CancelButton.gameObject);
+                restore.CancelButton = null;
+            }
             else if (dialog is DialogTankInfo info)
                 info.tanks = CanvasTanks(info.gameObject);
         }

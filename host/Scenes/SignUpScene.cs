@@ -35,6 +35,11 @@ public static class SignUpScene
         update.CloseButton.gameObject.SetActive(false);
         update.CloseButton = null;
         update.YesButton.GetComponentInChildren<Text>().text = "Update";
+        // Its caption and text are the prefab's own, not the ones it is opened with.
+        update.Caption.text = "New version";
+        update.Caption = null;
+        update.Text.text = "A new version of the game is out: update it to play on.";
+        update.Text = null;
 
         SceneBuilder.Add<SignUpSceneController>(SceneBuilder.Root("SignUp"));
     }
