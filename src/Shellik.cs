@@ -258,7 +258,8 @@ public class Shellik : MonoBehaviour
         explosion.team = (byte)_team;
         explosion.playerId = playerId;
         explosion.radius = radius;
-        explosion.damage = Damage;
+        // A shell fired with damages hurts with the first and the tank's bonus.
+        explosion.damage = Damages.Length > 0 ? Damages[0] + TankDamage : Damage;
         explosion.lockType = lockType;
         explosion.lockTurnCount = lockTurnCount;
         explosion.otherDamage = otherDamage;

@@ -80,6 +80,13 @@ public class BulletTests1 : BattleTest
         Assert.Equal(shell.takhrib, Dug(x), 1);
         Assert.Equal(0, Dug(x - 60));
         Assert.Equal(0, Dug(x + 60));
+
+        // The Builder is a plain shell fired with its table's damages: it hurts with the first and
+        // the tank's bonus.
+        float health = bot.health;
+        Shellik builder = Fire(19, 65, PowerToHit(me, bot, 65)).Single();
+        Settle();
+        Assert.Equal(health - builder.Damages[0] - builder.TankDamage, bot.health);
         Assert.Empty(EngineHost.Exceptions);
     }
 
