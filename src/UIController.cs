@@ -2083,6 +2083,7 @@ public class UIController : MonoBehaviour
             PlayerPrefs.SetInt("MenuGold", (int)data.Metal);
             PlayerPrefs.SetInt("MenuOil", (int)data.Oil);
             PlayerPrefs.SetString("MenuDisplayName", data.DisplayName);
+            SharedInfo.playerInfo.Name = data.DisplayName;
             Storage.SetLevel(SharedInfo.menuData.Storage.Level);
             TankShop.SetLevel(SharedInfo.menuData.TankShop.Level);
             MetalCollector.SetLevel(SharedInfo.menuData.MetalCollector.Level);

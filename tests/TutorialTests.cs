@@ -213,6 +213,7 @@ public class TutorialTests : BattleTest
         Click("SelectBullet/btnStartBattle");
         FramesUntil(() => At(50, 7));
         Assert.Equal("100.0%", TextOf("BattleCanvas/HealthBar2/HealthText"));
+        Assert.Equal(player.Info.DisplayName, TextOf("BattleCanvas/HealthBar1/PlayerNameText"));
         float x = Tank(false).transform.position.x;
         Do("press 1000 300", "wait 0.6", "release");
         Assert.True(At(50, 8) && Tank(false).transform.position.x > x);
