@@ -36,7 +36,7 @@ public abstract class GameTest : IDisposable
         }
     }
 
-    static int FreePort()
+    protected static int FreePort()
     {
         TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();

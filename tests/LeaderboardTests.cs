@@ -1,84 +1,62 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// RenterixBacktory's calls against the leaderboard service's stand-in, started in-process on a
-/// free loopback port and reached through the LEADERBOARD_URL setting.
+/// The arena dialog's leaderboard tab from the menu, reaching the leaderboard service through the
+/// LEADERBOARD_URL setting: its stand-in in-process, or no service at the address.
 /// </summary>
-public class LeaderboardTests : IDisposable
+public class LeaderboardTests : MenuTests
 {
-    class Runner : MonoBehaviour { }
-
-    readonly string prefsPath = EngineHost.PrefsPath;
-    readonly string tempPrefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
     IDisposable service;
 
-    public LeaderboardTests()
+    public override void Dispose()
     {
-        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        string url = "http://127.0.0.1:" + port;
-        service = Leaderboard.LeaderboardApp.Start(url);
-        Environment.SetEnvironmentVariable("LEADERBOARD_URL", url);
-        EngineHost.PrefsPath = tempPrefs;
-        EngineHost.Reset();
-    }
-
-    public void Dispose()
-    {
-        EngineHost.Reset();
-        EngineHost.PrefsPath = prefsPath;
-        File.Delete(tempPrefs);
+        base.Dispose();
         Environment.SetEnvironmentVariable("LEADERBOARD_URL", null);
-        service.Dispose();
-    }
-
-    /// <summary>Runs frames, waiting a little real time before each, until the condition holds (10 s at most).</summary>
-    static void FramesUntil(Func<bool> condition)
-    {
-        Stopwatch watch = Stopwatch.StartNew();
-        while (!condition())
+        if (service != null)
         {
-            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(10), "timed out");
-            Thread.Sleep(2);
-            EngineHost.Frame();
+            service.Dispose();
         }
     }
 
-    [Fact]
-    public void LoginThenMyRankThenTopListReachTheCallbacks()
+    static List<Transform> Rows()
     {
-        Runner runner = new GameObject("Leaderboard").AddComponent<Runner>();
-        RenterixBacktory backtory = RenterixBacktory.Instance;
-        List<string> errors = new List<string>();
-        bool loggedIn = false;
-        int rank = 0;
-        List<C_LeaderBoard> top = null;
+        return GameObject.Find("DialogArena(Clone)/Leaderboard/rowsLocation").transform.Cast<Transform>().ToList();
+    }
 
-        runner.StartCoroutine(backtory.Login("", "", () => loggedIn = true, errors.Add));
-        FramesUntil(() => loggedIn || errors.Count > 0);
-        runner.StartCoroutine(backtory.GetMuRank("TopTrophy", r => rank = r, errors.Add));
-        FramesUntil(() => rank != 0 || errors.Count > 0);
-        runner.StartCoroutine(backtory.GetLeaderboard("TopTrophy", 2, list => top = list, errors.Add));
-        FramesUntil(() => top != null || errors.Count > 0);
+    [Fact]
+    public void TheTabListsThePlayersByRankWithTheTopThreeAndThePlayersOwnRankColoured()
+    {
+        string address = "http://127.0.0.1:" + FreePort();
+        service = Leaderboard.LeaderboardApp.Start(address);
+        Environment.SetEnvironmentVariable("LEADERBOARD_URL", address);
+        StartInTheMenu("ranked");
+        Do("click btnLeaderboard");
+        FramesUntil(() => Shows("DialogArena(Clone)/Leaderboard") && Rows().Count == 4);
 
-        Assert.Empty(errors);
-        Assert.True(backtory.IsLoggedIn());
-        Assert.Equal(3, rank);
-        Assert.Equal(2, top.Count);
-        Assert.Equal("Nima", top[0].DisplayName);
-        Assert.Equal("user12", top[0].DisplayId);
-        Assert.Equal(new[] { 2975, 402, 25 }, top[0].scores);
-        Assert.Equal("Iron Wolves", top[1].ClanName);
-        Assert.Equal("u1", top[1].userId);
+        List<Transform> rows = Rows();
+        Assert.Equal(new[] { "1", "2", "3", "4" }, rows.Select(x => x.Find("txtRank").GetComponent<Text>().text));
+        Assert.Equal(new[] { "Nima", "Sara", "Reza", "Mina" }, rows.Select(x => x.Find("txtName").GetComponent<Text>().text));
+        Assert.Equal("Iron Wolves", rows[1].Find("txtClan").GetComponent<Text>().text);
+        Assert.Equal("2975", rows[0].Find("txtTrophy").GetComponent<Text>().text);
+        // The service ranks the account the game logs in with third.
+        Assert.Equal(new[] { GameColors.leaderboardRow_Rank1, GameColors.leaderboardRow_Rank2, GameColors.leaderboardRow_MyRank, Color.white },
+            rows.Select(x => x.GetComponent<Image>().color));
+        Assert.Equal("", TextOf("DialogArena(Clone)/Leaderboard/txtError"));
+    }
+
+    [Fact]
+    public void WithNoServiceAtTheAddressTheTabShowsTheErrorAndNoRows()
+    {
+        Environment.SetEnvironmentVariable("LEADERBOARD_URL", "http://127.0.0.1:" + FreePort());
+        StartInTheMenu("unranked");
+        Do("click btnArena");
+        Do("click DialogArena(Clone)/btnLeaderboard");
+        UntilText("DialogArena(Clone)/Leaderboard/txtError", "Cannot connect to destination host");
+        Assert.Empty(Rows());
     }
 }

@@ -174,14 +174,21 @@ public static class MainMenuScene
 
     /// <summary>
     /// The arenas tab: a page for each arena of the game's table, scrolled by the snap; the
-    /// leaderboard tab starts hidden.
+    /// leaderboard tab starts hidden, its rows made from a row of four texts.
     /// </summary>
     static void CompleteArena(DialogArena arena)
     {
         GameObject pages = arena.arenaScroll.gameObject;
         SceneBuilder.Add<ScrollRect>(pages);
         arena.TabArenas.Add(pages);
-        arena.TabLeaderBoard.Add(SceneBuilder.Child(arena.gameObject, "Leaderboard", false));
+        GameObject board = SceneBuilder.Child(arena.gameObject, "Leaderboard", false);
+        arena.TabLeaderBoard.Add(board);
+        LeaderboardController leaderboard = SceneBuilder.Add<LeaderboardController>(board);
+        leaderboard.rowPrefab = SceneBuilder.Prefab("LeaderboardRow");
+        SceneBuilder.Add<Image>(leaderboard.rowPrefab);
+        foreach (string text in new[] { "txtRank", "txtName", "txtClan", "txtTrophy" })
+            SceneBuilder.Label(leaderboard.rowPrefab, text, "");
+        SceneBuilder.Fill(leaderboard);
         foreach (C_Arena table in SharedInfo.cache.arenas)
         {
             ArenaController page = SceneBuilder.Add<ArenaController>(SceneBuilder.Child(pages, "Arena" + table.Id));
