@@ -6,16 +6,35 @@ using UnityEngine.UI;
 /// The leaderboard tab of the arena dialog. Each time it is shown it logs in to the leaderboard
 /// service, asks the player's rank, then the top list, and makes a row per player from rowPrefab
 /// (rank, name, clan, trophies): the first three in their colours, the player's own rank in its
-/// colour. A failure on the way shows its error instead of the rows.
+/// colour. A failure on the way shows its error instead of the rows. btnResetGifts asks the game
+/// server for the gems each place wins at the leaderboard's reset and shows them in DialogResetGifts.
 /// </summary>
 public class LeaderboardController : MonoBehaviour
 {
     public GameObject rowPrefab;
     public Transform rowsLocation;
     public Text txtError;
+    public Button btnResetGifts;
     public int count = 100;
 
     private List<GameObject> rows = new List<GameObject>();
+
+    void Start()
+    {
+        btnResetGifts.onClick.AddListener(btnResetGifts_Click);
+    }
+
+    void btnResetGifts_Click()
+    {
+        SignalRConnectionController.instance.getResetGiftsComplete = ShowResetGifts;
+        SignalRConnectionController.instance.GetResetGifts();
+    }
+
+    void ShowResetGifts(C_ResetGift gifts)
+    {
+        DialogResetGifts dialog = DialogManager.instance.Show("DialogResetGifts");
+        dialog.gifts = gifts;
+    }
 
     void OnEnable()
     {

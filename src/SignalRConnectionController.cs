@@ -65,6 +65,7 @@ public class SignalRConnectionController : MonoBehaviour
     public Action<C_BundleDetails> orderBundleComplete;
     public Action<int, int> BuyAmmoComplete;
     public Action<AmmoUpdateResult> updateAmmoComplete;
+    public Action<C_ResetGift> getResetGiftsComplete;
     public Action<C_Profile> requestProfileComplete;
     public Action<C_Quest[]> getPlayerQuestComplete;
     public Action<C_GetQuestCompleteData, C_GetAchivementsData> getQuestsComplete;
@@ -170,6 +171,7 @@ public class SignalRConnectionController : MonoBehaviour
         hub.On<C_BundleDetails>("orderBundleComplete", a => Post(() => orderBundleComplete?.Invoke(a)));
         hub.On<int, int>("BuyAmmoComplete", (a, b) => Post(() => BuyAmmoComplete?.Invoke(a, b)));
         hub.On<AmmoUpdateResult>("updateAmmoComplete", a => Post(() => updateAmmoComplete?.Invoke(a)));
+        hub.On<C_ResetGift>("getResetGiftsComplete", a => Post(() => getResetGiftsComplete?.Invoke(a)));
         hub.On<C_Profile>("requestProfileComplete", a => Post(() => requestProfileComplete?.Invoke(a)));
         hub.On<C_Quest[]>("getPlayerQuestComplete", a => Post(() => getPlayerQuestComplete?.Invoke(a)));
         hub.On<C_GetQuestCompleteData, C_GetAchivementsData>("getQuestsComplete", (a, b) => Post(() => getQuestsComplete?.Invoke(a, b)));
@@ -316,6 +318,7 @@ public class SignalRConnectionController : MonoBehaviour
     public bool OrderDOT(int bulletId) { return Send("OrderDOT", bulletId); }
     public bool OrderVideoAmmo(int bulletId) { return Send("OrderVideoAmmo", bulletId); }
     public bool UpdateAmmo(int bulletId, int level) { return Send("UpdateAmmo", bulletId, level); }
+    public bool GetResetGifts() { return Send("GetResetGifts"); }
     public bool RequestProfile() { return Send("RequestProfile"); }
     public bool ChangePlayerAvatar(int avatarId) { return Send("ChangePlayerAvatar", avatarId); }
     public bool BuyAvatar(int avatarId, bool viaGem) { return Send("BuyAvatar", avatarId, viaGem); }

@@ -7,7 +7,8 @@ using Xunit;
 
 /// <summary>
 /// The arena dialog's leaderboard tab from the menu, reaching the leaderboard service through the
-/// LEADERBOARD_URL setting: its stand-in in-process, or no service at the address.
+/// LEADERBOARD_URL setting: its stand-in in-process, or no service at the address; and the tab's
+/// season gifts, from the game server.
 /// </summary>
 public class LeaderboardTests : MenuTests
 {
@@ -58,5 +59,16 @@ public class LeaderboardTests : MenuTests
         Do("click DialogArena(Clone)/btnLeaderboard");
         UntilText("DialogArena(Clone)/Leaderboard/txtError", "Cannot connect to destination host");
         Assert.Empty(Rows());
+    }
+
+    [Fact]
+    public void TheTabsSeasonGiftsButtonShowsTheServersGiftsForEachPlace()
+    {
+        StartInTheMenu("gifted");
+        Do("click btnLeaderboard");
+        Do("click btnResetGifts");
+        UntilText("DialogResetGifts(Clone)/txtOtherText", "Minimum trophies: 400");
+        Assert.Equal(new[] { "500", "300", "200", "100", "40", "10" },
+            new[] { "txt1stGem", "txt2ndGem", "txt3thGem", "txt4to10Gem", "txt10to100Gem", "txtOtherGem" }.Select(x => TextOf("DialogResetGifts(Clone)/" + x)));
     }
 }

@@ -189,6 +189,7 @@ public static class MainMenuScene
         foreach (string text in new[] { "txtRank", "txtName", "txtClan", "txtTrophy" })
             SceneBuilder.Label(leaderboard.rowPrefab, text, "");
         SceneBuilder.Fill(leaderboard);
+        leaderboard.btnResetGifts.GetComponentInChildren<Text>(true).text = "Season gifts";
         foreach (C_Arena table in SharedInfo.cache.arenas)
         {
             ArenaController page = SceneBuilder.Add<ArenaController>(SceneBuilder.Child(pages, "Arena" + table.Id));

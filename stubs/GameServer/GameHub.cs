@@ -52,6 +52,7 @@ namespace GameServer
         public void GetDeferredUBuilding() { Call(p => world.GetDeferredUBuilding(p)); }
         public void GetShop() { Call(p => world.GetShop(p)); }
         public void GetBundles() { Call(p => world.GetBundles(p)); }
+        public void GetResetGifts() { Call(p => world.GetResetGifts(p)); }
         public void RequestPlayerTank() { Call(p => world.RequestPlayerTank(p)); }
         public void RequestPlayerAmmo() { Call(p => world.RequestPlayerAmmo(p)); }
         public void RequestUpdateTankShop(bool viaGem, int level) { Call(p => world.RequestUpdate(p, "TankShop", viaGem, level)); }

@@ -478,6 +478,11 @@ namespace GameServer
             Send(me, "getBundlesComplete", tables.ArenaBundles, tables.SpecialBundles);
         }
 
+        public void GetResetGifts(Player me)
+        {
+            Send(me, "getResetGiftsComplete", tables.ResetGifts);
+        }
+
         public void RequestChestPreview(Player me, bool special)
         {
             if (special)

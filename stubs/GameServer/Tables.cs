@@ -55,6 +55,7 @@ namespace GameServer
         public C_ChestPreview SpecialChest;
         public C_ArenaBundle[] ArenaBundles;
         public C_ArenaBundle[] SpecialBundles;
+        public C_ResetGift ResetGifts;
         public BotDetails Bot;
         public int[] Maps;
 
