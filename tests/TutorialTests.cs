@@ -254,9 +254,13 @@ public class TutorialTests : BattleTest
         Do("click btn1x", "click DialogBuyAmmo(Clone)/CloseButton");
         Assert.True(At(80, 7));
         FramesUntil(() => player.Info.TutorialStep == 90 && player.GetAmmo(SharedInfo.AmmoShopScrollToBulletId).Count == count + 1);
+        // Back in the menu, its first answers (the upgrades under way, then the player's details)
+        // replace what it holds, so it builds once they have come, as a player would: the
+        // server's new name shows with the second.
+        player.Info.DisplayName = "Cadet";
         Do("click AmmoShop/btnBack");
 
-        FramesUntil(() => EngineHost.ActiveScene == "mainMenuScene" && At(90, 0));
+        FramesUntil(() => EngineHost.ActiveScene == "mainMenuScene" && At(90, 0) && TextOf("MainMenu/txtDisplayName") == "Cadet");
         BuildAndClaim("MetalCollector", 90, 4);
         FramesUntil(() => player.Info.TutorialStep == 95 && GameObject.Find("shopChestDisplayer/ChestLocation/ChestRoyalPack(Clone)") != null);
         int metal = SharedInfo.resources.Metal;
