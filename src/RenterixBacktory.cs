@@ -43,8 +43,8 @@ public class RenterixBacktory
 
 		string uri = "https://api.backtory.com/auth/login";
 		WWWForm form = new WWWForm();
-		form.AddField("username", "user7");
-		form.AddField("password", "YOUR_PASSWORD");
+		form.AddField("username", userName);
+		form.AddField("password", password);
 
 		UnityWebRequest www = UnityWebRequest.Post(uri, form);
 		www.SetRequestHeader("X-Backtory-Authentication-Id", AuthenticationId);

@@ -35,7 +35,7 @@ public class LeaderboardTests : MenuTests
         string address = "http://127.0.0.1:" + FreePort();
         service = Leaderboard.LeaderboardApp.Start(address);
         Environment.SetEnvironmentVariable("LEADERBOARD_URL", address);
-        StartInTheMenu("ranked");
+        StartInTheMenu("user3");
         Do("click btnLeaderboard");
         FramesUntil(() => Shows("DialogArena(Clone)/Leaderboard") && Rows().Count == 4);
 
@@ -44,8 +44,8 @@ public class LeaderboardTests : MenuTests
         Assert.Equal(new[] { "Nima", "Sara", "Reza", "Mina" }, rows.Select(x => x.Find("txtName").GetComponent<Text>().text));
         Assert.Equal("Iron Wolves", rows[1].Find("txtClan").GetComponent<Text>().text);
         Assert.Equal("2975", rows[0].Find("txtTrophy").GetComponent<Text>().text);
-        // The service ranks the account the game logs in with third.
-        Assert.Equal(new[] { GameColors.leaderboardRow_Rank1, GameColors.leaderboardRow_Rank2, GameColors.leaderboardRow_MyRank, Color.white },
+        // The game logs in with the player's id, which the service ranks second.
+        Assert.Equal(new[] { GameColors.leaderboardRow_Rank1, GameColors.leaderboardRow_MyRank, GameColors.leaderboardRow_Rank3, Color.white },
             rows.Select(x => x.GetComponent<Image>().color));
         Assert.Equal("", TextOf("DialogArena(Clone)/Leaderboard/txtError"));
     }

@@ -1,6 +1,7 @@
 // Stands in for the leaderboard service that RenterixBacktory calls: an ASP.NET Core app answering
 // its three calls from a few made-up players held in memory:
 //   POST /auth/login (form username, password)        -> access_token, refresh_token
+//                                                        (a name it does not know joins with no score)
 //   GET  /game/leaderboards/{id}                       -> rank of the logged-in player
 //   GET  /game/leaderboards/top/{id}?count=N           -> usersProfile (userBriefProfile, scores)
 // The leaderboard calls need the bearer token that the login handed out. Start it with
@@ -8,6 +9,7 @@
 // and point the game at it with LEADERBOARD_URL=http://127.0.0.1:5080; or in-process with Start(url).
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
@@ -25,7 +27,7 @@ namespace Leaderboard
         }
 
         // One board, whatever its id; the first score is the one ranked.
-        static readonly Player[] players =
+        static readonly List<Player> players = new List<Player>
         {
             new Player { userId = "u1", userName = "user3", firstName = "Sara", lastName = "Iron Wolves", scores = new[] { 2450, 310, 21 } },
             new Player { userId = "u2", userName = "user7", firstName = "Reza", lastName = "Steel Rain", scores = new[] { 1830, 204, 17 } },
@@ -45,7 +47,7 @@ namespace Leaderboard
             {
                 Player me = Caller(request);
                 if (me == null) return Results.Unauthorized();
-                return Results.Json(new { rank = Ranked().ToList().IndexOf(me) + 1 });
+                return Results.Json(new { rank = Ranked().IndexOf(me) + 1 });
             });
             app.MapGet("/game/leaderboards/top/{id}", (HttpRequest request, int count) =>
             {
@@ -65,8 +67,16 @@ namespace Leaderboard
         static async Task<IResult> Login(HttpRequest request)
         {
             IFormCollection form = await request.ReadFormAsync();
-            Player player = players.FirstOrDefault(p => p.userName == form["username"]);
-            if (player == null) return Results.Unauthorized();
+            Player player;
+            lock (players)
+            {
+                player = players.FirstOrDefault(p => p.userName == form["username"]);
+                if (player == null)
+                {
+                    player = new Player { userId = "u" + (players.Count + 1), userName = form["username"], firstName = form["username"], lastName = "", scores = new[] { 0, 0, 0 } };
+                    players.Add(player);
+                }
+            }
             string accessToken = Guid.NewGuid().ToString("N");
             tokens[accessToken] = player;
             return Results.Json(new { access_token = accessToken, refresh_token = Guid.NewGuid().ToString("N") });
@@ -81,9 +91,12 @@ namespace Leaderboard
             return player;
         }
 
-        static IOrderedEnumerable<Player> Ranked()
+        static List<Player> Ranked()
         {
-            return players.OrderByDescending(p => p.scores[0]);
+            lock (players)
+            {
+                return players.OrderByDescending(p => p.scores[0]).ToList();
+            }
         }
 
         /// <summary>
