@@ -12,9 +12,8 @@ public class CheckConnectionSpeed : MonoBehaviour
 	{
 	    signalRConnection = GameObject.Find("SignalRConnection").GetComponent<SignalRConnectionController>();
 
-        // CheckNetwordState also assigns getPong on its connection. Whichever assignment runs last
-        // receives the pongs.
-        signalRConnection.getPong = getPong;
+        // CheckNetwordState also listens to getPong on its connection, so both add themselves.
+        signalRConnection.getPong += getPong;
 
         gameObject.GetComponent<Button>().onClick.AddListener(() =>
         {
@@ -26,7 +25,15 @@ public class CheckConnectionSpeed : MonoBehaviour
 
     void getPong(int i)
     {
-        isCalculating = false;
+        // CheckNetwordState's pings carry numbers from 1; this one's carries 0.
+        if (i == 0)
+            isCalculating = false;
+    }
+
+    void OnDestroy()
+    {
+        if (signalRConnection != null)
+            signalRConnection.getPong -= getPong;
     }
 	// Update is called once per frame
 	void Update ()

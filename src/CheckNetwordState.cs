@@ -22,6 +22,7 @@ public class CheckNetwordState : MonoBehaviour
 
     const float pingTime = 1f;
     float lastPongTime;
+    int pingId;
     public float lastPing;
     bool lastIsConnect;
     float firstConnectTime;
@@ -37,7 +38,7 @@ public class CheckNetwordState : MonoBehaviour
             ReconnectButton.onClick.AddListener(ReconnectButton_Click);
 
             DontDestroyOnLoad(gameObject);
-            SignalRConnection.getPong = getPong;
+            SignalRConnection.getPong += getPong;
 
             lastPongTime = Time.time;
             Invoke("Ping",pingTime);
@@ -74,11 +75,14 @@ public class CheckNetwordState : MonoBehaviour
 
     }
     /// <summary>
-    /// lastPong time actually holds when the ping was sent, so lastPing is the round trip. The next
-    /// ping waits pingTime (1 s), keeping one ping in flight.
+    /// lastPong time actually holds when the ping was sent, so lastPing is the round trip. Only the
+    /// pong of the last ping sent counts: a late one, answering a ping that the latency check has
+    /// re-sent since, is dropped. The next ping waits pingTime (1 s), keeping one ping in flight.
     /// </summary>
     void getPong(int obj)
     {
+        if (obj != pingId)
+            return;
 
         lastPing = Time.time - lastPongTime;
         Invoke("Ping", pingTime);
@@ -87,7 +91,7 @@ public class CheckNetwordState : MonoBehaviour
 
     void Ping()
     {
-        SignalRConnection.SendPing(0);
+        SignalRConnection.SendPing(++pingId);
         lastPongTime = Time.time;
 
     }

@@ -25,10 +25,11 @@ public class ServerConnectionTests : GameTest
         return connection;
     }
 
-    [Fact]
-    public void CheckNetwordStatePingGetsItsPongAndShowsConnected()
+    /// <summary>
+    /// The connection state's monitor on that connection, as the SignUp scene makes it.
+    /// </summary>
+    static CheckNetwordState CreateState(SignalRConnectionController connection)
     {
-        SignalRConnectionController connection = CreateConnection();
         GameObject netObject = new GameObject("CheckNetwordState");
         CheckNetwordState state = netObject.AddComponent<CheckNetwordState>();
         state.panel = new GameObject("panel");
@@ -39,6 +40,20 @@ public class ServerConnectionTests : GameTest
         state.Disconnected2 = new GameObject("Disconnected2");
         state.ReconnectButton = new GameObject("ReconnectButton").AddComponent<Button>();
         state.SignalRConnection = connection;
+        return state;
+    }
+
+    [Fact]
+    public void CheckNetwordStatePingGetsItsPongAndShowsConnected()
+    {
+        SignalRConnectionController connection = CreateConnection();
+        CheckNetwordState state = CreateState(connection);
+        EngineHost.Frame();
+        // A speed check started after the monitor shares its pongs.
+        GameObject speedObject = new GameObject("SpeedCheck");
+        speedObject.AddComponent<Button>();
+        speedObject.AddComponent<CheckConnectionSpeed>().textBox = new GameObject("txtSpeed").AddComponent<Text>();
+        EngineHost.Frame();
 
         // A pong sets lastPing to the round trip; the panel goes once connected with a low ping.
         FramesUntil(() => state.lastPing > 0 && state.lastPing < state.MaxPingLatency && !state.panel.activeSelf);
@@ -46,6 +61,50 @@ public class ServerConnectionTests : GameTest
         Assert.True(connection.socket.IsConnected);
         Assert.False(state.Disconnected.activeSelf);
         Assert.False(state.LowSpeed.activeSelf);
+
+        // The speed check's own pong stops its clock, and the monitor's pings go on.
+        speedObject.GetComponent<Button>().onClick.Invoke();
+        string shown = null;
+        FramesUntil(() =>
+        {
+            string before = shown;
+            shown = speedObject.GetComponent<CheckConnectionSpeed>().textBox.text;
+            return shown != "" && shown == before;
+        });
+        EngineHost.Run(1f);
+        Assert.Equal(shown, speedObject.GetComponent<CheckConnectionSpeed>().textBox.text);
+        FramesUntil(() => Time.time > 8f);
+        Assert.True(state.lastPing < state.MaxPingLatency);
+        Assert.False(state.LowSpeed.activeSelf);
+    }
+
+    /// <summary>
+    /// A pong held past the latency limit: the monitor re-sends its ping and shows the slow
+    /// connection; the late pong of the first ping neither ends that nor starts a second chain.
+    /// </summary>
+    [Fact]
+    public void CheckNetwordStateDropsALatePongOfAPingItHasSentAgain()
+    {
+        SignalRConnectionController connection = CreateConnection();
+        CheckNetwordState state = CreateState(connection);
+        FramesUntil(() => connection.socket != null && connection.socket.IsConnected);
+        System.Action<int> monitor = connection.getPong;
+        System.Collections.Generic.List<int> held = new System.Collections.Generic.List<int>();
+        connection.getPong = held.Add;
+        FramesUntil(() => held.Count == 2);
+        Assert.True(state.LowSpeed.activeSelf);
+
+        monitor(held[0]);
+        Assert.True(state.lastPing > state.MaxPingLatency);
+        monitor(held[1]);
+        Assert.True(state.lastPing < state.MaxPingLatency);
+
+        // One ping goes out a second later, not one for each pong.
+        held.Clear();
+        FramesUntil(() => held.Count > 0);
+        float first = Time.time;
+        FramesUntil(() => Time.time > first + 2f);
+        Assert.Single(held);
     }
 
     [Fact]
