@@ -92,7 +92,7 @@ public class TutorialCharacter : MonoBehaviour {
 
             if (characterDialogAnim != null)
             {
-                SFXManager.instance.PlayInstance("Whoosh 2", SFXType.GamePlay);
+                SFXManager.instance.PlayInstance("Whoosh 2", SFXType.UI);
 
                 if (characterDialogAnim.gameObject.active)
                     characterDialogAnim.Play("CharacterDialogBoxOut");

@@ -43,6 +43,7 @@ public class TutorialGiftController : MonoBehaviour
 		}
 
 		// Invoke finds the method by name, so renaming Disable stops the popup from hiding.
+		CancelInvoke("Disable");
 		Invoke("Disable", 2.5f);
 	}
 

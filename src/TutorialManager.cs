@@ -178,6 +178,7 @@ public class TutorialManager : MonoBehaviour {
         }
 
         btnTransparentPanel.onClick.AddListener(BackPanel_Click);
+        btnFullBackPanel.onClick.AddListener(btnFullBackPanel_Click);
 
         // Rebuilds the whole step table on every Awake. The table is per instance, while the
         // position is static.

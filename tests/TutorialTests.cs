@@ -59,8 +59,12 @@ public class TutorialTests : BattleTest
         GameHost.Start(url);
         FramesUntil(() => EngineHost.ActiveScene.StartsWith("battleSceneBack") && At(10, 1) && GameObject.Find("TutorialManager/btnFullBackPanel") != null);
         Assert.Equal("", PlayerPrefs.GetString("playerid"));
+        int taps = 0;
+        System.Action click = TutorialManager.instance.Click;
+        TutorialManager.instance.Click = () => { taps++; click(); };
         Click("TutorialManager/btnFullBackPanel");
         Assert.True(At(10, 2));
+        Assert.Equal(1, taps);
         // The second line ends by itself; the countdown then hands over to aiming.
         FramesUntil(() => At(10, 4) && GameObject.Find("DialogTutorialAiming(Clone)") != null);
         Assert.Equal(MessaageManager.GetMessage(2327), TextOf("TutorialManager/dlgMessage/txt"));

@@ -20,9 +20,7 @@ public static class TutorialOverlay
         tutorial.CharEnemy = Character(root, "CharEnemy");
         tutorial.CharDep = Character(root, "CharDep");
         tutorial.EnemyDep = Character(root, "EnemyDep");
-        // The full dark panel moves the tutorial on when tapped.
         tutorial.btnFullBackPanel = SceneBuilder.Button(root, "btnFullBackPanel", false);
-        tutorial.btnFullBackPanel.onClick.AddListener(() => tutorial.SendMessage("btnFullBackPanel_Click"));
         tutorial.btnTransparentPanel = SceneBuilder.Button(root, "btnTransparentPanel", false);
         tutorial.circle = Panel(root, "circle");
         tutorial.square = Panel(root, "square");
