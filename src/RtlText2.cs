@@ -49,9 +49,10 @@ public class RtlText2 : Text
 
             cachedTextGenerator.Populate(value, GetGenerationSettings(rectTransform.rect.size));
             // Glyphs must be in the font texture before CalculateTextLen reads their advances.
-            font.RequestCharactersInTexture(value, fontSize, fontStyle);
+            string fixedText = UPersianUtils.RtlFix(baseText);
+            font.RequestCharactersInTexture(fixedText, fontSize, fontStyle);
 
-            string s = LinningText(UPersianUtils.RtlFix(baseText), font, fontSize, fontStyle, rectTransform.rect.width);
+            string s = LinningText(fixedText, font, fontSize, fontStyle, rectTransform.rect.width);
             cachedTextGenerator.GetCharactersArray();
             Debug.Log(cachedTextGenerator.characterCount.ToString());
             return s;
@@ -93,7 +94,7 @@ public class RtlText2 : Text
             string word = wordsInMessage[i];
             var lenn = CalculateTextLen(line + ' ' + word);
 
-            if (CalculateTextLen(line + ' ' + word) >= rectWidth)
+            if (line != "" && CalculateTextLen(line + ' ' + word) >= rectWidth)
             {
 
                 lined += line + LineEnding.ToString();
@@ -123,7 +124,8 @@ public class RtlText2 : Text
 
 
     /// <summary>
-    /// Cuts at the nearest separator, drops it and trims each piece, so "a, b" gives "a", "", "b".
+    /// Cuts after the nearest separator, keeps it with the piece before it and trims each piece,
+    /// so "a, b" gives "a,", "", "b".
     /// </summary>
     private string[] Split(string inStr, char[] separators)
     {
@@ -145,7 +147,7 @@ public class RtlText2 : Text
             }
      
            
-            retStr.Add(inStr.Substring(index, i - index).Trim());
+            retStr.Add(inStr.Substring(index, i - index + 1).Trim());
 
         }
         return retStr.ToArray();

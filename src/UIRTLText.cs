@@ -9,7 +9,7 @@ public class UIRTLText : MonoBehaviour {
     // Use this for initialization
     void Start() {
 
-        txt = GetComponent<Text>().text = "11111111111";
+        txt = "11111111111";
     }
 
     // Update is called once per frame
