@@ -2862,7 +2862,8 @@ public class InputManager : MonoBehaviour
             {
                 rageLevel = ratt.Level;
             }
-            if (oldRageLevel != rageLevel)
+            // Rage beyond the top tier matches none: the bar and damage keep the last tier's.
+            if (oldRageLevel != rageLevel && ratt != null)
             {
                 btnRage.LevelupRage();
                 rageBar.Max = ratt.To;
@@ -2870,7 +2871,10 @@ public class InputManager : MonoBehaviour
             }
             rageBar.Value = value;
             lastRage = value;
-            btnRage.txtDamage.text = ratt.From.ToString();
+            if (ratt != null)
+            {
+                btnRage.txtDamage.text = ratt.From.ToString();
+            }
             btnRage.txtAmmoLevel.text = string.Format(MessaageManager.GetMessage(6), rageLevel);
         }
     }
@@ -2896,7 +2900,8 @@ public class InputManager : MonoBehaviour
             {
                 rageLevel = ratt.Level;
             }
-            if (oldRageLevel != rageLevel)
+            // Rage beyond the top tier matches none: the bar and damage keep the last tier's.
+            if (oldRageLevel != rageLevel && ratt != null)
             {
                 btnRage.LevelupRage();
                 rageBar.Max = ratt.To;
@@ -2904,7 +2909,10 @@ public class InputManager : MonoBehaviour
             }
             rageBar.Value = value;
             lastRagePreview = value;
-            btnRage.txtDamage.text = ratt.From.ToString();
+            if (ratt != null)
+            {
+                btnRage.txtDamage.text = ratt.From.ToString();
+            }
             btnRage.txtAmmoLevel.text = string.Format(MessaageManager.GetMessage(6), rageLevel);
         }
     }

@@ -177,6 +177,24 @@ public class BattleRuleTests : BattleTest
     }
 
     [Fact]
+    public void RageBeyondTheTopTierIsPreviewedAndKeptAndTheTurnGoesOn()
+    {
+        StartTheBattle("furious");
+        // The server's tiers end at 400; a hit of 500 earns rage beyond them.
+        SharedInfo.cache.rageLevels.Last().To = 400;
+        UntilPhase(GameStatus.Target);
+        TankController me = Tank(false), bot = Tank(true);
+        Blast(bot.transform.position + bot.transform.up * 12, 40, 1, 500);
+        Click("BattleCanvas/PowerAngle/btnFire");
+        UntilPhase(GameStatus.Shot);
+        EngineHost.Frame();
+        Assert.Empty(EngineHost.Exceptions);
+        UntilPhase(GameStatus.Move);
+        Assert.True(me.rage.Get() >= 500);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
     public void AResumePingWithNoGameOnTheServerSendsThePlayerToSignIn()
     {
         StartTheBattle("forgotten");
