@@ -276,7 +276,10 @@ public class TankController : MonoBehaviour
                 if (value <= 0)
                 {
                     _health = 0;
-                    tankParts.Gray();
+                    if (tankParts != null)
+                    {
+                        tankParts.Gray();
+                    }
                 }
                 else
                 {
@@ -433,7 +436,10 @@ public class TankController : MonoBehaviour
         loole.GetComponent<Rigidbody2D>().AddForce(Vector2.up*15000);
         loole.GetComponent<Rigidbody2D>().angularVelocity = 100;
         loole.GetComponent<BoxCollider2D>().enabled = true;
-        tankParts.Gray();
+        if (tankParts != null)
+        {
+            tankParts.Gray();
+        }
         ExplodeObject.active = true;
         coll.enabled = false;
     }
@@ -804,6 +810,11 @@ public class TankController : MonoBehaviour
         float _x = this.transform.position.x;
 
         mainGround = TerrainManager.vertices;
+        // Start may run before the map is loaded; Update places the tank once it is.
+        if (mainGround == null)
+        {
+            return;
+        }
         // A point exactly on a shared vertex matches two segments, and both are applied.
         for (int i = 0; i < mainGround.Length; i++)
         {

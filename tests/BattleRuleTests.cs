@@ -195,6 +195,31 @@ public class BattleRuleTests : BattleTest
     }
 
     [Fact]
+    public void ATankStartedBeforeTheMapWaitsForItAndOneWithoutHullPartsCanBeDestroyed()
+    {
+        StartTheBattle("early");
+        UntilPhase(GameStatus.Starting);
+        TankController prefab = Battle.AllTanksPrefab[0];
+        // A tank drawn without the hull's part controller.
+        prefab.transform.Find("Badane").name = "Hull";
+        Vector2[] ground = TerrainManager.vertices;
+        // The terrain's collider waits too.
+        GameObject.Find("Terrain").GetComponent<PolygonTester>().enabled = false;
+        TerrainManager.vertices = null;
+        TankController tank = Object.Instantiate(prefab.gameObject, new Vector3(500, 0), Quaternion.identity).GetComponent<TankController>();
+        tank.MaxHealth = 100;
+        EngineHost.Frame();
+        TerrainManager.vertices = ground;
+        GameObject.Find("Terrain").GetComponent<PolygonTester>().enabled = true;
+        EngineHost.Frame();
+        Assert.Equal(ground[50].y, tank.transform.position.y, 1);
+        tank.ShowIndicator();
+        tank.health = 0;
+        Assert.Equal(0, tank.healthPercent);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
     public void AResumePingWithNoGameOnTheServerSendsThePlayerToSignIn()
     {
         StartTheBattle("forgotten");
