@@ -387,8 +387,8 @@ public class TankController : MonoBehaviour
 
     private void Start()
     {
-        // Writes the field directly, so healthPercent is not recomputed here.
-        _health = MaxHealth;
+        // Through the setter, so healthPercent is recomputed here too.
+        health = MaxHealth;
         _mMeshHadaf = HadafIndicator.GetComponentInChildren<MeshHadaf>();
         audioSource = GetComponent<AudioSource>();
         terrain = GameObject.Find("Terrain");
@@ -816,7 +816,7 @@ public class TankController : MonoBehaviour
             return;
         }
         // A point exactly on a shared vertex matches two segments, and both are applied.
-        for (int i = 0; i < mainGround.Length; i++)
+        for (int i = 0; i < mainGround.Length - 1; i++)
         {
             if (_x >= mainGround[i].x && _x <= mainGround[i + 1].x)
             {
@@ -876,7 +876,7 @@ public class TankController : MonoBehaviour
     /// </summary>
     public float GetLineLength(Vector2[] mainGround, float x)
     {
-        for (int i = 0; i < mainGround.Length; i++)
+        for (int i = 0; i < mainGround.Length - 1; i++)
         {
             if (x >= mainGround[i].x && x <= mainGround[i + 1].x)
             {
@@ -1006,7 +1006,7 @@ public class TankController : MonoBehaviour
         float _x = this.transform.position.x;
 
         mainGround = TerrainManager.vertices;
-        for (int i = 0; i < mainGround.Length; i++)
+        for (int i = 0; i < mainGround.Length - 1; i++)
         {
             if (_x >= mainGround[i].x && _x <= mainGround[i + 1].x)
             {
