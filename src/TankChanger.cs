@@ -106,9 +106,12 @@ public class TankChanger : MonoBehaviour, IPointerClickHandler
                     }
                     else
                     {
-                        // Without the in animation, the Animator is disabled so nothing moves the
-                        // tank away from the origin set above.
-                        lastTank.GetComponent<Animator>().enabled = false;
+                        // Without the in animation, the Animator (if the tank has one) is disabled
+                        // so nothing moves the tank away from the origin set above.
+                        if (lastTank.GetComponent<Animator>() != null)
+                        {
+                            lastTank.GetComponent<Animator>().enabled = false;
+                        }
                         lastTank.transform.localPosition = Vector3.zero;
                     }
 
