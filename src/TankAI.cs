@@ -625,11 +625,6 @@ public class TankAI : MonoBehaviour
 
         if (aim != null)
         {
-            if (turnNumber == 1)
-            {
-                GenerateTankDeck();
-            }
-
             if (tankDeck.Count == 0)
             {
                 GenerateTankDeck();

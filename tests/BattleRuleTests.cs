@@ -220,6 +220,24 @@ public class BattleRuleTests : BattleTest
     }
 
     [Fact]
+    public void OnTheFirstTurnTheBotFiresAShellOfTheDeckItAimedFrom()
+    {
+        StartTheBattle("aimer");
+        UntilPhase(GameStatus.Move);
+        TankAI ai = Tank(true).GetComponent<TankAI>();
+        FieldInfo deckField = typeof(TankAI).GetField("tankDeck", BindingFlags.Instance | BindingFlags.NonPublic);
+        // The deck that the first turn's draw makes from this seed.
+        EngineHost.Seed(7);
+        typeof(TankAI).GetMethod("GenerateTankDeck", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ai, null);
+        int[] deck = ((System.Collections.Generic.List<int>)deckField.GetValue(ai)).OrderBy(x => x).ToArray();
+        EngineHost.Seed(7);
+        ai.Target(1, true, 0);
+        System.Collections.Generic.List<int> left = (System.Collections.Generic.List<int>)deckField.GetValue(ai);
+        FramesUntil(() => left.Count < deck.Length);
+        Assert.Equal(deck, left.Append(Tank(true).AIBulletId.Get()).OrderBy(x => x));
+    }
+
+    [Fact]
     public void AResumePingWithNoGameOnTheServerSendsThePlayerToSignIn()
     {
         StartTheBattle("forgotten");
