@@ -1402,6 +1402,8 @@ public class SelectBullet : MonoBehaviour
 
     private void joinBattleComplete(string gmaeID, C_PlayerState[] players, int backgroundId, int mapId, List<C_PlayerAmmo> aiAmmo)
     {
+        // The search has found its battle: no more join requests while the scene loads.
+        CancelInvoke("FindEnemy");
 
         // A null AI ammo list clears the previous one, so this list must already exist.
         if (aiAmmo != null)
