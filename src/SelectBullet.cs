@@ -493,7 +493,11 @@ public class SelectBullet : MonoBehaviour
         {
             SFXManager.instance.Play("close", SFXType.UI);
         }
-        SaveDeck();
+        // Until the ammo reply has restored the saved deck, the slots are empty: nothing to save.
+        if (!isLoading)
+        {
+            SaveDeck();
+        }
 
         Application.LoadLevel("mainMenuScene");
     }
