@@ -90,7 +90,7 @@ public class C_ChestPreview {
     /// <summary>
     /// Prints only the ammo-related values. Metal, oil and resource fields are left out.
     /// </summary>
-    public string ToString() {
+    public override string ToString() {
         return "AbsolutelyGoodAmmo: " + AbsolutelyGoodAmmo
         + "\nAbsolutelyBestAmmo: " + AbsolutelyBestAmmo
         + "\nAmmoCount: " + AmmoCount

@@ -58,9 +58,9 @@ public class DialogSelectBullet : Dialog
 			// x is taken from MediumPanel so all three panels share one column. The header sits 5
 			// units above the running offset.
 			LightPanel.anchoredPosition = new Vector2(MediumPanel.anchoredPosition.x, currentPanelHeight + 5);
-			// The height is integer division plus one row: 3 bullets give (0 + 1) * 165 + 5 = 170,
-			// and 7 bullets give (1 + 1) * 165 + 5 = 335.
-			LightPanel.sizeDelta = new Vector2(LightPanel.sizeDelta.x, ((current.Count / COLUMNCOUNT + 1) * ROWHEIGHT) + 5);
+			// One row per started row of seven: 3 or 7 bullets give (0 + 1) * 165 + 5 = 170, and
+			// 8 bullets give (1 + 1) * 165 + 5 = 335, the rows the running offset steps down.
+			LightPanel.sizeDelta = new Vector2(LightPanel.sizeDelta.x, (((current.Count - 1) / COLUMNCOUNT + 1) * ROWHEIGHT) + 5);
 			currentPanelHeight -= spaceOfPanels;
 		}
 		foreach (GameBullet b in current)
@@ -103,7 +103,7 @@ public class DialogSelectBullet : Dialog
 			currentPanelHeight -= panelHeaderHeight;
 			MediumPanel.gameObject.active = true;
 			MediumPanel.anchoredPosition = new Vector2(MediumPanel.anchoredPosition.x, currentPanelHeight + 5);
-			MediumPanel.sizeDelta = new Vector2(LightPanel.sizeDelta.x, ((current.Count / COLUMNCOUNT + 1) * ROWHEIGHT) + 5);
+			MediumPanel.sizeDelta = new Vector2(LightPanel.sizeDelta.x, (((current.Count - 1) / COLUMNCOUNT + 1) * ROWHEIGHT) + 5);
 			currentPanelHeight -= spaceOfPanels;
 		}
 		foreach (GameBullet b in current)
@@ -140,7 +140,7 @@ public class DialogSelectBullet : Dialog
 			currentPanelHeight -= panelHeaderHeight;
 			HeavyPanel.gameObject.active = true;
 			HeavyPanel.anchoredPosition = new Vector2(MediumPanel.anchoredPosition.x, currentPanelHeight + 5);
-			HeavyPanel.sizeDelta = new Vector2(LightPanel.sizeDelta.x, ((current.Count / COLUMNCOUNT + 1) * ROWHEIGHT) + 5);
+			HeavyPanel.sizeDelta = new Vector2(LightPanel.sizeDelta.x, (((current.Count - 1) / COLUMNCOUNT + 1) * ROWHEIGHT) + 5);
 			currentPanelHeight -= spaceOfPanels;
 		}
 		foreach (GameBullet b in current)

@@ -11,6 +11,7 @@ public class FPSDisplay : MonoBehaviour
 	void Update()
 	{
 		timeleft = updateInterval;
+		deltaTime = Time.deltaTime;
 	}
 
 	void OnGUI()
