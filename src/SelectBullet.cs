@@ -493,7 +493,11 @@ public class SelectBullet : MonoBehaviour
         {
             SFXManager.instance.Play("close", SFXType.UI);
         }
-        SaveDeck();
+        // Until the ammo reply has restored the saved deck, the slots are empty: nothing to save.
+        if (!isLoading)
+        {
+            SaveDeck();
+        }
 
         Application.LoadLevel("mainMenuScene");
     }
@@ -1402,6 +1406,8 @@ public class SelectBullet : MonoBehaviour
 
     private void joinBattleComplete(string gmaeID, C_PlayerState[] players, int backgroundId, int mapId, List<C_PlayerAmmo> aiAmmo)
     {
+        // The search has found its battle: no more join requests while the scene loads.
+        CancelInvoke("FindEnemy");
 
         // A null AI ammo list clears the previous one, so this list must already exist.
         if (aiAmmo != null)

@@ -276,7 +276,10 @@ public class TankController : MonoBehaviour
                 if (value <= 0)
                 {
                     _health = 0;
-                    tankParts.Gray();
+                    if (tankParts != null)
+                    {
+                        tankParts.Gray();
+                    }
                 }
                 else
                 {
@@ -384,8 +387,8 @@ public class TankController : MonoBehaviour
 
     private void Start()
     {
-        // Writes the field directly, so healthPercent is not recomputed here.
-        _health = MaxHealth;
+        // Through the setter, so healthPercent is recomputed here too.
+        health = MaxHealth;
         _mMeshHadaf = HadafIndicator.GetComponentInChildren<MeshHadaf>();
         audioSource = GetComponent<AudioSource>();
         terrain = GameObject.Find("Terrain");
@@ -433,7 +436,10 @@ public class TankController : MonoBehaviour
         loole.GetComponent<Rigidbody2D>().AddForce(Vector2.up*15000);
         loole.GetComponent<Rigidbody2D>().angularVelocity = 100;
         loole.GetComponent<BoxCollider2D>().enabled = true;
-        tankParts.Gray();
+        if (tankParts != null)
+        {
+            tankParts.Gray();
+        }
         ExplodeObject.active = true;
         coll.enabled = false;
     }
@@ -804,8 +810,13 @@ public class TankController : MonoBehaviour
         float _x = this.transform.position.x;
 
         mainGround = TerrainManager.vertices;
+        // Start may run before the map is loaded; Update places the tank once it is.
+        if (mainGround == null)
+        {
+            return;
+        }
         // A point exactly on a shared vertex matches two segments, and both are applied.
-        for (int i = 0; i < mainGround.Length; i++)
+        for (int i = 0; i < mainGround.Length - 1; i++)
         {
             if (_x >= mainGround[i].x && _x <= mainGround[i + 1].x)
             {
@@ -865,7 +876,7 @@ public class TankController : MonoBehaviour
     /// </summary>
     public float GetLineLength(Vector2[] mainGround, float x)
     {
-        for (int i = 0; i < mainGround.Length; i++)
+        for (int i = 0; i < mainGround.Length - 1; i++)
         {
             if (x >= mainGround[i].x && x <= mainGround[i + 1].x)
             {
@@ -995,7 +1006,7 @@ public class TankController : MonoBehaviour
         float _x = this.transform.position.x;
 
         mainGround = TerrainManager.vertices;
-        for (int i = 0; i < mainGround.Length; i++)
+        for (int i = 0; i < mainGround.Length - 1; i++)
         {
             if (_x >= mainGround[i].x && _x <= mainGround[i + 1].x)
             {

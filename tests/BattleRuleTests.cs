@@ -177,6 +177,67 @@ public class BattleRuleTests : BattleTest
     }
 
     [Fact]
+    public void RageBeyondTheTopTierIsPreviewedAndKeptAndTheTurnGoesOn()
+    {
+        StartTheBattle("furious");
+        // The server's tiers end at 400; a hit of 500 earns rage beyond them.
+        SharedInfo.cache.rageLevels.Last().To = 400;
+        UntilPhase(GameStatus.Target);
+        TankController me = Tank(false), bot = Tank(true);
+        Blast(bot.transform.position + bot.transform.up * 12, 40, 1, 500);
+        Click("BattleCanvas/PowerAngle/btnFire");
+        UntilPhase(GameStatus.Shot);
+        EngineHost.Frame();
+        Assert.Empty(EngineHost.Exceptions);
+        UntilPhase(GameStatus.Move);
+        Assert.True(me.rage.Get() >= 500);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void ATankStartedBeforeTheMapWaitsForItAndOneWithoutHullPartsCanBeDestroyed()
+    {
+        StartTheBattle("early");
+        UntilPhase(GameStatus.Starting);
+        TankController prefab = Battle.AllTanksPrefab[0];
+        // A tank drawn without the hull's part controller.
+        prefab.transform.Find("Badane").name = "Hull";
+        Vector2[] ground = TerrainManager.vertices;
+        // The terrain's collider waits too.
+        GameObject.Find("Terrain").GetComponent<PolygonTester>().enabled = false;
+        TerrainManager.vertices = null;
+        TankController tank = Object.Instantiate(prefab.gameObject, new Vector3(500, 0), Quaternion.identity).GetComponent<TankController>();
+        tank.MaxHealth = 100;
+        EngineHost.Frame();
+        TerrainManager.vertices = ground;
+        GameObject.Find("Terrain").GetComponent<PolygonTester>().enabled = true;
+        EngineHost.Frame();
+        Assert.Equal(ground[50].y, tank.transform.position.y, 1);
+        tank.ShowIndicator();
+        tank.health = 0;
+        Assert.Equal(0, tank.healthPercent);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void OnTheFirstTurnTheBotFiresAShellOfTheDeckItAimedFrom()
+    {
+        StartTheBattle("aimer");
+        UntilPhase(GameStatus.Move);
+        TankAI ai = Tank(true).GetComponent<TankAI>();
+        FieldInfo deckField = typeof(TankAI).GetField("tankDeck", BindingFlags.Instance | BindingFlags.NonPublic);
+        // The deck that the first turn's draw makes from this seed.
+        EngineHost.Seed(7);
+        typeof(TankAI).GetMethod("GenerateTankDeck", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ai, null);
+        int[] deck = ((System.Collections.Generic.List<int>)deckField.GetValue(ai)).OrderBy(x => x).ToArray();
+        EngineHost.Seed(7);
+        ai.Target(1, true, 0);
+        System.Collections.Generic.List<int> left = (System.Collections.Generic.List<int>)deckField.GetValue(ai);
+        FramesUntil(() => left.Count < deck.Length);
+        Assert.Equal(deck, left.Append(Tank(true).AIBulletId.Get()).OrderBy(x => x));
+    }
+
+    [Fact]
     public void AResumePingWithNoGameOnTheServerSendsThePlayerToSignIn()
     {
         StartTheBattle("forgotten");
