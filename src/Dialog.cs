@@ -40,8 +40,9 @@ public class Dialog : MonoBehaviour
     private float fadeStartTime;
     /// <summary>
     /// Set once the dialog starts to fade out, so a second close does not remove a second dialog.
+    /// DialogManager reads it to remove this dialog, and not one shown over it, after the fade.
     /// </summary>
-    private bool isClosing;
+    public bool isClosing { get; private set; }
 
     /// <summary>
     /// DialogManager freezes the dialogs under the top one through their CanvasGroup, so every

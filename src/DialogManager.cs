@@ -47,9 +47,9 @@ public class DialogManager : MonoBehaviour
             SFXManager.instance.Play("close", SFXType.UI);
 
         // The cancel action runs right away. The dialog is destroyed only after its own fadeTime,
-        // so its fade-out is visible.
+        // so its fade-out is visible. A second tap during that fade does nothing.
         var dlg = GetLastDialog();
-        if (dlg != null)
+        if (dlg != null && !dlg.isClosing)
         {
             dlg.FadeOut();
 
@@ -219,12 +219,18 @@ public class DialogManager : MonoBehaviour
     public void CloseLastDialog()
     {
         // پنجره مدال را می بندیم
-        var dlg = GetLastDialog();
+        // The dialog removed is the one that closed: a dialog shown over it during its fade stays.
+        var dlg = (Dialog)dialogStack.FindLast(x => ((Dialog)x).isClosing);
         if (dlg != null)
         {
             // ldg is the dialog just under the top. It is unfrozen here, and then ldg moves one
-            // step down.
-            if (ldg != null)
+            // step down. Under a dialog shown over the closed one, the one below it stays frozen.
+            if (dlg != GetLastDialog())
+            {
+                if (ldg == dlg)
+                    ldg = dialogStack.IndexOf(dlg) > 0 ? (Dialog)dialogStack[dialogStack.IndexOf(dlg) - 1] : null;
+            }
+            else if (ldg != null)
             {
                 if (ldg.GetComponent<Animator>() != null)
                 {
@@ -238,7 +244,7 @@ public class DialogManager : MonoBehaviour
 
                 ldg = GetBeforeLastDialog();
             }
-            dialogStack.RemoveAt(dialogStack.Count - 1);
+            dialogStack.Remove(dlg);
 
 
 

@@ -178,6 +178,31 @@ public class MenuBuildingTests : MenuTests
         UntilText("ResourceBar/barMetal/text", "2500/2500");
     }
 
+    /// <summary>
+    /// A second Escape within a dialog's fade-out neither cancels it again nor closes the dialog
+    /// under it; a dialog shown while another fades out (here by its cancel action) stays.
+    /// </summary>
+    [Fact]
+    public void AClosingDialogTakesOnlyItselfAway()
+    {
+        StartInTheMenu("closer", p => Rich(p));
+        Do("click Storage");
+        int cancels = 0;
+        DialogManager.instance.Show("DialogContactUs", "", "", null, (Action<Dialog>)(d => cancels++));
+        EngineHost.KeyDown(KeyCode.Escape);
+        EngineHost.Frame();
+        EngineHost.KeyDown(KeyCode.Escape);
+        EngineHost.Run(0.5f);
+        Assert.Equal(1, cancels);
+        Assert.False(Shows("DialogContactUs(Clone)"));
+        Assert.True(Shows("DialogStorage(Clone)"));
+
+        DialogManager.instance.Show("DialogContactUs", "", "", null, (Action<Dialog>)(d => DialogManager.instance.Show("DialogAbout")));
+        Do("click BackPanel");
+        Assert.False(Shows("DialogContactUs(Clone)"));
+        Assert.True(Shows("DialogAbout(Clone)"));
+    }
+
     static float SpriteFill(string path)
     {
         return GameObject.Find(path).GetComponent<UnityEngine.UI.Image>().fillAmount;
