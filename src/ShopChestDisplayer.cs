@@ -41,7 +41,7 @@ public class ShopChestDisplayer : MonoBehaviour
     private ChestItemController lastChestItem;
     private bool IsEnabled;
     private int ClickCount;
-    private List<ChestDetailItem> items;
+    private List<ChestDetailItem> items = new List<ChestDetailItem>();
     private bool showTotal;
     private float tt;
     private float eachTime = 0.05f;
@@ -60,7 +60,13 @@ public class ShopChestDisplayer : MonoBehaviour
         }
         this.allDisplayed = false;
         // Clearing only drops the references. Objects from an earlier show are destroyed by the
-        // DestroyAll call scheduled when it closed.
+        // DestroyAll call scheduled when it closed, or here if that call is still waiting, so it
+        // cannot take this show's chest.
+        if (this.IsInvoking("DestroyAll"))
+        {
+            this.CancelInvoke("DestroyAll");
+            this.DestroyAll();
+        }
         this.distroyable.Clear();
         this.animator = this.GetComponent<Animator>();
         if (this.animator.gameObject.active)
@@ -80,7 +86,7 @@ public class ShopChestDisplayer : MonoBehaviour
         }
         this.gameObject.active = true;
         // items is rebuilt only when a chest prefab matches chestType. With no match, no chest is
-        // created and items stays empty or null.
+        // created and items stays empty.
         foreach (ChestController chest in this.Chests)
         {
             if (chest.ChestId == chestType)
@@ -177,7 +183,9 @@ public class ShopChestDisplayer : MonoBehaviour
                     case BulletType.Medium:
                         this.lastChestItem = UnityEngine.Object.Instantiate<ChestItemController>(this.ChestItemBullet2, this.ChestLocation);
                         break;
+                    // Special ammo has no card of its own and shows on the heavy card.
                     case BulletType.Heavy:
+                    case BulletType.Special:
                         this.lastChestItem = UnityEngine.Object.Instantiate<ChestItemController>(this.ChestItemBullet3, this.ChestLocation);
                         break;
                 }
@@ -220,12 +228,13 @@ public class ShopChestDisplayer : MonoBehaviour
         }
         // This is the tap after the last reveal. Raising ClickCount to Count+1 keeps both this
         // branch and the reveal branch from matching again. The grid starts at index 0, and Update
-        // adds the rest.
+        // adds the rest; a chest with no rewards has an empty grid, done at once.
         if (this.items != null && this.items.Count == this.ClickCount)
         {
             this.lastChestItem = null;
             this.ClickCount++;
-            this.ShowTotalItems(0);
+            if (this.items.Count > 0)
+                this.ShowTotalItems(0);
             this.showTotal = true;
             return;
         }

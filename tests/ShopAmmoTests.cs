@@ -101,4 +101,24 @@ public class ShopAmmoTests : ShopTests
         Assert.Equal("Oil", TextOf("ChestLocation/ChestItemOil(Clone)/txtAmmoName"));
         Assert.Empty(EngineHost.Exceptions);
     }
+
+    /// <summary>
+    /// A chest with nothing in it shows an empty summary on the first tap and goes on the second.
+    /// </summary>
+    [Fact]
+    public void AnEmptyChestClosesOnTheSecondTap()
+    {
+        EnterTheAmmoShop("ammo-empty-chest");
+        lock (server.World)
+        {
+            foreach (C_ChestContent c in server.World.tables.CacheChests.First(x => x.chestType == ChestType.LogisticsPack).contents)
+                c.fromMetal = c.toMetal = c.fromOil = c.toOil = c.ammoCount = c.resCount = 0;
+        }
+        FramesUntil(() => TextOf("ChestButton2/txtPrice") == "60");
+        Do("click ChestButton2/btn2", "click DialogShopChestPreview(Clone)/OkButton", "click DialogAcceptBuy(Clone)/OkButton");
+        FramesUntil(() => GameObject.Find("ChestLocation/ChestLogisticsPack(Clone)") != null);
+        Do("press 300 300", "release", "wait 0.5", "press 300 300", "release", "wait 0.5");
+        Assert.Null(GameObject.Find("ChestLocation/ChestLogisticsPack(Clone)"));
+        Assert.Empty(EngineHost.Exceptions);
+    }
 }
