@@ -310,13 +310,15 @@ public class AmmoShopController : MonoBehaviour
     }
 
     /// <summary>
-    /// The poll is cancelled first, so a later tick cannot rebuild the buttons a second time. The
-    /// buttons are created before the ammo poll starts, because requestPlayerAmmoComplete only
-    /// updates buttons that already exist.
+    /// The poll is cancelled first, so a later tick cannot rebuild the buttons a second time; the
+    /// replies to ticks sent before it are ignored. The buttons are created before the ammo poll
+    /// starts, because requestPlayerAmmoComplete only updates buttons that already exist.
     /// </summary>
     private void RequestPlayerTankComplete(C_PlayerTank[] data)
     {
         CancelInvoke("RequestPlayerTank");
+        if (loadStep == 1)
+            return;
 
         SharedInfo.playerInfo.PlayerTanks = data.ToList();
 
@@ -714,7 +716,7 @@ public class AmmoShopController : MonoBehaviour
         {
             cntr--;
         }
-        float scrollableHeight = Mathf.Abs(startPosY - deltaY * (cntr / 7 + 1) - 68 + 148);
+        float scrollableHeight = Mathf.Abs(startPosY - deltaY * (cntr / onceLine + 1) - 68 + 148);
         startPosY = startPosY - deltaY * (cntr / onceLine + 1) - 68;
         spcBottom.sizeDelta = new Vector2(spcBottom.sizeDelta.x, deltaY * (cntr / onceLine + 1) - 10 + 27);
 

@@ -9,7 +9,7 @@ using Xunit;
 /// </summary>
 public class ShopAmmoTests : ShopTests
 {
-    void EnterTheAmmoShop(string id)
+    void EnterTheAmmoShop(string id, System.Action inTheMenu = null)
     {
         player = StartInTheMenu(id, p =>
         {
@@ -25,6 +25,8 @@ public class ShopAmmoTests : ShopTests
         // run, and the tutorial tests run in this process too.
         SharedInfo.cache.ShopDetails = null;
         SharedInfo.AmmoShopScrollToBulletId = -1;
+        if (inTheMenu != null)
+            inTheMenu();
         Enter("MainMenu/AmmoShop", "DialogAmmoShop(Clone)/btnEnterAmmoShop", "AmmoShopScene", "AmmoShop/txtChestsHeader");
         FramesUntil(() => GameObject.Find("AmmoShop/Loading") == null);
     }
@@ -100,6 +102,17 @@ public class ShopAmmoTests : ShopTests
         Do("wait 0.5", "press 300 300", "release");
         Assert.Equal("Oil", TextOf("ChestLocation/ChestItemOil(Clone)/txtAmmoName"));
         Assert.Empty(EngineHost.Exceptions);
+    }
+
+    /// <summary>
+    /// Seven special ammos take two rows of five, and the list reaches below the second.
+    /// </summary>
+    [Fact]
+    public void TheListReachesBelowTheLastRowOfSpecialAmmo()
+    {
+        EnterTheAmmoShop("ammo-rows", () => SharedInfo.cache.AllBulletsInfo = SharedInfo.cache.AllBulletsInfo.Where(b => b.bltID < 60).ToArray());
+        float lowest = AmmoShopController.instance.bulletButtons.Max(b => -b.rectTransform.anchoredPosition.y);
+        Assert.True(lowest < GameObject.Find("AmmoShop/scrollRect/scrollablePanel").GetComponent<RectTransform>().sizeDelta.y);
     }
 
     /// <summary>

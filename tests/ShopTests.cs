@@ -30,8 +30,8 @@ public abstract class ShopTests : GameTest
     /// <summary>
     /// From the menu: taps the building, then its dialog's enter button (or only the menu's button
     /// when enter is null), until the scene has loaded and shows the text at path. The scene's
-    /// first second runs in real time: the garage and the ammo shop ask the server every second
-    /// until an answer comes and build their lists from each answer, so only one must come.
+    /// first second runs in real time: the garage asks the server every second until an answer
+    /// comes and builds its list from each answer, so only one must come.
     /// </summary>
     protected void Enter(string menuButton, string enter, string scene, string shownPath)
     {
