@@ -109,9 +109,10 @@ public class CardDisplayer : MonoBehaviour
             case BulletType.Heavy:
                 item = Instantiate(ChestItemBullet3, CardLocation);
                 break;
+            // These have no card of their own and show on the heavy card.
             case BulletType.None:
-                break;
             case BulletType.Special:
+                item = Instantiate(ChestItemBullet3, CardLocation);
                 break;
 
         }

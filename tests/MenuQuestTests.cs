@@ -82,4 +82,23 @@ public class MenuQuestTests : MenuTests
         Assert.Equal(10, player.Info.coin);
         UntilText("coinChestBar/txtValue", "10");
     }
+
+    /// <summary>
+    /// Special ammo has no card of its own: a daily gift of it shows on the heavy card.
+    /// </summary>
+    [Fact]
+    public void ADailyGiftOfSpecialAmmoShowsItsCard()
+    {
+        StartWithQuests("gifted-special", p => server.World.tables.DailyGifts[0].AmmoId = 48);
+        UntilText("MainMenu/AchivementNotification/Text", "1");
+        Do("click btnQuests");
+        FramesUntil(() => Shows("btnDailyGift1") && GameObject.Find("btnDailyGift1").GetComponent<UnityEngine.UI.Button>().interactable);
+        Do("click btnDailyGift1");
+        FramesUntil(() => Shows("cardDisplayer/CardLocation/ChestItemBullet3(Clone)"));
+        Assert.Equal(MessaageManager.GetBulletName(48), TextOf("ChestItemBullet3(Clone)/txtAmmoName"));
+        Do("press 10 10");
+        Do("release");
+        Assert.False(Shows("ChestItemBullet3(Clone)"));
+        Assert.Empty(EngineHost.Exceptions);
+    }
 }
