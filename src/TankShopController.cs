@@ -97,7 +97,7 @@ public class TankShopController : MonoBehaviour
     private IEnumerator PlayXpAnimation(int earnXP, float delay)
     {
         yield return new WaitForSeconds(delay);
-        GalveNix.instance.Collect(TankDisplayer.transform, CollectorPositions.XPRectTransform, ResourceType.Experience, 10, 0.1f, 0f, "fuix_(23)");
+        GalveNix.instance.Collect(TankDisplayer.transform, CollectorPositions.XPRectTransform, ResourceType.Experience, earnXP, 0.1f, 0f, "fuix_(23)");
     }
 
     private void Awake()
@@ -990,11 +990,14 @@ public class TankShopController : MonoBehaviour
         // Message ids are offset by tank id: tank 1 gives message 2100. The type message is 489
         // plus the tank type value.
         txtTankName.text = MessaageManager.GetMessage(2099 + _TankId);
-        txtDeckCount1.text = TankInfo.LightDeckCount.ToString();
-        txtDeckCount2.text = TankInfo.MediumDeckCount.ToString();
-        txtDeckCount3.text = TankInfo.HeavyDeckCount.ToString();
-        txtDeckCount4.text = TankInfo.SpecialBullets.Length.ToString();
-        txtTankLevel.text = TankInfo.Level.ToString();
+        if (TankInfo != null)
+        {
+            txtDeckCount1.text = TankInfo.LightDeckCount.ToString();
+            txtDeckCount2.text = TankInfo.MediumDeckCount.ToString();
+            txtDeckCount3.text = TankInfo.HeavyDeckCount.ToString();
+            txtDeckCount4.text = TankInfo.SpecialBullets.Length.ToString();
+            txtTankLevel.text = TankInfo.Level.ToString();
+        }
         txtTankType.text = MessaageManager.GetMessage(489 + (int)SharedInfo.cache.GetTankType(_TankId));
 
         if (TankInfo != null)
@@ -1032,7 +1035,7 @@ public class TankShopController : MonoBehaviour
 
         if (TankInfo == null && nextLevelTankInfo != null)
         {
-            BarTankAngle.NextLevelValue = nextLevelTankInfo.Degree.Get();
+            BarTankAngle.Value = nextLevelTankInfo.Degree.Get();
             BarTankDamage.Value = nextLevelTankInfo.Damage;
             BarTankFuel.Value = nextLevelTankInfo.Fuel;
             BarTankHealth.Value = nextLevelTankInfo.MaxHealth;

@@ -110,4 +110,19 @@ public class ShopGarageTests : ShopTests
         Assert.Null(GameObject.Find("DialogBuyAmmo(Clone)/btnUpgrade"));
         Assert.Empty(EngineHost.Exceptions);
     }
+
+    /// <summary>
+    /// An owned tank at a level the catalogue no longer has is shown, with empty stat bars.
+    /// </summary>
+    [Fact]
+    public void AnOwnedTankAtALevelTheCatalogueLacksIsShown()
+    {
+        EnterTheGarage("garage-gap", 500, 0, new C_PlayerTank { TankId = 2, Level = 6 });
+        Swipe(true);
+        FramesUntil(() => OnServer(p => p.Info.TankModel) == 2);
+        Do("wait 0.5");
+        Assert.Equal("Tank 2", TextOf("Garage/txtTankName"));
+        Assert.Equal(0f, GameObject.Find("Garage/BarTankDamage").GetComponent<TwoPartBarController>().Value);
+        Assert.Empty(EngineHost.Exceptions);
+    }
 }
