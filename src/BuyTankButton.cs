@@ -76,7 +76,8 @@ public class BuyTankButton : MonoBehaviour
 				Icon.sprite = sprite;
 			}
 		}
-		// Above the shop level, the costs are hidden and the icon is grayed out.
+		// Above the shop level, the costs are hidden and the icon is grayed out; within it, both are
+		// shown as normal again.
 		if (LevelReq > SharedInfo.menuData.TankShop.Level)
 		{
 			txtLevelReq.enabled = true;
@@ -91,6 +92,8 @@ public class BuyTankButton : MonoBehaviour
 		else
 		{
 			txtLevelReq.enabled = false;
+			Icon.material = NormalMaterial;
+			btnIcon.image.color = Color.white;
 			// Metal takes priority. The gem cost is shown only when MetalReq is zero or less.
 			if (MetalReq > 0)
 			{

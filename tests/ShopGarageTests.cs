@@ -125,4 +125,26 @@ public class ShopGarageTests : ShopTests
         Assert.Equal(0f, GameObject.Find("Garage/BarTankDamage").GetComponent<TwoPartBarController>().Value);
         Assert.Empty(EngineHost.Exceptions);
     }
+
+    /// <summary>
+    /// A tank button shown locked above the tank shop's level looks as any other once the shop
+    /// reaches that level.
+    /// </summary>
+    [Fact]
+    public void ALockedTankButtonLooksNormalOnceTheShopReachesItsLevel()
+    {
+        SharedInfo.menuData = new MenuData();
+        BuyTankButton button = new GameObject("BuyTankButton").AddComponent<BuyTankButton>();
+        SceneBuilder.Fill(button);
+        button.NormalMaterial = new Material(Shader.Find("UI/Default"));
+        button.GrayScaleMaterial = new Material(Shader.Find("UI/Grayscale"));
+        button.LevelReq = 2;
+        EngineHost.Frame();
+        Assert.Same(button.GrayScaleMaterial, button.Icon.material);
+
+        SharedInfo.menuData.TankShop.Level = 2;
+        EngineHost.Frame();
+        Assert.Same(button.NormalMaterial, button.Icon.material);
+        Assert.Equal(Color.white, button.btnIcon.image.color);
+    }
 }
