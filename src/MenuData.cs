@@ -104,12 +104,18 @@ public class Building
 
     public int LevelupOilRequire()
     {
-        return GetNextLevel().OilRequire;
+        var nl = GetNextLevel();
+        if (nl == null)
+            return 0;
+        return nl.OilRequire;
     }
 
     public int LevelupGemRequire()
     {
-        return GetNextLevel().GemRequire;
+        var nl = GetNextLevel();
+        if (nl == null)
+            return 0;
+        return nl.GemRequire;
     }
 
     /// <summary>

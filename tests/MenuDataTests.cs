@@ -61,6 +61,8 @@ public class MenuDataTests
         menu.Storage.Level = 2;
         Assert.True(menu.Storage.isMaxLeve());
         Assert.Equal(0, menu.Storage.LevelupMetalRequire());
+        Assert.Equal(0, menu.Storage.LevelupOilRequire());
+        Assert.Equal(0, menu.Storage.LevelupGemRequire());
         Assert.Equal(TimeSpan.Zero, menu.Storage.GetUpdateTime());
     }
 
