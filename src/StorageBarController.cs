@@ -48,7 +48,11 @@ public class StorageBarController : MonoBehaviour
     void Start()
     {
         // Looks for children named "Bar" and "Text" only when those fields are empty. The starting
-        // text colour is saved only for a Text found this way.
+        // text colour is saved for an assigned Text here, and for a found one below.
+        if (text != null)
+        {
+            defaultColor = text.color;
+        }
         foreach (Transform childTransform in transform.GetComponentsInChildren<Transform>())
         {
             if (Bar == null && childTransform.gameObject.name == "Bar")

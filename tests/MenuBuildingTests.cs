@@ -203,6 +203,21 @@ public class MenuBuildingTests : MenuTests
         Assert.True(Shows("DialogAbout(Clone)"));
     }
 
+    /// <summary>
+    /// A bar's text set in the inspector keeps its colour while the bar blinks below its maximum.
+    /// </summary>
+    [Fact]
+    public void ABarsAssignedTextKeepsItsColour()
+    {
+        StorageBarController bar = new GameObject("bar").AddComponent<StorageBarController>();
+        bar.text = new GameObject("text").AddComponent<UnityEngine.UI.Text>();
+        bar.TextBlink = true;
+        bar.SetValues(50);
+        EngineHost.Frame();
+        Assert.Equal("50/100", bar.text.text);
+        Assert.Equal(Color.white, bar.text.color);
+    }
+
     static float SpriteFill(string path)
     {
         return GameObject.Find(path).GetComponent<UnityEngine.UI.Image>().fillAmount;
