@@ -90,7 +90,7 @@ public class DialogSettings : Dialog
         }
 
         // This is an assignment, not an addition, so it replaces whatever handler was set before.
-        // The button is then refreshed whenever sign-in state changes.
+        // The button is then refreshed whenever sign-in state changes, until OnDestroy removes it.
         GooglePlayManager.instance.ChangeState = GooglePlayChangeState;
         // The base Awake runs last, after all listeners and toggle values are in place.
         base.Awake();
@@ -223,5 +223,6 @@ public class DialogSettings : Dialog
 
     private void OnDestroy()
     {
+        GooglePlayManager.instance.ChangeState -= GooglePlayChangeState;
     }
 }

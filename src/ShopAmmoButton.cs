@@ -189,6 +189,8 @@ public class ShopAmmoButton : MonoBehaviour
                 this.txtPrice.enabled = true;
                 this.Tick.active = false;
                 this.OilIcon.active = true;
+                this.Icon.material = null;
+                this.Icon.color = Color.white;
                 return;
             }
             this.btn1.interactable = false;

@@ -158,7 +158,7 @@ public class UIController : MonoBehaviour
                     {
 
                         SharedInfo.tapsellAd.ad = null;
-                        SharedInfo.tapsellAd.AdError = TapsellAdvertisement.AdErrorType.None;
+                        SharedInfo.tapsellAd.AdError = TapsellAdvertisement.AdErrorType.Error;
 
                     }, er =>
                     {
