@@ -53,6 +53,8 @@ public class bltBackRoller : Shellik
 
         if (((Object)other.collider).name.ToLower() == "player" || ((Object)other.collider).name.ToLower().Contains("tank"))
         {
+            if (explided)
+                return;
             // Explodes at its own position, not at the contact point.
             explode2();
         }
@@ -62,6 +64,8 @@ public class bltBackRoller : Shellik
     {
         if (((Object)other).name.ToLower() == "player" || ((Object)other).name.ToLower().Contains("tank"))
         {
+            if (explided)
+                return;
             explided = true;
             explode2();
         }

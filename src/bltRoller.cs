@@ -55,6 +55,8 @@ public class bltRoller : Shellik
 
         if (((Object)other.collider).name.ToLower() == "player" || ((Object)other.collider).name.ToLower().Contains("tank"))
         {
+            if (explided)
+                return;
             explode2(other.contacts[0].point);
         }
     }
@@ -63,6 +65,8 @@ public class bltRoller : Shellik
     {
         if (((Object)other).name.ToLower() == "player" || ((Object)other).name.ToLower().Contains("tank"))
         {
+            if (explided)
+                return;
             explided = true;
             explode2(transform.position);
         }

@@ -25,13 +25,18 @@ public class BulletTests2 : BattleTest
     /// Fires the bullet at that aim from the test-fire control (the aiming phase's clock set back
     /// to its start, so the bot waits), and runs until every shell is gone.
     /// </summary>
-    void Fire(int bulletId, float angle, float power)
+    void Fire(int bulletId, float angle, float power, System.Action onLanding = null)
     {
         typeof(InputManager).GetField("newTime", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Battle, 15f);
         me.Angle = angle;
         me.Power = power;
         GameObject.Find("BattleCanvas/Test/txtTestBulletId").GetComponent<InputField>().text = bulletId.ToString();
         Click("BattleCanvas/Test/btnTestFire");
+        if (onLanding != null)
+        {
+            FramesUntil(() => Object.FindObjectsOfType<Shellik>().Any(x => x.rg == null));
+            onLanding();
+        }
         FramesUntil(() => Shellik.BulletCount == 0);
     }
 
@@ -80,6 +85,19 @@ public class BulletTests2 : BattleTest
         me.SetAbsoluteOnGround();
         Fire(22, 60, 30);
         Assert.Equal(0, Lost(bot) + Lost(me));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void ARollerThatCrawlsIntoTwoTanksAtOnceExplodesOnce()
+    {
+        Begin("rollers2");
+        Fire(22, 50, PowerToHit(me, bot, 50) - 4, () => me.transform.position = bot.transform.position);
+        Assert.Equal(Damage(22)[0] + me.Damage.Get(), Lost(bot));
+
+        // From a tank driven onto the bot, the back roller lands beyond and crawls back into both.
+        Fire(23, 60, 30);
+        Assert.Equal(Damage(23)[0] + me.Damage.Get(), Lost(bot));
         Assert.Empty(EngineHost.Exceptions);
     }
 
