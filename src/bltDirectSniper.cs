@@ -38,7 +38,6 @@ public class bltDirectSniper : Shellik {
             if (this.explided)
                 return;
 
-            this.explided = true;
             // Below the limit it either explodes and keeps flying, or only plays the bounce sound.
             if (this._bounce < this.bounceCount)
             {
@@ -53,6 +52,7 @@ public class bltDirectSniper : Shellik {
             else
             {
                 // Final hit: explode, freeze, snap to the contact point and remove after 0.3 s.
+                this.explided = true;
                 this.explode(other.contacts[0].point);
 
                 this.Invoke("removeParticles", 1f);

@@ -127,6 +127,22 @@ public class BulletTests1 : BattleTest
     }
 
     [Fact]
+    public void ASniperShellMadeToBounceExplodesOnItsLastHit()
+    {
+        Begin("sniper");
+        GameObject prefab = Battle.BulletPrefabs[25];
+        prefab.GetComponent<Shellik>().bounceCount = 3;
+        prefab.GetComponent<CircleCollider2D>().sharedMaterial = new PhysicsMaterial2D { bounciness = 0.6f };
+        Shellik shell = Fire(25, 0, 50).Single();
+        FramesUntil(() => shell._bounce == 3);
+        float last = shell.transform.position.x;
+        Settle();
+
+        Assert.Equal(shell.takhrib, Dug(last), 1);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
     public void ASinkholeBlastsFifteenTimesAlongTheGroundAndLeavesNoShell()
     {
         Begin("sinkhole");
