@@ -4,7 +4,7 @@ using System;
 
 /// <summary>
 /// Flies ballistically for startDelay seconds, then circles a pivot until its heading lines up with
-/// the nearest enemy tank, then flies straight.
+/// the nearest enemy tank, then flies straight. With no enemy tank it stays ballistic.
 /// </summary>
 public class bltRadyab : Shellik
 {
@@ -141,7 +141,7 @@ public class bltRadyab : Shellik
             transform.rotation = Quaternion.Euler(0, 0, angle);
         }
 
-        if (elapsed >= startDelay && missileStep == 0)
+        if (elapsed >= startDelay && missileStep == 0 && enemy != null)
         {
             missileStep = 1;
             force = rg.velocity;
@@ -182,7 +182,8 @@ public class bltRadyab : Shellik
             // circle.
             dg -= 180;
 
-            oldPos = transform.position;
+            oldPos = new Vector2((float)Math.Cos((dg * Math.PI) / 180), (float)Math.Sin((dg * Math.PI) / 180));
+            target = enemy.transform.position;
         }
 
         if (missileStep == 1)
@@ -207,7 +208,7 @@ public class bltRadyab : Shellik
             // The turn rate rises by 1.5 for each second of circling.
             rotationSpeed += eTime * 1.5f;
             var r = Normalize(new Vector2(newPos.x - oldPos.x, newPos.y - oldPos.y));
-            missileToEnemyDirection = Normalize(new Vector2(enemy.transform.position.x - transform.position.x, enemy.transform.position.y - transform.position.y));
+            missileToEnemyDirection = Normalize(new Vector2(target.x - transform.position.x, target.y - transform.position.y));
 
             float count = 5f;
             // The missile leaves the circle only after turning more than 45° either way. The
@@ -228,7 +229,8 @@ public class bltRadyab : Shellik
             var a = angleBetween(oldPos, newPos);
             transform.rotation = Quaternion.Euler(0, 0, a);
             oldPos = newPos;
-            target = enemy.transform.position;
+            if (enemy != null)
+                target = enemy.transform.position;
         }
 
         if (missileStep == 2)
@@ -238,9 +240,9 @@ public class bltRadyab : Shellik
             // The speed compounds by deltaTime each step, about 2% per step at 0.02 s.
             force += force * Time.deltaTime * 1f;
             rotationSpeed += eTime * 0.05f;
-            // Only the sprite tracks the enemy. The direction of travel stays fixed from the
-            // moment of release.
-            var angle = angleBetween(transform.position, enemy.transform.position);
+            // Only the sprite tracks the enemy (once it is gone, where it was last). The direction of
+            // travel stays fixed from the moment of release.
+            var angle = angleBetween(transform.position, enemy != null ? (Vector2)enemy.transform.position : target);
             transform.rotation = Quaternion.Euler(0, 0, angle);
         }
 

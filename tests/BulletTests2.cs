@@ -102,6 +102,16 @@ public class BulletTests2 : BattleTest
     }
 
     [Fact]
+    public void TheHomingMissileWithNoEnemyToFindFliesOnAsAShell()
+    {
+        Begin("homing");
+        TerrainManager.tanks.Remove(bot);
+        Fire(16, 50, PowerToHit(me, bot, 50));
+        Assert.Equal(Damage(16)[0] + me.Damage.Get(), Lost(bot));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
     public void TheSnakeDivesThroughTheGroundAndTheGhostsWeaveThroughItIntoTheTank()
     {
         Begin("snake");
