@@ -47,6 +47,10 @@ public class bltFireworks : Shellik
 		if (other.collider.name.ToLower() == "terrain" || other.collider.name.ToLower() == "player" || other.collider.name.ToLower().Contains("tank"))
 		{
 			_ = Time.time;
+			if (explided)
+			{
+				return;
+			}
 			// This is set before the burst starts so FixedUpdate stops turning the shell.
 			explided = true;
 			if (_3Fireworks)
