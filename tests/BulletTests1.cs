@@ -130,6 +130,7 @@ public class BulletTests1 : BattleTest
     public void ASniperShellMadeToBounceExplodesOnItsLastHit()
     {
         Begin("sniper");
+        // The sniper shell given the bouncer's three hits and its bounce.
         GameObject prefab = Battle.BulletPrefabs[25];
         prefab.GetComponent<Shellik>().bounceCount = 3;
         prefab.GetComponent<CircleCollider2D>().sharedMaterial = new PhysicsMaterial2D { bounciness = 0.6f };

@@ -23,7 +23,8 @@ public class BulletTests2 : BattleTest
 
     /// <summary>
     /// Fires the bullet at that aim from the test-fire control (the aiming phase's clock set back
-    /// to its start, so the bot waits), and runs until every shell is gone.
+    /// to its start, so the bot waits), and runs until every shell is gone; onLanding runs once a
+    /// crawler has landed.
     /// </summary>
     void Fire(int bulletId, float angle, float power, System.Action onLanding = null)
     {
@@ -92,6 +93,7 @@ public class BulletTests2 : BattleTest
     public void ARollerThatCrawlsIntoTwoTanksAtOnceExplodesOnce()
     {
         Begin("rollers2");
+        // The roller lands short and crawls on as the shooter's tank is set onto the bot.
         Fire(22, 50, PowerToHit(me, bot, 50) - 4, () => me.transform.position = bot.transform.position);
         Assert.Equal(Damage(22)[0] + me.Damage.Get(), Lost(bot));
 
@@ -105,6 +107,7 @@ public class BulletTests2 : BattleTest
     public void TheHomingMissileWithNoEnemyToFindFliesOnAsAShell()
     {
         Begin("homing");
+        // No enemy in the tanks the missile picks from: it falls on the bot as a plain shell.
         TerrainManager.tanks.Remove(bot);
         Fire(16, 50, PowerToHit(me, bot, 50));
         Assert.Equal(Damage(16)[0] + me.Damage.Get(), Lost(bot));
