@@ -23,15 +23,21 @@ public class BulletTests2 : BattleTest
 
     /// <summary>
     /// Fires the bullet at that aim from the test-fire control (the aiming phase's clock set back
-    /// to its start, so the bot waits), and runs until every shell is gone.
+    /// to its start, so the bot waits), and runs until every shell is gone; onLanding runs once a
+    /// crawler has landed.
     /// </summary>
-    void Fire(int bulletId, float angle, float power)
+    void Fire(int bulletId, float angle, float power, System.Action onLanding = null)
     {
         typeof(InputManager).GetField("newTime", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Battle, 15f);
         me.Angle = angle;
         me.Power = power;
         GameObject.Find("BattleCanvas/Test/txtTestBulletId").GetComponent<InputField>().text = bulletId.ToString();
         Click("BattleCanvas/Test/btnTestFire");
+        if (onLanding != null)
+        {
+            FramesUntil(() => Object.FindObjectsOfType<Shellik>().Any(x => x.rg == null));
+            onLanding();
+        }
         FramesUntil(() => Shellik.BulletCount == 0);
     }
 
@@ -80,6 +86,31 @@ public class BulletTests2 : BattleTest
         me.SetAbsoluteOnGround();
         Fire(22, 60, 30);
         Assert.Equal(0, Lost(bot) + Lost(me));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void ARollerThatCrawlsIntoTwoTanksAtOnceExplodesOnce()
+    {
+        Begin("rollers2");
+        // The roller lands short and crawls on as the shooter's tank is set onto the bot.
+        Fire(22, 50, PowerToHit(me, bot, 50) - 4, () => me.transform.position = bot.transform.position);
+        Assert.Equal(Damage(22)[0] + me.Damage.Get(), Lost(bot));
+
+        // From a tank driven onto the bot, the back roller lands beyond and crawls back into both.
+        Fire(23, 60, 30);
+        Assert.Equal(Damage(23)[0] + me.Damage.Get(), Lost(bot));
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void TheHomingMissileWithNoEnemyToFindFliesOnAsAShell()
+    {
+        Begin("homing");
+        // No enemy in the tanks the missile picks from: it falls on the bot as a plain shell.
+        TerrainManager.tanks.Remove(bot);
+        Fire(16, 50, PowerToHit(me, bot, 50));
+        Assert.Equal(Damage(16)[0] + me.Damage.Get(), Lost(bot));
         Assert.Empty(EngineHost.Exceptions);
     }
 
