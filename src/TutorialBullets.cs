@@ -168,6 +168,8 @@ public class bltShield : Shellik
         {
             var curTime = Time.time;
 
+            if (explided)
+                return;
             explided = true;
             explode(other.contacts[0].point, LockType.Shield, 1, 0);
             Invoke("removeParticles", 1f);
