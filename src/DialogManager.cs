@@ -227,8 +227,9 @@ public class DialogManager : MonoBehaviour
             // step down. Under a dialog shown over the closed one, the one below it stays frozen.
             if (dlg != GetLastDialog())
             {
+                int below = dialogStack.IndexOf(dlg) - 1;
                 if (ldg == dlg)
-                    ldg = dialogStack.IndexOf(dlg) > 0 ? (Dialog)dialogStack[dialogStack.IndexOf(dlg) - 1] : null;
+                    ldg = below >= 0 ? (Dialog)dialogStack[below] : null;
             }
             else if (ldg != null)
             {
