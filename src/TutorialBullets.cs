@@ -11,7 +11,6 @@ public class bltLockMoveTarget : Shellik
         // detonate the shell.
         if (other.collider.name.ToLower() == "terrain" || other.collider.name.ToLower() == "player" || other.collider.name.ToLower().Contains("tank"))
         {
-            var curTime = Time.time;
             // Counted on every qualifying contact, before the explided check.
             _bounce++;
             // explided makes the shell explode only once, even if several contacts arrive before
@@ -39,7 +38,6 @@ public class bltPoison : Shellik
 
         if (other.collider.name.ToLower() == "terrain" || other.collider.name.ToLower() == "player" || other.collider.name.ToLower().Contains("tank"))
         {
-            var curTime = Time.time;
 
             if (explided)
                 return;
@@ -113,7 +111,6 @@ public class bltResetTarget : Shellik
     {
         if (other.collider.name.ToLower() == "terrain" || other.collider.name.ToLower() == "player" || other.collider.name.ToLower().Contains("tank"))
         {
-            var curTime = Time.time;
 
             if (explided)
                 return;
@@ -142,7 +139,6 @@ public class bltShotLock : Shellik
     {
         if (other.collider.name.ToLower() == "terrain" || other.collider.name.ToLower() == "player" || other.collider.name.ToLower().Contains("tank"))
         {
-            var curTime = Time.time;
 
             if (explided)
                 return;
@@ -166,7 +162,6 @@ public class bltShield : Shellik
     {
         if (other.collider.name.ToLower() == "terrain" || other.collider.name.ToLower() == "player" || other.collider.name.ToLower().Contains("tank"))
         {
-            var curTime = Time.time;
 
             if (explided)
                 return;
