@@ -73,7 +73,7 @@ public class bltPoison : Shellik
             Instantiate(particle, pos, Quaternion.identity);
         }
         var ex = Instantiate(explosionPrefab, pos, Quaternion.identity);
-        var explosion = ((GameObject)ex).GetComponent<CircleEfficient>();
+        var explosion = ex.GetComponent<CircleEfficient>();
         explosion.team = (byte)_team;
         explosion.playerId = this.playerId;
         explosion.radius = radius;
@@ -83,8 +83,8 @@ public class bltPoison : Shellik
         explosion.otherDamage = otherDamage;
         // Every field is set before Rebuild, and CheckCollision runs after it. Keep that order.
         explosion.Rebuild();
-        ((GameObject)ex).GetComponent<CircleEfficient>().CheckCollision();
-        Destroy(((GameObject)ex).transform.gameObject, 1.2f);
+        ex.GetComponent<CircleEfficient>().CheckCollision();
+        Destroy(ex.transform.gameObject, 1.2f);
 
         createdParticles.Add(Instantiate(explosionParticlePrefab, pos, Quaternion.identity));
         explosions.Add(new expData()
