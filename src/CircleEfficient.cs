@@ -60,7 +60,7 @@ public class CircleEfficient : MonoBehaviour
                 continue;
             tank.health -= damage;
             dealt += damage;
-            var number = Instantiate<textmmeshtest>(tank.DamageNumberDisplayerPrefab, tank.transform.position, Quaternion.identity);
+            var number = Instantiate<DamageNumberDisplayer>(tank.DamageNumberDisplayerPrefab, tank.transform.position, Quaternion.identity);
             number.value = damage;
             if (lockType != LockType.None)
                 tank.AddTankItem(lockType, lockTurnCount, otherDamage);

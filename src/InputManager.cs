@@ -106,7 +106,7 @@ public class InputManager : MonoBehaviour
     public List<GameObject> ObjectPrefabs;
     public List<TankController> AllTanksPrefab;
     public GameModeDisplayer gameModeDisplayer;
-    public textmmeshtest DamageNumberDisplayerPrefab;
+    public DamageNumberDisplayer DamageNumberDisplayerPrefab;
 
     private BattleType battleType;
     /// <summary>

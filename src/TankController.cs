@@ -60,7 +60,7 @@ public class TankController : MonoBehaviour
     public int turnNumber;
     GameStatus _gameStatus;
     public Transform TankParts2Transform;
-    public textmmeshtest DamageNumberDisplayerPrefab;
+    public DamageNumberDisplayer DamageNumberDisplayerPrefab;
 
 
     public TankShield tankShield;
@@ -171,8 +171,8 @@ public class TankController : MonoBehaviour
                                 {
                                     health -= item.damage;
                                     PoisonObject.Show();
-                                    var destroyTimer = Instantiate<textmmeshtest>(DamageNumberDisplayerPrefab, transform.position, Quaternion.identity);
-                                    destroyTimer.GetComponent<textmmeshtest>().value = item.damage;
+                                    var destroyTimer = Instantiate<DamageNumberDisplayer>(DamageNumberDisplayerPrefab, transform.position, Quaternion.identity);
+                                    destroyTimer.GetComponent<DamageNumberDisplayer>().value = item.damage;
                                 }
                             }
                             break;

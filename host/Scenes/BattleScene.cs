@@ -329,7 +329,7 @@ public static class BattleScene
         SceneBuilder.Add<ParticleSystem>(particle);
         particle.SetActive(false);
 
-        im.DamageNumberDisplayerPrefab = SceneBuilder.Add<textmmeshtest>(SceneBuilder.Prefab("DamageNumber"));
+        im.DamageNumberDisplayerPrefab = SceneBuilder.Add<DamageNumberDisplayer>(SceneBuilder.Prefab("DamageNumber"));
         SceneBuilder.Add<TextMesh>(im.DamageNumberDisplayerPrefab.gameObject);
 
         im.BulletPrefabs = new List<GameObject>(new GameObject[1001]);

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// A damage number over a tank: its TextMesh shows value, rises and is gone after lifeTime.
 /// </summary>
-public class textmmeshtest : MonoBehaviour
+public class DamageNumberDisplayer : MonoBehaviour
 {
     public int value;
     public float riseSpeed = 40f;
