@@ -79,9 +79,9 @@ public class CheckNetwordState : MonoBehaviour
     /// pong of the last ping sent counts: a late one, answering a ping that the latency check has
     /// re-sent since, is dropped. The next ping waits pingTime (1 s), keeping one ping in flight.
     /// </summary>
-    void getPong(int obj)
+    void getPong(int id)
     {
-        if (obj != pingId)
+        if (id != pingId)
             return;
 
         lastPing = Time.time - lastPongTime;
