@@ -110,8 +110,7 @@ public class CheckNetwordState : MonoBehaviour
         {
             return;
         }
-        var ltemp = SignalRConnection.socket.IsConnected;
-	    if (ltemp == isConnect)
+	    if (SignalRConnection.socket.IsConnected == isConnect)
 	    {
             if (!lastIsConnect)
             {
