@@ -102,7 +102,7 @@ public class RenterixBacktory
 				JSONObject leaderboard = new JSONObject (www.downloadHandler.text);
 
 				if(callback != null)
-					callback(int.Parse(((object)leaderboard["rank"]).ToString()));
+					callback(int.Parse(leaderboard["rank"].ToString()));
 			} catch(System.Exception e) {
 				if(OnError != null) OnError(e.Message);
 			};
@@ -141,14 +141,14 @@ public class RenterixBacktory
             for (int i = 0; i < leaderboard["usersProfile"].Count; i++)
             {
                 C_LeaderBoard ld = new C_LeaderBoard();
-                ld.DisplayName = StripQuotes(((object)leaderboard["usersProfile"].list[i]["userBriefProfile"]["firstName"]).ToString());
-                ld.ClanName = StripQuotes(((object)leaderboard["usersProfile"].list[i]["userBriefProfile"]["lastName"]).ToString());
-                ld.DisplayId = StripQuotes(((object)leaderboard["usersProfile"].list[i]["userBriefProfile"]["userName"]).ToString());
-                ld.userId = StripQuotes(((object)leaderboard["usersProfile"].list[i]["userBriefProfile"]["userId"]).ToString());
+                ld.DisplayName = StripQuotes(leaderboard["usersProfile"].list[i]["userBriefProfile"]["firstName"].ToString());
+                ld.ClanName = StripQuotes(leaderboard["usersProfile"].list[i]["userBriefProfile"]["lastName"].ToString());
+                ld.DisplayId = StripQuotes(leaderboard["usersProfile"].list[i]["userBriefProfile"]["userName"].ToString());
+                ld.userId = StripQuotes(leaderboard["usersProfile"].list[i]["userBriefProfile"]["userId"].ToString());
                 // Exactly three scores are read per user, by position.
-                ld.scores[0] = int.Parse(((object)leaderboard["usersProfile"].list[i]["scores"][0]).ToString());
-                ld.scores[1] = int.Parse(((object)leaderboard["usersProfile"].list[i]["scores"][1]).ToString());
-                ld.scores[2] = int.Parse(((object)leaderboard["usersProfile"].list[i]["scores"][2]).ToString());
+                ld.scores[0] = int.Parse(leaderboard["usersProfile"].list[i]["scores"][0].ToString());
+                ld.scores[1] = int.Parse(leaderboard["usersProfile"].list[i]["scores"][1].ToString());
+                ld.scores[2] = int.Parse(leaderboard["usersProfile"].list[i]["scores"][2].ToString());
 
                 retList.Add(ld);
             }
