@@ -92,7 +92,6 @@ public class RtlText2 : Text
         for (int i = wordsInMessage.Length - 1; i >= 0; i--)
         {
             string word = wordsInMessage[i];
-            var lenn = CalculateTextLen(line + ' ' + word);
 
             if (line != "" && CalculateTextLen(line + ' ' + word) >= rectWidth)
             {
