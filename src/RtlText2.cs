@@ -135,9 +135,9 @@ public class RtlText2 : Text
             i = 100000;
             foreach (char c in separators)
             {
-                int num = inStr.IndexOf(c.ToString(), index);
-                if (num != -1 && num < i)
-                    i = num;
+                int pos = inStr.IndexOf(c.ToString(), index);
+                if (pos != -1 && pos < i)
+                    i = pos;
             }
             if (i == 100000)
             {
