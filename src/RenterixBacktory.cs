@@ -83,7 +83,6 @@ public class RenterixBacktory
 			yield break;
 		}
 		string uri  ="https://api.backtory.com/game/leaderboards/" + LeaderboardId[leaderboardName];
-		WWWForm form = new WWWForm();
 		UnityWebRequest www = UnityWebRequest.Get(uri);
 		www.SetRequestHeader ("X-Backtory-Game-Id", GameId); 
 		www.SetRequestHeader ("Content-Type", "application/json"); 
@@ -117,7 +116,6 @@ public class RenterixBacktory
 			yield break;
 		}
 		string uri  ="https://api.backtory.com/game/leaderboards/top/" + LeaderboardId[leaderboardName]+"?count=" + count;
-		WWWForm form = new WWWForm();
 		UnityWebRequest www = UnityWebRequest.Get(uri);
 		www.SetRequestHeader ("X-Backtory-Game-Id", GameId); 
 		www.SetRequestHeader ("Content-Type", "application/json"); 
