@@ -83,7 +83,6 @@ public class RenterixBacktory
 			yield break;
 		}
 		string uri  ="https://api.backtory.com/game/leaderboards/" + LeaderboardId[leaderboardName];
-		WWWForm form = new WWWForm();
 		UnityWebRequest www = UnityWebRequest.Get(uri);
 		www.SetRequestHeader ("X-Backtory-Game-Id", GameId); 
 		www.SetRequestHeader ("Content-Type", "application/json"); 
@@ -102,7 +101,7 @@ public class RenterixBacktory
 				JSONObject leaderboard = new JSONObject (www.downloadHandler.text);
 
 				if(callback != null)
-					callback(int.Parse(((object)leaderboard["rank"]).ToString()));
+					callback(int.Parse(leaderboard["rank"].ToString()));
 			} catch(System.Exception e) {
 				if(OnError != null) OnError(e.Message);
 			};
@@ -117,7 +116,6 @@ public class RenterixBacktory
 			yield break;
 		}
 		string uri  ="https://api.backtory.com/game/leaderboards/top/" + LeaderboardId[leaderboardName]+"?count=" + count;
-		WWWForm form = new WWWForm();
 		UnityWebRequest www = UnityWebRequest.Get(uri);
 		www.SetRequestHeader ("X-Backtory-Game-Id", GameId); 
 		www.SetRequestHeader ("Content-Type", "application/json"); 
@@ -141,14 +139,14 @@ public class RenterixBacktory
             for (int i = 0; i < leaderboard["usersProfile"].Count; i++)
             {
                 C_LeaderBoard ld = new C_LeaderBoard();
-                ld.DisplayName = StripQuotes(((object)leaderboard["usersProfile"].list[i]["userBriefProfile"]["firstName"]).ToString());
-                ld.ClanName = StripQuotes(((object)leaderboard["usersProfile"].list[i]["userBriefProfile"]["lastName"]).ToString());
-                ld.DisplayId = StripQuotes(((object)leaderboard["usersProfile"].list[i]["userBriefProfile"]["userName"]).ToString());
-                ld.userId = StripQuotes(((object)leaderboard["usersProfile"].list[i]["userBriefProfile"]["userId"]).ToString());
+                ld.DisplayName = StripQuotes(leaderboard["usersProfile"].list[i]["userBriefProfile"]["firstName"].ToString());
+                ld.ClanName = StripQuotes(leaderboard["usersProfile"].list[i]["userBriefProfile"]["lastName"].ToString());
+                ld.DisplayId = StripQuotes(leaderboard["usersProfile"].list[i]["userBriefProfile"]["userName"].ToString());
+                ld.userId = StripQuotes(leaderboard["usersProfile"].list[i]["userBriefProfile"]["userId"].ToString());
                 // Exactly three scores are read per user, by position.
-                ld.scores[0] = int.Parse(((object)leaderboard["usersProfile"].list[i]["scores"][0]).ToString());
-                ld.scores[1] = int.Parse(((object)leaderboard["usersProfile"].list[i]["scores"][1]).ToString());
-                ld.scores[2] = int.Parse(((object)leaderboard["usersProfile"].list[i]["scores"][2]).ToString());
+                ld.scores[0] = int.Parse(leaderboard["usersProfile"].list[i]["scores"][0].ToString());
+                ld.scores[1] = int.Parse(leaderboard["usersProfile"].list[i]["scores"][1].ToString());
+                ld.scores[2] = int.Parse(leaderboard["usersProfile"].list[i]["scores"][2].ToString());
 
                 retList.Add(ld);
             }

@@ -92,7 +92,6 @@ public class RtlText2 : Text
         for (int i = wordsInMessage.Length - 1; i >= 0; i--)
         {
             string word = wordsInMessage[i];
-            var lenn = CalculateTextLen(line + ' ' + word);
 
             if (line != "" && CalculateTextLen(line + ' ' + word) >= rectWidth)
             {
@@ -136,9 +135,9 @@ public class RtlText2 : Text
             i = 100000;
             foreach (char c in separators)
             {
-                int num = inStr.IndexOf(c.ToString(), index);
-                if (num != -1 && num < i)
-                    i = num;
+                int pos = inStr.IndexOf(c.ToString(), index);
+                if (pos != -1 && pos < i)
+                    i = pos;
             }
             if (i == 100000)
             {
