@@ -37,15 +37,15 @@ public class DialogShopChestPreview : Dialog {
 		txtResType3.text = "x" + ChestData.AbsolutelyScarceResource;
 
 		Debug.Log(ChestData.ToString());
-		bool improbabilitybest = false;
-		bool improbabilitygood = false;
+		bool hasPBest = false;
+		bool hasPGood = false;
 		int best = 0;
 		int good = 0;
 		// A positive probability count means this tier may give anywhere from 0 up to that count,
 		// shown as "0-n". Otherwise the absolute count is shown as fixed.
 		if (ChestData.ProbabilityBestAmmoCount > 0) {
 			best = ChestData.ProbabilityBestAmmoCount;
-            improbabilitybest = true;
+            hasPBest = true;
 		}
 		else {
 			best = ChestData.AbsolutelyBestAmmo;
@@ -53,21 +53,21 @@ public class DialogShopChestPreview : Dialog {
 
 		if (ChestData.ProbabilityGoodAmmoCount > 0) {
             good = ChestData.ProbabilityGoodAmmoCount;
-            improbabilitygood = true;
+            hasPGood = true;
 		}
 		else {
 			good = ChestData.AbsolutelyGoodAmmo;
 		}
 		
 		string bestCountString = "";
-		if (improbabilitybest) {
+		if (hasPBest) {
 			bestCountString = "0-" ;
 		}
 		bestCountString +=  best;
 		txtAmmoType3.text = "x" + bestCountString;
 
 		string goodCountString = "";
-		if (improbabilitygood) {
+		if (hasPGood) {
 			goodCountString = "0-" ;
 		}
 		goodCountString +=  good;
@@ -78,10 +78,10 @@ public class DialogShopChestPreview : Dialog {
 		int normalMin = ChestData.AmmoCount - good - best;
         int normalMax = normalMin;
 
-        if(improbabilitygood) {
+        if(hasPGood) {
             normalMax += good;
         }
-        if(improbabilitybest) {
+        if(hasPBest) {
             normalMax += best;
         }
 
@@ -119,11 +119,11 @@ public class DialogShopChestPreview : Dialog {
 			return;
 		}
 		// OkAction runs and this dialog closes only from the confirmation callback.
-		var dworissr = (parentDialogManager.Show("DialogAcceptBuy", "", MessaageManager.GetMessage(4), (res) => {
+		var dlg = (parentDialogManager.Show("DialogAcceptBuy", "", MessaageManager.GetMessage(4), (res) => {
 			OkAction(this);
 			this.Close();
 		})) as DialogAcceptBuy;
-		dworissr.resourceType = ResourceType.Gem;
-		dworissr.value = ChestData.GemRequire;
+		dlg.resourceType = ResourceType.Gem;
+		dlg.value = ChestData.GemRequire;
 	}
 }
