@@ -195,8 +195,8 @@ public class DialogBuyAmmo : Dialog
         string res2 = "";
         int max1 = 0, max2 = 0;
         int value1 = 0, value2 = 0;
-        bool isTwoRes = false;
-        bool isSuccess = false;
+        bool hasRes1 = false;
+        bool hasRes2 = false;
 
         AmmoUpdateRequire upReq = bInfo.GetUpdateRequires(ammoLevel);
 
@@ -207,9 +207,9 @@ public class DialogBuyAmmo : Dialog
             // Each call fills name, max and value for material slot 1 or 2 and returns whether
             // that slot is used. An unused slot leaves max and value at 0, so it never blocks the
             // upgrade below.
-            isTwoRes = bInfo.GetUpdateResource(upReq, 1, ref res1, ref max1, ref value1);
-            isSuccess = bInfo.GetUpdateResource(upReq, 2, ref res2, ref max2, ref value2);
-            if (isTwoRes)
+            hasRes1 = bInfo.GetUpdateResource(upReq, 1, ref res1, ref max1, ref value1);
+            hasRes2 = bInfo.GetUpdateResource(upReq, 2, ref res2, ref max2, ref value2);
+            if (hasRes1)
             {
                 ammoResBar1.Max = max1;
                 ammoResBar1.Value = value1;
@@ -217,7 +217,7 @@ public class DialogBuyAmmo : Dialog
                 ammoResIcon1.sprite = sprAmmoResources.sprites[GameBullet.GetAmmoResId(res1) - 1];
             }
 
-            if (isSuccess)
+            if (hasRes2)
             {
                 ammoResBar2.Max = max2;
                 ammoResBar2.Value = value2;
@@ -314,7 +314,7 @@ public class DialogBuyAmmo : Dialog
         // The green gain appears only when a next level exists and both materials are present and
         // full. Each product is truncated before subtracting. For example, base 15 with
         // multipliers 1.2 and 1.5 gives 18 and 22, shown as "18+4".
-        if (ammoUpdateValueNxtLevel != null && isTwoRes && isSuccess && (value1 >= max1 && value2 >= max2))
+        if (ammoUpdateValueNxtLevel != null && hasRes1 && hasRes2 && (value1 >= max1 && value2 >= max2))
             txtDamage.text = string.Format("{0}+<color=#00ff00>{1}</color>", UPersianUtils.FixPersianText(((int)(baseDamage * multiplyByValue)).ToString()), UPersianUtils.FixPersianText(((int)(baseDamage * nextLevelMuliplyu) - (int)(baseDamage * multiplyByValue)).ToString()));
         else
             txtDamage.text = UPersianUtils.FixPersianText(((int)(baseDamage * multiplyByValue)).ToString());
@@ -520,21 +520,21 @@ public class DialogBuyAmmo : Dialog
         string res2 = "";
         int max1 = 0, max2 = 0;
         int value1 = 0, value2 = 0;
-        bool isTwoRes = false;
-        bool isSuccess = false;
+        bool hasRes1 = false;
+        bool hasRes2 = false;
         if (upReq != null)
         {
             txtXP.text = UPersianUtils.FixPersianText(upReq.XP.ToString());
             xpIcon.SetActive(true);
-            isTwoRes = bInfo.GetUpdateResource(upReq, 1, ref res1,ref max1,ref value1);
-            isSuccess = bInfo.GetUpdateResource(upReq, 2, ref res2, ref max2, ref value2);
-            if (isTwoRes)
+            hasRes1 = bInfo.GetUpdateResource(upReq, 1, ref res1,ref max1,ref value1);
+            hasRes2 = bInfo.GetUpdateResource(upReq, 2, ref res2, ref max2, ref value2);
+            if (hasRes1)
             {
                 ammoResBar1.Max = max1;
                 ammoResBar1.Value = value1;
                 ammoResIcon1.sprite = sprAmmoResources.sprites[GameBullet.GetAmmoResId(res1) - 1];
             }
-            if (isSuccess)
+            if (hasRes2)
             {
                 ammoResBar2.Max = max2;
                 ammoResBar2.Value = value2;
@@ -613,7 +613,7 @@ public class DialogBuyAmmo : Dialog
                 break;
         }
 
-        if (ammoUpdateValueNxtLevel != null && isTwoRes && isSuccess && (value1 >= max1 && value2 >= max2) )
+        if (ammoUpdateValueNxtLevel != null && hasRes1 && hasRes2 && (value1 >= max1 && value2 >= max2) )
             txtDamage.text = UPersianUtils.FixPersianText(string.Format("{0}+<color=#00ff00>{1}</color>", (int)(baseDamage * multiplyByValue), (int)(baseDamage * nextLevelMuliplyu) - (int)(baseDamage * multiplyByValue)));
         else
             txtDamage.text = UPersianUtils.FixPersianText(((int)(baseDamage * multiplyByValue)).ToString());
