@@ -370,33 +370,33 @@ public class TankShopController : MonoBehaviour
     {
         System.Action<Dialog> btnOkClicked = new System.Action<Dialog>((Dialog res) =>
         {
-            bool useDollar = false;
-            DialogUpgradeTank res1 = (DialogUpgradeTank)res;
+            bool viaGem = false;
+            DialogUpgradeTank dlg = (DialogUpgradeTank)res;
             // Gems are chosen when the level has no metal price (0 or below) or the player holds
             // less metal than MetalReq.
-            if (res1.MetalReq <= 0)
+            if (dlg.MetalReq <= 0)
             {
-                useDollar = true;
+                viaGem = true;
             }
-            else if (res1.MetalReq > SharedInfo.resources.Metal)
+            else if (dlg.MetalReq > SharedInfo.resources.Metal)
             {
-                useDollar = true;
+                viaGem = true;
             }
 
-            if (((DialogUpgradeTank)res).Buy)
+            if (dlg.Buy)
             {
-                if (socket.BuyTank(res1.TankId, useDollar))
+                if (socket.BuyTank(dlg.TankId, viaGem))
                 {
-                    if (useDollar)
+                    if (viaGem)
                     {
                         // The new balance is computed now and written one second later as an
                         // absolute value, so any change made in between is overwritten. Gem 50 and
                         // GemReq 30 become 20 after 1 s.
-                        StartCoroutine(CollectResources(ResourceType.Gem, SharedInfo.resources.Gem.Get() - res1.GemReq, 1f));
+                        StartCoroutine(CollectResources(ResourceType.Gem, SharedInfo.resources.Gem.Get() - dlg.GemReq, 1f));
                     }
                     else
                     {
-                        StartCoroutine(CollectResources(ResourceType.Metal, SharedInfo.resources.Metal - res1.MetalReq, 1f));
+                        StartCoroutine(CollectResources(ResourceType.Metal, SharedInfo.resources.Metal - dlg.MetalReq, 1f));
                     }
 
                     // The fly-out shows a fifth of EarnXP, capped at 20: EarnXP 60 shows 12 icons,
@@ -410,17 +410,17 @@ public class TankShopController : MonoBehaviour
                     // The bought tank is added locally at level 1 and selected, so the next tap on
                     // it goes down the upgrade path instead of buy.
                     TankDisplayer.Unlock();
-                    SharedInfo.profileData.SelectedTankId = res1.TankId;
+                    SharedInfo.profileData.SelectedTankId = dlg.TankId;
                     SharedInfo.profileData.SelectedTankLevel = 1;
 
                     C_PlayerTank cpt = new C_PlayerTank();
-                    cpt.TankId = res1.TankId;
+                    cpt.TankId = dlg.TankId;
                     cpt.Level = 1;
                     SharedInfo.playerInfo.PlayerTanks.Add(cpt);
 
-                    snapScroll.BuyTank(res1.TankId);
+                    snapScroll.BuyTank(dlg.TankId);
 
-                    DisplayTankInfo(res1.TankId, 1);
+                    DisplayTankInfo(dlg.TankId, 1);
                     // Only the buy at sub-step 6 advances the tutorial, and the server is told
                     // that step 40 moved on.
                     if (TutorialManager.StepNumber == 40)
@@ -439,15 +439,15 @@ public class TankShopController : MonoBehaviour
             }
             else
             {
-                if (socket.RequestUpdateTank(res1.TankId, res1.TankLevel + 1, useDollar))
+                if (socket.RequestUpdateTank(dlg.TankId, dlg.TankLevel + 1, viaGem))
                 {
-                    if (useDollar)
+                    if (viaGem)
                     {
-                        StartCoroutine(CollectResources(ResourceType.Gem, SharedInfo.resources.Gem.Get() - res1.GemReq, 1f));
+                        StartCoroutine(CollectResources(ResourceType.Gem, SharedInfo.resources.Gem.Get() - dlg.GemReq, 1f));
                     }
                     else
                     {
-                        StartCoroutine(CollectResources(ResourceType.Metal, SharedInfo.resources.Metal - res1.MetalReq, 1f));
+                        StartCoroutine(CollectResources(ResourceType.Metal, SharedInfo.resources.Metal - dlg.MetalReq, 1f));
                     }
 
                     LevelupAnimation(nextLevel.EarnXP, nextLevel.Level);
@@ -456,12 +456,12 @@ public class TankShopController : MonoBehaviour
                     // per tank.
                     foreach (C_PlayerTank playerTank in SharedInfo.playerInfo.PlayerTanks)
                     {
-                        if (playerTank.TankId == res1.TankId)
+                        if (playerTank.TankId == dlg.TankId)
                         {
                             playerTank.Level++;
-                            snapScroll.UpgradeTank(res1.TankId, playerTank.Level);
+                            snapScroll.UpgradeTank(dlg.TankId, playerTank.Level);
                             TankDisplayer.level = playerTank.Level;
-                            DisplayTankInfo(res1.TankId, playerTank.Level);
+                            DisplayTankInfo(dlg.TankId, playerTank.Level);
                         }
                     }
                 }
