@@ -48,7 +48,7 @@ public class MySnapScrolling : MonoBehaviour
     /// <summary>
     /// The place of a tank's card in the strip, or -1.
     /// </summary>
-    public int GetTankId(int tankId)
+    public int GetTankIndex(int tankId)
     {
         return buttons.FindIndex(x => x.GetTankId() == tankId);
     }
@@ -63,12 +63,12 @@ public class MySnapScrolling : MonoBehaviour
 
     public void BuyTank(int tankId)
     {
-        buttons[GetTankId(tankId)].BuyTank();
+        buttons[GetTankIndex(tankId)].BuyTank();
     }
 
     public void UpgradeTank(int tankId, int level)
     {
-        buttons[GetTankId(tankId)].Upgrade(level);
+        buttons[GetTankIndex(tankId)].Upgrade(level);
     }
 
     /// <summary>

@@ -888,7 +888,7 @@ public class TankShopController : MonoBehaviour
         Waiting.SetActive(false);
 
         // Scrolls the strip to the selected tank's position so it matches the displayed tank.
-        snapScroll.DoScroll(snapScroll.GetTankId(SharedInfo.profileData.SelectedTankId));
+        snapScroll.DoScroll(snapScroll.GetTankIndex(SharedInfo.profileData.SelectedTankId));
     }
     #endregion
 
