@@ -970,7 +970,7 @@ public class TankShopController : MonoBehaviour
             TankDisplayer.HideLock();
         }
 
-        C_TankInfo TankInfo = null;
+        C_TankInfo tankInfo = null;
         C_TankInfo nextLevelTankInfo = null;
         if (allTanks != null)
         {
@@ -978,7 +978,7 @@ public class TankShopController : MonoBehaviour
             {
                 if (_TankId == item.Id && _prevTankLevel == item.Level)
                 {
-                    TankInfo = item;
+                    tankInfo = item;
                 }
                 if (_TankId == item.Id && _nextTankLevel == item.Level)
                 {
@@ -990,24 +990,24 @@ public class TankShopController : MonoBehaviour
         // Message ids are offset by tank id: tank 1 gives message 2100. The type message is 489
         // plus the tank type value.
         txtTankName.text = MessaageManager.GetMessage(2099 + _TankId);
-        if (TankInfo != null)
+        if (tankInfo != null)
         {
-            txtDeckCount1.text = TankInfo.LightDeckCount.ToString();
-            txtDeckCount2.text = TankInfo.MediumDeckCount.ToString();
-            txtDeckCount3.text = TankInfo.HeavyDeckCount.ToString();
-            txtDeckCount4.text = TankInfo.SpecialBullets.Length.ToString();
-            txtTankLevel.text = TankInfo.Level.ToString();
+            txtDeckCount1.text = tankInfo.LightDeckCount.ToString();
+            txtDeckCount2.text = tankInfo.MediumDeckCount.ToString();
+            txtDeckCount3.text = tankInfo.HeavyDeckCount.ToString();
+            txtDeckCount4.text = tankInfo.SpecialBullets.Length.ToString();
+            txtTankLevel.text = tankInfo.Level.ToString();
         }
         txtTankType.text = MessaageManager.GetMessage(489 + (int)SharedInfo.cache.GetTankType(_TankId));
 
-        if (TankInfo != null)
+        if (tankInfo != null)
         {
-            BarTankAngle.Value = TankInfo.Degree.Get();
-            BarTankDamage.Value = TankInfo.Damage;
-            BarTankFuel.Value = TankInfo.Fuel;
-            BarTankHealth.Value = TankInfo.MaxHealth;
+            BarTankAngle.Value = tankInfo.Degree.Get();
+            BarTankDamage.Value = tankInfo.Damage;
+            BarTankFuel.Value = tankInfo.Fuel;
+            BarTankHealth.Value = tankInfo.MaxHealth;
 
-            spcAmmos = TankInfo.SpecialBullets;
+            spcAmmos = tankInfo.SpecialBullets;
             ShowTankSPCAmmoes(spcAmmos);
         }
         else
@@ -1033,7 +1033,7 @@ public class TankShopController : MonoBehaviour
             BarTankHealth.NextLevelValue = 0;
         }
 
-        if (TankInfo == null && nextLevelTankInfo != null)
+        if (tankInfo == null && nextLevelTankInfo != null)
         {
             BarTankAngle.Value = nextLevelTankInfo.Degree.Get();
             BarTankDamage.Value = nextLevelTankInfo.Damage;
