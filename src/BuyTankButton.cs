@@ -102,7 +102,7 @@ public class BuyTankButton : MonoBehaviour
 				txtMetalRes.enabled = true;
 				GemIcon.enabled = false;
 				txtGemRes.enabled = false;
-				if (SharedInfo.resources.Metal < (long)MetalReq)
+				if (SharedInfo.resources.Metal < MetalReq)
 				{
 					txtMetalRes.color = Color.red;
 				}

@@ -319,7 +319,7 @@ public class ShopChestDisplayer : MonoBehaviour
         GameObject holder = UnityEngine.Object.Instantiate<GameObject>(template, this.TotalChestLocation);
         this.distroyable.Add(holder);
         // With 5 items in one row the offset is 200, giving x = -200, -100, 0, 100, 200.
-        holder.transform.localPosition = new Vector3((float)(column * itemWidth - itemWidth * (rowItems - 1) / 2), (float)(row * rowHeight), 0f);
+        holder.transform.localPosition = new Vector3(column * itemWidth - itemWidth * (rowItems - 1) / 2, row * rowHeight, 0f);
         // The empty template is created at the scene root and then cloned. Both it and the clone
         // are tracked, so DestroyAll removes both.
         this.distroyable.Add(template.gameObject);
@@ -344,7 +344,7 @@ public class ShopChestDisplayer : MonoBehaviour
             totalItem = UnityEngine.Object.Instantiate<ChestItemController>(this.TotalChestItemAmmo, holder.transform);
             totalItem.icon.sprite = this.BulletesSprites.sprites[this.items[tIndex].BulletId];
             // First throws if no bullet has this id.
-            BulletType bulletType = ((IEnumerable<GameBullet>)SharedInfo.cache.AllBulletsInfo).First(xx => xx.bltID == this.items[tIndex].BulletId).type;
+            BulletType bulletType = SharedInfo.cache.AllBulletsInfo.First(x => x.bltID == this.items[tIndex].BulletId).type;
             totalItem.SetBorder(bulletType);
         }
         else if (this.items[tIndex].type == ChestDetailItemType.AmmoResource)

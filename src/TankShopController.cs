@@ -355,13 +355,13 @@ public class TankShopController : MonoBehaviour
                 SharedInfo.resources.Metal = newValue;
                 break;
             case ResourceType.Gem:
-                SharedInfo.resources.Gem = (SafeInt)newValue;
+                SharedInfo.resources.Gem = newValue;
                 break;
             case ResourceType.Oil:
                 SharedInfo.resources.Oil = newValue;
                 break;
             case ResourceType.Experience:
-                SharedInfo.resources.XP = (SafeInt)newValue;
+                SharedInfo.resources.XP = newValue;
                 break;
         }
     }
@@ -603,7 +603,7 @@ public class TankShopController : MonoBehaviour
             isRedType = false;
         }
         else if ((removableTank.MetalReq > 0 && removableTank.MetalReq > SharedInfo.resources.Metal) &&
-            ((SafeInt)removableTank.GemReq <= SharedInfo.resources.Gem)
+            (removableTank.GemReq <= SharedInfo.resources.Gem)
         )
         {
             message = MessaageManager.GetMessage(2);
@@ -612,7 +612,7 @@ public class TankShopController : MonoBehaviour
             isRedType = false;
         }
         else if ((removableTank.MetalReq > 0 && removableTank.MetalReq > SharedInfo.resources.Metal) &&
-            ((SafeInt)removableTank.GemReq > SharedInfo.resources.Gem)
+            (removableTank.GemReq > SharedInfo.resources.Gem)
         )
         {
             message = MessaageManager.GetMessage(4);
@@ -620,7 +620,7 @@ public class TankShopController : MonoBehaviour
             reqValue = removableTank.MetalReq;
             isRedType = true;
         }
-        else if (removableTank.MetalReq == 0 && (SafeInt)removableTank.GemReq <= SharedInfo.resources.Gem)
+        else if (removableTank.MetalReq == 0 && removableTank.GemReq <= SharedInfo.resources.Gem)
         {
             message = MessaageManager.GetMessage(4);
             resType = ResourceType.Gem;
@@ -660,7 +660,7 @@ public class TankShopController : MonoBehaviour
                 }
             }
             else if ((removableTank.MetalReq > 0 && removableTank.MetalReq > SharedInfo.resources.Metal) &&
-                ((SafeInt)removableTank.GemReq <= SharedInfo.resources.Gem)
+                (removableTank.GemReq <= SharedInfo.resources.Gem)
             )
             {
                 isSuccess = socket.BuyTank(TankId, true);
@@ -679,7 +679,7 @@ public class TankShopController : MonoBehaviour
                     MessaageManager.instance.Show(1);
                 }
             }
-            else if (removableTank.MetalReq == 0 && (SafeInt)removableTank.GemReq <= SharedInfo.resources.Gem)
+            else if (removableTank.MetalReq == 0 && removableTank.GemReq <= SharedInfo.resources.Gem)
             {
                 isSuccess = socket.BuyTank(TankId, true);
                 if (isSuccess)
