@@ -59,8 +59,6 @@ public class DialogTankShop : Dialog {
                 ));
             dlg.resourceType = ResourceType.Gem;
             dlg.value = (int)oldGemPerMinute;
-
-            BuyTimeGems = BuyTimeGems;
         }
     }
 
@@ -217,7 +215,7 @@ public class DialogTankShop : Dialog {
         {
             // The price is rounded up per started minute. For example, with 10.5 minutes left at
             // 20 gems/hour, 10.5 × 20/60 = 3.5, which rounds up to 4.
-            gempart = Mathf.Ceil((float)(updateTime - DateTime.Now).TotalMinutes * ((float)GemPerHour / 60f));
+            gempart = Mathf.Ceil((float)(updateTime - DateTime.Now).TotalMinutes * (GemPerHour / 60f));
             // btnBuyTimeActive caches the button state, so interactable is written only when it
             // changes.
             if (!btnBuyTimeActive)
