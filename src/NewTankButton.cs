@@ -54,8 +54,7 @@ public class NewTankButton : MonoBehaviour
 		}
 		TankId = tId;
 		txtTankName.text = MessaageManager.GetMessage(2099 + TankId);
-		CanvasTankController[] array = tanks;
-		foreach (CanvasTankController canvasTankController in array)
+		foreach (CanvasTankController canvasTankController in tanks)
 		{
 			if (canvasTankController.TankId == TankId)
 			{
@@ -127,12 +126,11 @@ public class NewTankButton : MonoBehaviour
 				levelUpObject.active = false;
 				base.GetComponent<Image>().color = Color.gray;
 				txtLevelReq.text = string.Format(MessaageManager.GetMessage(506), tankInfo.LevelRequire);
-				CanvasTankController[] array2 = tanks;
-				foreach (CanvasTankController canvasTankController2 in array2)
+				foreach (CanvasTankController canvasTankController in tanks)
 				{
-					if (canvasTankController2.TankId == TankId)
+					if (canvasTankController.TankId == TankId)
 					{
-						canvasTankController2.SetGrayMaterial();
+						canvasTankController.SetGrayMaterial();
 					}
 				}
 			}
@@ -155,8 +153,7 @@ public class NewTankButton : MonoBehaviour
 
 	public void SetLevel(int level)
 	{
-		CanvasTankController[] array = tanks;
-		foreach (CanvasTankController canvasTankController in array)
+		foreach (CanvasTankController canvasTankController in tanks)
 		{
 			if (canvasTankController.TankId == TankId)
 			{
@@ -170,16 +167,14 @@ public class NewTankButton : MonoBehaviour
 	/// </summary>
 	private void ReDraw()
 	{
-		int i = TankLevel;
-		CanvasTankController[] array = tanks;
-		foreach (CanvasTankController canvasTankController in array)
+		foreach (CanvasTankController canvasTankController in tanks)
 		{
 			if (canvasTankController.TankId == TankId)
 			{
 				canvasTankController.gameObject.active = true;
-				if (i > 0)
+				if (TankLevel > 0)
 				{
-					canvasTankController.level = (i + 1) / 2;
+					canvasTankController.level = (TankLevel + 1) / 2;
 				}
 				else
 				{
@@ -191,14 +186,14 @@ public class NewTankButton : MonoBehaviour
 				canvasTankController.gameObject.active = false;
 			}
 		}
-		C_TankInfo tankInfo = GetTankInfo(i + 1);
+		C_TankInfo tankInfo = GetTankInfo(TankLevel + 1);
 		if (tankInfo != null)
 		{
 			txtGem.text = tankInfo.GemRequire.ToString();
 			txtMetal.text = tankInfo.MetalRequire.ToString();
 			if (tankInfo.LevelRequire <= SharedInfo.menuData.TankShop.Level)
 			{
-				if (i < 1)
+				if (TankLevel < 1)
 				{
 					levelUpObject.active = false;
 					lockObject.active = true;
@@ -237,12 +232,11 @@ public class NewTankButton : MonoBehaviour
 				levelUpObject.active = false;
 				base.GetComponent<Image>().color = Color.gray;
 				txtLevelReq.text = string.Format(MessaageManager.GetMessage(506), tankInfo.LevelRequire);
-				CanvasTankController[] array2 = tanks;
-				foreach (CanvasTankController canvasTankController2 in array2)
+				foreach (CanvasTankController canvasTankController in tanks)
 				{
-					if (canvasTankController2.TankId == TankId)
+					if (canvasTankController.TankId == TankId)
 					{
-						canvasTankController2.SetGrayMaterial();
+						canvasTankController.SetGrayMaterial();
 					}
 				}
 			}
