@@ -162,7 +162,7 @@ public class DialogUpgradeTank : Dialog
 
 		if (notEnoght==false)
 		{
-			var reso = (DialogAcceptBuy)dialogManager.Show("DialogAcceptBuy", "", txt, res =>
+			var dlg = (DialogAcceptBuy)dialogManager.Show("DialogAcceptBuy", "", txt, res =>
 			{
 				Close();
 				if (OkAction != null)
@@ -180,9 +180,9 @@ public class DialogUpgradeTank : Dialog
 			if (TutorialManager.StepNumber == 40 && TutorialManager.SubStepNumber == 5)
 				TutorialManager.SubStepNumber++;
 
-			reso.value = (int)value;
-			reso.resourceType = rt;
-			reso.IsRed = false;
+			dlg.value = (int)value;
+			dlg.resourceType = rt;
+			dlg.IsRed = false;
 		}
 	}
 
