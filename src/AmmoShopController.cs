@@ -116,12 +116,12 @@ public class AmmoShopController : MonoBehaviour
     /// 2000 high, a view 800 high and y = 0, the window is (-2200, -1000], so only buttons in that
     /// range stay active.
     /// </summary>
-    private void OnValueChaged(Vector2 arg0)
+    private void OnValueChaged(Vector2 normalizedPosition)
     {
         float topScale = 200;
 
         float visiblePanelSize = scrollRect.GetComponent<RectTransform>().rect.height;
-        float topPosition = -(1 - arg0.y) * (scrollablePanel.GetComponent<RectTransform>().sizeDelta.y - visiblePanelSize);
+        float topPosition = -(1 - normalizedPosition.y) * (scrollablePanel.GetComponent<RectTransform>().sizeDelta.y - visiblePanelSize);
         float bottomPosition = topPosition - visiblePanelSize;
         topPosition += topScale;
         bottomPosition = bottomPosition - topScale;
@@ -514,22 +514,22 @@ public class AmmoShopController : MonoBehaviour
         {
             if (item.type == BulletType.Ligh)
             {
-                GameObject object1 = Instantiate(btnBuyAmmoPrefab, scrollablePanel.transform, true);
-                RectTransform transform1 = object1.GetComponent<RectTransform>();
+                GameObject go = Instantiate(btnBuyAmmoPrefab, scrollablePanel.transform, true);
+                RectTransform rectTransform = go.GetComponent<RectTransform>();
                 // For example, cntr = 6 means column 1, row 1: x = 40 + 148 = 188 and y = -140 -
                 // 201.6 = -341.6.
-                transform1.anchoredPosition = new Vector2(startPosX + deltaX * (cntr % onceLine), startPosY - deltaY * (cntr / onceLine));
-                transform1.localScale = scaler;
+                rectTransform.anchoredPosition = new Vector2(startPosX + deltaX * (cntr % onceLine), startPosY - deltaY * (cntr / onceLine));
+                rectTransform.localScale = scaler;
 
-                BuyBulletButton BuyButton1 = object1.GetComponent<BuyBulletButton>();
-                BuyButton1.BulletId = item.bltID;
-                BuyButton1.LevelRequire = item.LevelRequire;
-                BuyButton1.CommingSoon = item.RemainingTime != 0;
-                BuyButton1.UnitGemReq = item.GemRequire;
-                BuyButton1.UnitOilReq = item.OilRequire;
-                BuyButton1.signalRConnection = connection;
-                BuyButton1.Initial(null);
-                bulletButtons.Add(BuyButton1);
+                BuyBulletButton buyButton = go.GetComponent<BuyBulletButton>();
+                buyButton.BulletId = item.bltID;
+                buyButton.LevelRequire = item.LevelRequire;
+                buyButton.CommingSoon = item.RemainingTime != 0;
+                buyButton.UnitGemReq = item.GemRequire;
+                buyButton.UnitOilReq = item.OilRequire;
+                buyButton.signalRConnection = connection;
+                buyButton.Initial(null);
+                bulletButtons.Add(buyButton);
 
                 cntr++;
             }
@@ -552,20 +552,20 @@ public class AmmoShopController : MonoBehaviour
         {
             if (item.type == BulletType.Medium)
             {
-                GameObject object1 = Instantiate(btnBuyAmmoPrefab, scrollablePanel.transform, true);
-                RectTransform transform1 = object1.GetComponent<RectTransform>();
-                transform1.anchoredPosition = new Vector2(startPosX + deltaX * (cntr % onceLine), startPosY - deltaY * (cntr / onceLine));
-                transform1.localScale = scaler;
+                GameObject go = Instantiate(btnBuyAmmoPrefab, scrollablePanel.transform, true);
+                RectTransform rectTransform = go.GetComponent<RectTransform>();
+                rectTransform.anchoredPosition = new Vector2(startPosX + deltaX * (cntr % onceLine), startPosY - deltaY * (cntr / onceLine));
+                rectTransform.localScale = scaler;
 
-                BuyBulletButton BuyButton1 = object1.GetComponent<BuyBulletButton>();
-                BuyButton1.BulletId = item.bltID;
-                BuyButton1.LevelRequire = item.LevelRequire;
-                BuyButton1.CommingSoon = item.RemainingTime != 0;
-                BuyButton1.UnitGemReq = item.GemRequire;
-                BuyButton1.UnitOilReq = item.OilRequire;
-                BuyButton1.signalRConnection = connection;
-                BuyButton1.Initial(null);
-                bulletButtons.Add(BuyButton1);
+                BuyBulletButton buyButton = go.GetComponent<BuyBulletButton>();
+                buyButton.BulletId = item.bltID;
+                buyButton.LevelRequire = item.LevelRequire;
+                buyButton.CommingSoon = item.RemainingTime != 0;
+                buyButton.UnitGemReq = item.GemRequire;
+                buyButton.UnitOilReq = item.OilRequire;
+                buyButton.signalRConnection = connection;
+                buyButton.Initial(null);
+                bulletButtons.Add(buyButton);
 
                 cntr++;
             }
@@ -612,10 +612,10 @@ public class AmmoShopController : MonoBehaviour
         {
             if (item.type == BulletType.Heavy)
             {
-                GameObject object1 = Instantiate(btnBuyAmmoPrefab, scrollablePanel.transform, true);
-                RectTransform transform1 = object1.GetComponent<RectTransform>();
-                transform1.anchoredPosition = new Vector2(startPosX + deltaX * (cntr % onceLine), startPosY - deltaY * (cntr / onceLine));
-                transform1.localScale = scaler;
+                GameObject go = Instantiate(btnBuyAmmoPrefab, scrollablePanel.transform, true);
+                RectTransform rectTransform = go.GetComponent<RectTransform>();
+                rectTransform.anchoredPosition = new Vector2(startPosX + deltaX * (cntr % onceLine), startPosY - deltaY * (cntr / onceLine));
+                rectTransform.localScale = scaler;
 
 
 
@@ -629,7 +629,7 @@ public class AmmoShopController : MonoBehaviour
                     if (!currBullet.IsInfinit)
                     {
 
-                        TapFinger.transform.position = new Vector2(object1.transform.position.x + 70, object1.transform.position.y);
+                        TapFinger.transform.position = new Vector2(go.transform.position.x + 70, go.transform.position.y);
                         wasSet = true;
                         if (TutorialManager.StepNumber == 80)
                         {
@@ -641,15 +641,15 @@ public class AmmoShopController : MonoBehaviour
                 }
 
 
-                BuyBulletButton BuyButton1 = object1.GetComponent<BuyBulletButton>();
-                BuyButton1.BulletId = item.bltID;
-                BuyButton1.LevelRequire = item.LevelRequire;
-                BuyButton1.CommingSoon = item.RemainingTime != 0;
-                BuyButton1.UnitGemReq = item.GemRequire;
-                BuyButton1.UnitOilReq = item.OilRequire;
-                BuyButton1.Initial(null);
-                bulletButtons.Add(BuyButton1);
-                BuyButton1.signalRConnection = connection;
+                BuyBulletButton buyButton = go.GetComponent<BuyBulletButton>();
+                buyButton.BulletId = item.bltID;
+                buyButton.LevelRequire = item.LevelRequire;
+                buyButton.CommingSoon = item.RemainingTime != 0;
+                buyButton.UnitGemReq = item.GemRequire;
+                buyButton.UnitOilReq = item.OilRequire;
+                buyButton.Initial(null);
+                bulletButtons.Add(buyButton);
+                buyButton.signalRConnection = connection;
 
 
                 cntr++;
@@ -670,29 +670,29 @@ public class AmmoShopController : MonoBehaviour
         {
             if (item.type == BulletType.Special)
             {
-                GameObject object1 = Instantiate(btnBuyAmmoPrefab, scrollablePanel.transform, true);
-                RectTransform transform1 = object1.GetComponent<RectTransform>();
-                transform1.anchoredPosition = new Vector2(startPosX + deltaX * (cntr % onceLine), startPosY - deltaY * (cntr / onceLine));
-                transform1.localScale = scaler;
+                GameObject go = Instantiate(btnBuyAmmoPrefab, scrollablePanel.transform, true);
+                RectTransform rectTransform = go.GetComponent<RectTransform>();
+                rectTransform.anchoredPosition = new Vector2(startPosX + deltaX * (cntr % onceLine), startPosY - deltaY * (cntr / onceLine));
+                rectTransform.localScale = scaler;
 
                 if (!wasSet)
                 {
                     if (!SharedInfo.cache.AllBulletsInfo.First(x => x.bltID == item.bltID).IsInfinit)
                     {
-                        TapFinger.transform.position = new Vector2(object1.transform.position.x + 70, object1.transform.position.y);
+                        TapFinger.transform.position = new Vector2(go.transform.position.x + 70, go.transform.position.y);
                         wasSet = true;
                     }
                 }
 
 
-                BuyBulletButton BuyButton1 = object1.GetComponent<BuyBulletButton>();
-                BuyButton1.BulletId = item.bltID;
-                BuyButton1.LevelRequire = item.LevelRequire;
-                BuyButton1.CommingSoon = item.RemainingTime != 0;
-                BuyButton1.UnitGemReq = item.GemRequire;
-                BuyButton1.UnitOilReq = item.OilRequire;
-                BuyButton1.Initial(null);
-                bulletButtons.Add(BuyButton1);
+                BuyBulletButton buyButton = go.GetComponent<BuyBulletButton>();
+                buyButton.BulletId = item.bltID;
+                buyButton.LevelRequire = item.LevelRequire;
+                buyButton.CommingSoon = item.RemainingTime != 0;
+                buyButton.UnitGemReq = item.GemRequire;
+                buyButton.UnitOilReq = item.OilRequire;
+                buyButton.Initial(null);
+                bulletButtons.Add(buyButton);
                 bool exisst = false;
                 for (int i = 0; i < OwnedSpecialBullet.Count; i++)
                 {
@@ -704,9 +704,9 @@ public class AmmoShopController : MonoBehaviour
                 // A special round that no owned tank grants is shown greyed out.
                 if (!exisst)
                 {
-                    BuyButton1.Disable();
+                    buyButton.Disable();
                 }
-                BuyButton1.signalRConnection = connection;
+                buyButton.signalRConnection = connection;
 
 
                 cntr++;
