@@ -355,13 +355,13 @@ public class TankShopController : MonoBehaviour
                 SharedInfo.resources.Metal = newValue;
                 break;
             case ResourceType.Gem:
-                SharedInfo.resources.Gem = (SafeInt)newValue;
+                SharedInfo.resources.Gem = newValue;
                 break;
             case ResourceType.Oil:
                 SharedInfo.resources.Oil = newValue;
                 break;
             case ResourceType.Experience:
-                SharedInfo.resources.XP = (SafeInt)newValue;
+                SharedInfo.resources.XP = newValue;
                 break;
         }
     }
@@ -370,33 +370,33 @@ public class TankShopController : MonoBehaviour
     {
         System.Action<Dialog> btnOkClicked = new System.Action<Dialog>((Dialog res) =>
         {
-            bool useDollar = false;
-            DialogUpgradeTank res1 = (DialogUpgradeTank)res;
+            bool viaGem = false;
+            DialogUpgradeTank dlg = (DialogUpgradeTank)res;
             // Gems are chosen when the level has no metal price (0 or below) or the player holds
             // less metal than MetalReq.
-            if (res1.MetalReq <= 0)
+            if (dlg.MetalReq <= 0)
             {
-                useDollar = true;
+                viaGem = true;
             }
-            else if (res1.MetalReq > SharedInfo.resources.Metal)
+            else if (dlg.MetalReq > SharedInfo.resources.Metal)
             {
-                useDollar = true;
+                viaGem = true;
             }
 
-            if (((DialogUpgradeTank)res).Buy)
+            if (dlg.Buy)
             {
-                if (socket.BuyTank(res1.TankId, useDollar))
+                if (socket.BuyTank(dlg.TankId, viaGem))
                 {
-                    if (useDollar)
+                    if (viaGem)
                     {
                         // The new balance is computed now and written one second later as an
                         // absolute value, so any change made in between is overwritten. Gem 50 and
                         // GemReq 30 become 20 after 1 s.
-                        StartCoroutine(CollectResources(ResourceType.Gem, SharedInfo.resources.Gem.Get() - res1.GemReq, 1f));
+                        StartCoroutine(CollectResources(ResourceType.Gem, SharedInfo.resources.Gem.Get() - dlg.GemReq, 1f));
                     }
                     else
                     {
-                        StartCoroutine(CollectResources(ResourceType.Metal, SharedInfo.resources.Metal - res1.MetalReq, 1f));
+                        StartCoroutine(CollectResources(ResourceType.Metal, SharedInfo.resources.Metal - dlg.MetalReq, 1f));
                     }
 
                     // The fly-out shows a fifth of EarnXP, capped at 20: EarnXP 60 shows 12 icons,
@@ -410,17 +410,17 @@ public class TankShopController : MonoBehaviour
                     // The bought tank is added locally at level 1 and selected, so the next tap on
                     // it goes down the upgrade path instead of buy.
                     TankDisplayer.Unlock();
-                    SharedInfo.profileData.SelectedTankId = res1.TankId;
+                    SharedInfo.profileData.SelectedTankId = dlg.TankId;
                     SharedInfo.profileData.SelectedTankLevel = 1;
 
                     C_PlayerTank cpt = new C_PlayerTank();
-                    cpt.TankId = res1.TankId;
+                    cpt.TankId = dlg.TankId;
                     cpt.Level = 1;
                     SharedInfo.playerInfo.PlayerTanks.Add(cpt);
 
-                    snapScroll.BuyTank(res1.TankId);
+                    snapScroll.BuyTank(dlg.TankId);
 
-                    DisplayTankInfo(res1.TankId, 1);
+                    DisplayTankInfo(dlg.TankId, 1);
                     // Only the buy at sub-step 6 advances the tutorial, and the server is told
                     // that step 40 moved on.
                     if (TutorialManager.StepNumber == 40)
@@ -439,15 +439,15 @@ public class TankShopController : MonoBehaviour
             }
             else
             {
-                if (socket.RequestUpdateTank(res1.TankId, res1.TankLevel + 1, useDollar))
+                if (socket.RequestUpdateTank(dlg.TankId, dlg.TankLevel + 1, viaGem))
                 {
-                    if (useDollar)
+                    if (viaGem)
                     {
-                        StartCoroutine(CollectResources(ResourceType.Gem, SharedInfo.resources.Gem.Get() - res1.GemReq, 1f));
+                        StartCoroutine(CollectResources(ResourceType.Gem, SharedInfo.resources.Gem.Get() - dlg.GemReq, 1f));
                     }
                     else
                     {
-                        StartCoroutine(CollectResources(ResourceType.Metal, SharedInfo.resources.Metal - res1.MetalReq, 1f));
+                        StartCoroutine(CollectResources(ResourceType.Metal, SharedInfo.resources.Metal - dlg.MetalReq, 1f));
                     }
 
                     LevelupAnimation(nextLevel.EarnXP, nextLevel.Level);
@@ -456,12 +456,12 @@ public class TankShopController : MonoBehaviour
                     // per tank.
                     foreach (C_PlayerTank playerTank in SharedInfo.playerInfo.PlayerTanks)
                     {
-                        if (playerTank.TankId == res1.TankId)
+                        if (playerTank.TankId == dlg.TankId)
                         {
                             playerTank.Level++;
-                            snapScroll.UpgradeTank(res1.TankId, playerTank.Level);
+                            snapScroll.UpgradeTank(dlg.TankId, playerTank.Level);
                             TankDisplayer.level = playerTank.Level;
-                            DisplayTankInfo(res1.TankId, playerTank.Level);
+                            DisplayTankInfo(dlg.TankId, playerTank.Level);
                         }
                     }
                 }
@@ -603,7 +603,7 @@ public class TankShopController : MonoBehaviour
             isRedType = false;
         }
         else if ((removableTank.MetalReq > 0 && removableTank.MetalReq > SharedInfo.resources.Metal) &&
-            ((SafeInt)removableTank.GemReq <= SharedInfo.resources.Gem)
+            (removableTank.GemReq <= SharedInfo.resources.Gem)
         )
         {
             message = MessaageManager.GetMessage(2);
@@ -612,7 +612,7 @@ public class TankShopController : MonoBehaviour
             isRedType = false;
         }
         else if ((removableTank.MetalReq > 0 && removableTank.MetalReq > SharedInfo.resources.Metal) &&
-            ((SafeInt)removableTank.GemReq > SharedInfo.resources.Gem)
+            (removableTank.GemReq > SharedInfo.resources.Gem)
         )
         {
             message = MessaageManager.GetMessage(4);
@@ -620,7 +620,7 @@ public class TankShopController : MonoBehaviour
             reqValue = removableTank.MetalReq;
             isRedType = true;
         }
-        else if (removableTank.MetalReq == 0 && (SafeInt)removableTank.GemReq <= SharedInfo.resources.Gem)
+        else if (removableTank.MetalReq == 0 && removableTank.GemReq <= SharedInfo.resources.Gem)
         {
             message = MessaageManager.GetMessage(4);
             resType = ResourceType.Gem;
@@ -660,7 +660,7 @@ public class TankShopController : MonoBehaviour
                 }
             }
             else if ((removableTank.MetalReq > 0 && removableTank.MetalReq > SharedInfo.resources.Metal) &&
-                ((SafeInt)removableTank.GemReq <= SharedInfo.resources.Gem)
+                (removableTank.GemReq <= SharedInfo.resources.Gem)
             )
             {
                 isSuccess = socket.BuyTank(TankId, true);
@@ -679,7 +679,7 @@ public class TankShopController : MonoBehaviour
                     MessaageManager.instance.Show(1);
                 }
             }
-            else if (removableTank.MetalReq == 0 && (SafeInt)removableTank.GemReq <= SharedInfo.resources.Gem)
+            else if (removableTank.MetalReq == 0 && removableTank.GemReq <= SharedInfo.resources.Gem)
             {
                 isSuccess = socket.BuyTank(TankId, true);
                 if (isSuccess)
@@ -888,7 +888,7 @@ public class TankShopController : MonoBehaviour
         Waiting.SetActive(false);
 
         // Scrolls the strip to the selected tank's position so it matches the displayed tank.
-        snapScroll.DoScroll(snapScroll.GetTankId(SharedInfo.profileData.SelectedTankId));
+        snapScroll.DoScroll(snapScroll.GetTankIndex(SharedInfo.profileData.SelectedTankId));
     }
     #endregion
 
@@ -970,7 +970,7 @@ public class TankShopController : MonoBehaviour
             TankDisplayer.HideLock();
         }
 
-        C_TankInfo TankInfo = null;
+        C_TankInfo tankInfo = null;
         C_TankInfo nextLevelTankInfo = null;
         if (allTanks != null)
         {
@@ -978,7 +978,7 @@ public class TankShopController : MonoBehaviour
             {
                 if (_TankId == item.Id && _prevTankLevel == item.Level)
                 {
-                    TankInfo = item;
+                    tankInfo = item;
                 }
                 if (_TankId == item.Id && _nextTankLevel == item.Level)
                 {
@@ -990,24 +990,24 @@ public class TankShopController : MonoBehaviour
         // Message ids are offset by tank id: tank 1 gives message 2100. The type message is 489
         // plus the tank type value.
         txtTankName.text = MessaageManager.GetMessage(2099 + _TankId);
-        if (TankInfo != null)
+        if (tankInfo != null)
         {
-            txtDeckCount1.text = TankInfo.LightDeckCount.ToString();
-            txtDeckCount2.text = TankInfo.MediumDeckCount.ToString();
-            txtDeckCount3.text = TankInfo.HeavyDeckCount.ToString();
-            txtDeckCount4.text = TankInfo.SpecialBullets.Length.ToString();
-            txtTankLevel.text = TankInfo.Level.ToString();
+            txtDeckCount1.text = tankInfo.LightDeckCount.ToString();
+            txtDeckCount2.text = tankInfo.MediumDeckCount.ToString();
+            txtDeckCount3.text = tankInfo.HeavyDeckCount.ToString();
+            txtDeckCount4.text = tankInfo.SpecialBullets.Length.ToString();
+            txtTankLevel.text = tankInfo.Level.ToString();
         }
         txtTankType.text = MessaageManager.GetMessage(489 + (int)SharedInfo.cache.GetTankType(_TankId));
 
-        if (TankInfo != null)
+        if (tankInfo != null)
         {
-            BarTankAngle.Value = TankInfo.Degree.Get();
-            BarTankDamage.Value = TankInfo.Damage;
-            BarTankFuel.Value = TankInfo.Fuel;
-            BarTankHealth.Value = TankInfo.MaxHealth;
+            BarTankAngle.Value = tankInfo.Degree.Get();
+            BarTankDamage.Value = tankInfo.Damage;
+            BarTankFuel.Value = tankInfo.Fuel;
+            BarTankHealth.Value = tankInfo.MaxHealth;
 
-            spcAmmos = TankInfo.SpecialBullets;
+            spcAmmos = tankInfo.SpecialBullets;
             ShowTankSPCAmmoes(spcAmmos);
         }
         else
@@ -1033,7 +1033,7 @@ public class TankShopController : MonoBehaviour
             BarTankHealth.NextLevelValue = 0;
         }
 
-        if (TankInfo == null && nextLevelTankInfo != null)
+        if (tankInfo == null && nextLevelTankInfo != null)
         {
             BarTankAngle.Value = nextLevelTankInfo.Degree.Get();
             BarTankDamage.Value = nextLevelTankInfo.Damage;
