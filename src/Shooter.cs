@@ -357,14 +357,14 @@ public class Shooter : MonoBehaviour {
             /// </summary>
             int[] IntArrayMul(int[] input,float mul)
             {
-                int[] newis = new int[input.Length];
+                int[] scaled = new int[input.Length];
                 for (int i = 0; i < input.Length; i++)
 	            {
 		            // FloorToInt rounds toward negative infinity, so a negative entry moves
 		            // further from zero. For example, −2.5 becomes −3.
-		            newis[i] = Mathf.FloorToInt (input[i] * mul);
+		            scaled[i] = Mathf.FloorToInt (input[i] * mul);
 	            }
-                return newis;
+                return scaled;
             }
 
 	void ShootDigger(float angle, float power,float damageMultiplyer){
@@ -1273,12 +1273,12 @@ public class Shooter : MonoBehaviour {
 	}
 	void ShootRage(float angle, float power){
 		
-		int power2 = 0;
+		int rageDamage = 0;
 		
 		// If rageLevels is null or has no entry for _ammoLevel, First() throws. The empty catch
 		// then leaves the value at 0, and the shot still fires.
 		try {
-			power2 = SharedInfo.cache.rageLevels.Where(x => x.Level == _ammoLevel).First().From;
+			rageDamage = SharedInfo.cache.rageLevels.Where(x => x.Level == _ammoLevel).First().From;
 		}
 		catch {
 			
@@ -1291,7 +1291,7 @@ public class Shooter : MonoBehaviour {
 		obj.GetComponent<Shellik>().Shot (new Vector2(
 			Mathf.Cos(angle*Mathf.PI/180),
 			Mathf.Sin(angle*Mathf.PI/180))*SharedInfo.settings.BulletShotPower.Get()*(power/100f),
-			 -1,power2,"");
+			 -1,rageDamage,"");
 	}
 	// END SHOOTS ALL
 	void TestShoot(){
