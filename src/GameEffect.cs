@@ -130,10 +130,10 @@ public class PerfectPixelCamera : MonoBehaviour {
 		Camera.main.orthographicSize = fixedResolution.x * Screen.height /  h * 0.5f - mod;
 		float y = (fixedResolution.x * Screen.height /  h * 0.5f ) - mod;
 
-		float vvv = (fixedResolution.x / 2);
+		float centerX = (fixedResolution.x / 2);
 		// y equals the orthographic size, so the bottom edge sits at world y 0. With zoomRatio 0
 		// the view spans x 0 to the native width.
-		Camera.main.transform.position = new Vector3(vvv, y ,-200);
+		Camera.main.transform.position = new Vector3(centerX, y ,-200);
 
 		lastWidth = Screen.width;
 		lastHeight = Screen.height;
@@ -174,8 +174,8 @@ public class PerfectPixelCamera : MonoBehaviour {
 						
 						float y = (fixedResolution.x * Screen.height /  h * 0.5f ) - mod;
 						
-						float vvv = (fixedResolution.x / 2);
-						Camera.main.transform.position = new Vector3(vvv, y ,-200);
+						float centerX = (fixedResolution.x / 2);
+						Camera.main.transform.position = new Vector3(centerX, y ,-200);
 						
 						lastWidth = Screen.width;
 						lastHeight = Screen.height;
