@@ -120,12 +120,12 @@ public class MinigunPart : InBattleInteractableObject
         // Ten bullets 0.07 s apart, about 0.7 s per burst.
         for (int i = 0; i < 10; i++)
         {
-            var ex = Instantiate(BulletPrefabs, bulletStartTransform.position, Quaternion.Euler(0, 0, 0));
+            var bullet = Instantiate(BulletPrefabs, bulletStartTransform.position, Quaternion.Euler(0, 0, 0));
             muzzleFlash.Play();
             // shotCount is never reset, so each burst reads the next ten entries of Damages, and
             // the array needs ten entries per burst fired. _tankDamage / 20 is integer division:
             // 39 gives 1. Speed is (int)BulletShotPower times 2 along the aim.
-            ex.GetComponent<Shellik>().Shot(new Vector2(Mathf.Cos(angle * Mathf.PI / 180), Mathf.Sin(angle * Mathf.PI / 180)) * (int)SharedInfo.settings.BulletShotPower.Get()*2, _team, Damages[shotCount] + _tankDamage / 20, _playerId);
+            bullet.GetComponent<Shellik>().Shot(new Vector2(Mathf.Cos(angle * Mathf.PI / 180), Mathf.Sin(angle * Mathf.PI / 180)) * (int)SharedInfo.settings.BulletShotPower.Get()*2, _team, Damages[shotCount] + _tankDamage / 20, _playerId);
             shotCount++;
             yield return new WaitForSeconds(0.07f);
         }

@@ -27,12 +27,12 @@ public class bltDrone : Shellik {
             }
             else
             {
-                var raa = droned.GetComponent<MinigunPart>();
-                if (raa != null)
+                var minigun = droned.GetComponent<MinigunPart>();
+                if (minigun != null)
                 {
-                    raa._team = this._team;
-                    raa._tankDamage = this.TankDamage;
-                    raa.Damages = this.Damages;
+                    minigun._team = this._team;
+                    minigun._tankDamage = this.TankDamage;
+                    minigun.Damages = this.Damages;
                 }
             }
             Invoke("removeParticles", 1f);

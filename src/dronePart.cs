@@ -47,9 +47,9 @@ public class dronePart : InBattleInteractableObject {
         if (mind <= maxDistance)
         {
             float angle = Vector2.Angle(GunTransform.position,target);
-            float x_angle = target.x - GunTransform.position.x;
+            float xDist = target.x - GunTransform.position.x;
             // Atan2 gives the degrees from gun to target and replaces the Vector2.Angle value.
-            angle = Mathf.Atan2(target.y - GunTransform.position.y, x_angle) * 180.0f / Mathf.PI;
+            angle = Mathf.Atan2(target.y - GunTransform.position.y, xDist) * 180.0f / Mathf.PI;
             Debug.Log(angle);
             ShootRifle(angle, 100);
         }
