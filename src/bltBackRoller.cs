@@ -108,7 +108,7 @@ public class bltBackRoller : Shellik
                     myDegreeLine = GetDegress(TerrainVertices[i], TerrainVertices[i + 1]);
                 }
             }
-            int num = 1000;
+            int ForceBase = 1000;
             float percent = 1;
             // The boost applies only on segments falling left to right. 300 degrees gives 60 / 75
             // + 1 = 1.8.
@@ -116,7 +116,7 @@ public class bltBackRoller : Shellik
                 percent = ((-myDegreeLine + 360) / 75f) + 1;
             // The speed divides by segment length: length 100 with percent 1 gives 10 units per
             // second.
-            transform.position = new Vector3((float)num / (GetLineLength(TerrainVertices, transform.position.x) / percent) * direction * Time.deltaTime, 0, 0) + transform.position;
+            transform.position = new Vector3(ForceBase / (GetLineLength(TerrainVertices, transform.position.x) / percent) * direction * Time.deltaTime, 0, 0) + transform.position;
             transform.Rotate((Vector3.forward) * Time.deltaTime * 360 * (-direction));
             // Sits radius / 2 above the terrain line, using integer halving.
             SetOnGround(TerrainVertices, -(this.radius / 2));
@@ -147,14 +147,14 @@ public class bltBackRoller : Shellik
                 }
                 return 180f;
             }
-            float num = point.y - center.y;
-            float num2 = point.x - center.x;
-            float num3 = (float)((Mathf.Atan2(num, num2) / 3.14159274f) * 180.0);
-            if (num3 < 0f)
+            float deltaY = point.y - center.y;
+            float deltaX = point.x - center.x;
+            float angleInDegrees = (float)((Mathf.Atan2(deltaY, deltaX) / Mathf.PI) * 180.0);
+            if (angleInDegrees < 0f)
             {
-                num3 += 360f;
+                angleInDegrees += 360f;
             }
-            return num3;
+            return angleInDegrees;
         }
     }
 

@@ -109,7 +109,7 @@ public class bltRoller : Shellik
                     myDegreeLine = GetDegress(TerrainVertices[i], TerrainVertices[i + 1]);
                 }
             }
-            int num = 1000;
+            int ForceBase = 1000;
             float percent = 1;
             // Angles over 270 mean the segment falls from left to right. The boost applies
             // whichever way the shell rolls: 315 degrees gives 45 / 75 + 1 = 1.6.
@@ -117,7 +117,7 @@ public class bltRoller : Shellik
                 percent = ((-myDegreeLine + 360) / 75f) + 1;
             // The x step per second is 1000 / (segment length / percent). For a segment of length
             // 50 with percent 1, that is 20 units per second.
-            transform.position = new Vector3((float)num / (GetLineLength(TerrainVertices, transform.position.x) / percent) * direction * Time.deltaTime, 0, 0) + transform.position;
+            transform.position = new Vector3(ForceBase / (GetLineLength(TerrainVertices, transform.position.x) / percent) * direction * Time.deltaTime, 0, 0) + transform.position;
             // One full spin per second, turning opposite to the sign of travel.
             transform.Rotate((Vector3.forward) * Time.deltaTime * 360 * (-direction));
             // OffsetY is subtracted, so a radius of 30 lifts the shell 15 units above the line.
@@ -150,14 +150,14 @@ public class bltRoller : Shellik
                 }
                 return 180f;
             }
-            float num = point.y - center.y;
-            float num2 = point.x - center.x;
-            float num3 = (float)((Mathf.Atan2(num, num2) / 3.14159274f) * 180.0);
-            if (num3 < 0f)
+            float deltaY = point.y - center.y;
+            float deltaX = point.x - center.x;
+            float angleInDegrees = (float)((Mathf.Atan2(deltaY, deltaX) / Mathf.PI) * 180.0);
+            if (angleInDegrees < 0f)
             {
-                num3 += 360f;
+                angleInDegrees += 360f;
             }
-            return num3;
+            return angleInDegrees;
         }
     }
 
