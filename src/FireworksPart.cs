@@ -39,7 +39,7 @@ public class FireworksPart : MonoBehaviour
 	private IEnumerator shotParts()
 	{
 		yield return new WaitForSeconds(1f);
-		int num = 0;
+		int angle = 0;
 		float power = 25f;
 		AudioSource audioSource = Object.Instantiate(boomSound);
 		audioSource.Play();
@@ -50,8 +50,8 @@ public class FireworksPart : MonoBehaviour
 		for (int i = 0; i < 10; i++)
 		{
 			Shellik shellik = Object.Instantiate(bulletPrefab, transform.position, Quaternion.Euler(0f, 0f, 0f));
-			shellik.Shot(new Vector2(Mathf.Cos((float)num * ((float)Mathf.PI / 180f)), Mathf.Sin((float)num * ((float)Mathf.PI / 180f))) * (float)SharedInfo.settings.BulletShotPower.Get() * (power / 100f), _team, damages[i] + (int)(_tankDamage / 10f), false, color, playerId);
-			num += 36;
+			shellik.Shot(new Vector2(Mathf.Cos((float)angle * ((float)Mathf.PI / 180f)), Mathf.Sin((float)angle * ((float)Mathf.PI / 180f))) * (float)SharedInfo.settings.BulletShotPower.Get() * (power / 100f), _team, damages[i] + (int)(_tankDamage / 10f), false, color, playerId);
+			angle += 36;
 		}
 		Shellik.BulletCount--;
 		Object.Destroy(base.gameObject);

@@ -89,11 +89,11 @@ public class bltFireworks : Shellik
 		fireworksPart.playerId = playerId;
 		fireworksPart._team = _team;
 		fireworksPart.color = Color.red;
-		float num = 90f;
+		float angle = 90f;
 		float power = 65f;
-		// The force is the unit vector for angle num scaled by BulletShotPower and power/100, so
+		// The force is the unit vector for angle scaled by BulletShotPower and power/100, so
 		// 65 gives 65% of the shot power.
-		fireworksPart.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Cos(num * ((float)Mathf.PI / 180f)), Mathf.Sin(num * ((float)Mathf.PI / 180f))) * (float)SharedInfo.settings.BulletShotPower.Get() * (power / 100f));
+		fireworksPart.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Cos(angle * ((float)Mathf.PI / 180f)), Mathf.Sin(angle * ((float)Mathf.PI / 180f))) * (float)SharedInfo.settings.BulletShotPower.Get() * (power / 100f));
 		yield return new WaitForSeconds(0.1f);
 		fireworksPart = Object.Instantiate(this.fireworksPart);
 		fireworksPart._tankDamage = TankDamage / 3;
@@ -109,8 +109,8 @@ public class bltFireworks : Shellik
 		fireworksPart.color = new Color(1f, 0.98039216f, 0.29411766f, 0.1f);
 		// The third part reuses this power of 50.
 		power = 50f;
-		num = 75f;
-		fireworksPart.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Cos(num * ((float)Mathf.PI / 180f)), Mathf.Sin(num * ((float)Mathf.PI / 180f))) * (float)SharedInfo.settings.BulletShotPower.Get() * (power / 100f));
+		angle = 75f;
+		fireworksPart.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Cos(angle * ((float)Mathf.PI / 180f)), Mathf.Sin(angle * ((float)Mathf.PI / 180f))) * (float)SharedInfo.settings.BulletShotPower.Get() * (power / 100f));
 		yield return new WaitForSeconds(0.1f);
 		fireworksPart = Object.Instantiate(this.fireworksPart);
 		fireworksPart._tankDamage = TankDamage / 3;
@@ -124,8 +124,8 @@ public class bltFireworks : Shellik
 		fireworksPart.color = new Color(0.16470589f, 1f, 0.21960784f);
 		fireworksPart.transform.position = transform.position;
 		fireworksPart._team = _team;
-		num = 110f;
-		fireworksPart.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Cos(num * ((float)Mathf.PI / 180f)), Mathf.Sin(num * ((float)Mathf.PI / 180f))) * (float)SharedInfo.settings.BulletShotPower.Get() * (power / 100f));
+		angle = 110f;
+		fireworksPart.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Cos(angle * ((float)Mathf.PI / 180f)), Mathf.Sin(angle * ((float)Mathf.PI / 180f))) * (float)SharedInfo.settings.BulletShotPower.Get() * (power / 100f));
 	}
 
 	/// <summary>
@@ -139,7 +139,7 @@ public class bltFireworks : Shellik
 		fireworksPart.playerId = playerId;
 		fireworksPart._team = _team;
 		fireworksPart.color = Color.red;
-		float num = 70f;
+		float angle = 70f;
 		float power = 50f;
 		fireworksPart._tankDamage = TankDamage / 2;
 		int[] array = new int[10];
@@ -148,7 +148,7 @@ public class bltFireworks : Shellik
 			array[i] = Damages[i];
 		}
 		fireworksPart.damages = array;
-		fireworksPart.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Cos(num * ((float)Mathf.PI / 180f)), Mathf.Sin(num * ((float)Mathf.PI / 180f))) * (float)SharedInfo.settings.BulletShotPower.Get() * (power / 100f));
+		fireworksPart.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Cos(angle * ((float)Mathf.PI / 180f)), Mathf.Sin(angle * ((float)Mathf.PI / 180f))) * (float)SharedInfo.settings.BulletShotPower.Get() * (power / 100f));
 		yield return new WaitForSeconds(0.1f);
 		fireworksPart = Object.Instantiate(this.fireworksPart);
 		fireworksPart.playerId = playerId;
@@ -156,7 +156,7 @@ public class bltFireworks : Shellik
 		fireworksPart._team = _team;
 		fireworksPart.color = new Color(1f, 0.98039216f, 0.29411766f, 0.1f);
 		power = 50f;
-		num = 100f;
+		angle = 100f;
 		fireworksPart._tankDamage = TankDamage / 2;
 		int[] array2 = new int[10];
 		for (int j = 10; j < 20; j++)
@@ -164,6 +164,6 @@ public class bltFireworks : Shellik
 			array2[j - 10] = Damages[j];
 		}
 		fireworksPart.damages = array2;
-		fireworksPart.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Cos(num * ((float)Mathf.PI / 180f)), Mathf.Sin(num * ((float)Mathf.PI / 180f))) * (float)SharedInfo.settings.BulletShotPower.Get() * (power / 100f));
+		fireworksPart.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Cos(angle * ((float)Mathf.PI / 180f)), Mathf.Sin(angle * ((float)Mathf.PI / 180f))) * (float)SharedInfo.settings.BulletShotPower.Get() * (power / 100f));
 	}
 }

@@ -59,20 +59,20 @@ public class bltSinkhole : Shellik
 	{
 		// Every position is read from transform, which stays fixed because the handlers made the
 		// body kinematic with zero velocity.
-		float num = 0f;
+		float offset = 0f;
 		explode2(new Vector2(transform.position.x, transform.position.y));
 		for (int i = 0; i < 4; i++)
 		{
-			num += 25f;
-			explode2(new Vector2(transform.position.x + num, transform.position.y));
-			explode2(new Vector2(transform.position.x - num, transform.position.y));
+			offset += 25f;
+			explode2(new Vector2(transform.position.x + offset, transform.position.y));
+			explode2(new Vector2(transform.position.x - offset, transform.position.y));
 			yield return new WaitForSeconds(0.1f);
 		}
 		for (int j = 0; j < 3; j++)
 		{
-			num -= 25f;
-			explode2(new Vector2(transform.position.x + num, transform.position.y));
-			explode2(new Vector2(transform.position.x - num, transform.position.y));
+			offset -= 25f;
+			explode2(new Vector2(transform.position.x + offset, transform.position.y));
+			explode2(new Vector2(transform.position.x - offset, transform.position.y));
 			yield return new WaitForSeconds(0.1f);
 		}
 		// Destroy comes only after the last blast, because destroying the object stops this
