@@ -89,9 +89,9 @@ public class bltDirectSniper : Shellik {
             Vector3 position = pos;
             Instantiate(this.particle, position, Quaternion.identity);
         }
-        GameObject original = Instantiate(this.explosionPrefab, pos, Quaternion.identity);
+        GameObject ex = Instantiate(this.explosionPrefab, pos, Quaternion.identity);
         nn++;
-        CircleEfficient component = (original as GameObject).GetComponent<CircleEfficient>();
+        CircleEfficient component = (ex as GameObject).GetComponent<CircleEfficient>();
         component.team = (byte)this._team;
         component.playerId = this.playerId;
         component.radius = this.radius;
@@ -101,9 +101,9 @@ public class bltDirectSniper : Shellik {
         component.otherDamage = otherDamage;
 
         component.Rebuild();
-        (original as GameObject).GetComponent<CircleEfficient>().CheckCollision();
-        Destroy(original.transform.gameObject, 1.2f);
-        original.transform.name = "ex" + nn;
+        (ex as GameObject).GetComponent<CircleEfficient>().CheckCollision();
+        Destroy(ex.transform.gameObject, 1.2f);
+        ex.transform.name = "ex" + nn;
         this.createdParticles.Add(Instantiate(this.explosionParticlePrefab, pos, Quaternion.identity));
         explosions.Add(new expData() { pos = pos, i1 = this.radius, i2 = this.radius, i3 = 25, i4 = takhrib });
     }
