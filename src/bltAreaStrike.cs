@@ -118,9 +118,9 @@ public class bltAreaStrike : Shellik
 	protected void explode2(Vector2 pos, Color color)
 	{
 		Camera.main.GetComponent<CameraEffects>().Shake(0.5f, 2f);
-		Object obj = Object.Instantiate(explosionPrefab, pos, Quaternion.identity);
+		GameObject obj = Object.Instantiate(explosionPrefab, pos, Quaternion.identity);
 		nn++;
-		CircleEfficient component = (obj as GameObject).GetComponent<CircleEfficient>();
+		CircleEfficient component = obj.GetComponent<CircleEfficient>();
 		component.team = (byte)_team;
 		component.playerId = playerId;
 		component.color = color;
@@ -131,8 +131,8 @@ public class bltAreaStrike : Shellik
 		explodeCount++;
 		component.Rebuild();
 		component.CheckCollision();
-		Object.Destroy(((Component)(object)((GameObject)obj).transform).gameObject, 1.2f);
-		((Object)((GameObject)obj).transform).name = "ex" + nn;
+		Object.Destroy(obj.transform.gameObject, 1.2f);
+		obj.transform.name = "ex" + nn;
 		createdParticles.Add(Object.Instantiate(explosionParticlePrefab, pos, Quaternion.identity));
 		explosions.Add(new expData
 		{

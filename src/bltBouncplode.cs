@@ -68,7 +68,7 @@ public class bltBouncplode : Shellik {
         }
 
         var exp = Instantiate(explosionPrefab, pos, Quaternion.identity);
-        var cEffCh = (exp as GameObject).GetComponent<CircleEfficient>();
+        var cEffCh = exp.GetComponent<CircleEfficient>();
         cEffCh.team = (byte)_team;
         cEffCh.playerId = playerId;
         cEffCh.radius = radius;
@@ -81,7 +81,7 @@ public class bltBouncplode : Shellik {
         cEffCh.lockTurnCount = 0;
         cEffCh.otherDamage = 0;
         cEffCh.Rebuild();
-        (exp as GameObject).GetComponent<CircleEfficient>().CheckCollision();
+        exp.GetComponent<CircleEfficient>().CheckCollision();
         Destroy(exp.transform.gameObject, 1.2f);
         createdParticles.Add(Instantiate(explosionParticlePrefab, pos, Quaternion.identity));
 

@@ -86,12 +86,11 @@ public class bltDirectSniper : Shellik {
         Camera.main.GetComponent<CameraEffects>().Shake(0.5f, 2f);
         if (this.particle != null)
         {
-            Vector3 position = pos;
-            Instantiate(this.particle, position, Quaternion.identity);
+            Instantiate(this.particle, pos, Quaternion.identity);
         }
         GameObject ex = Instantiate(this.explosionPrefab, pos, Quaternion.identity);
         nn++;
-        CircleEfficient component = (ex as GameObject).GetComponent<CircleEfficient>();
+        CircleEfficient component = ex.GetComponent<CircleEfficient>();
         component.team = (byte)this._team;
         component.playerId = this.playerId;
         component.radius = this.radius;
@@ -101,7 +100,7 @@ public class bltDirectSniper : Shellik {
         component.otherDamage = otherDamage;
 
         component.Rebuild();
-        (ex as GameObject).GetComponent<CircleEfficient>().CheckCollision();
+        ex.GetComponent<CircleEfficient>().CheckCollision();
         Destroy(ex.transform.gameObject, 1.2f);
         ex.transform.name = "ex" + nn;
         this.createdParticles.Add(Instantiate(this.explosionParticlePrefab, pos, Quaternion.identity));

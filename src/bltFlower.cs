@@ -79,9 +79,9 @@ public class bltFlower : Shellik {
         Camera.main.GetComponent<CameraEffects> ().Shake (0.5f, 2f);
         // Each blast is its own CircleEfficient. The static nn keeps names unique across every
         // bltFlower.
-        GameObject ex = Instantiate (this.explosionPrefab, (Vector3)pos, Quaternion.identity);
+        GameObject ex = Instantiate (this.explosionPrefab, pos, Quaternion.identity);
         nn++;
-        CircleEfficient component = (ex as GameObject).GetComponent<CircleEfficient> ();
+        CircleEfficient component = ex.GetComponent<CircleEfficient> ();
         component.team = (byte)this._team;
         component.playerId = this.playerId;
         component.radius = this.radius;
@@ -94,7 +94,7 @@ public class bltFlower : Shellik {
         component.CheckCollision ();
         Destroy (ex.transform.gameObject, 1.2f);
         ex.transform.name = "ex" + nn;
-        this.createdParticles.Add (Instantiate (this.explosionParticlePrefab, (Vector3)pos, Quaternion.identity));
+        this.createdParticles.Add (Instantiate (this.explosionParticlePrefab, pos, Quaternion.identity));
         // Only queues the terrain cut; it is not applied here.
         explosions.Add(new expData() { pos = pos, i1 = this.radius, i2 = this.radius, i3 = 25, i4 = takhrib });
     }

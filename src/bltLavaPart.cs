@@ -50,7 +50,7 @@ public class bltLavaPart : Shellik
         if (particle != null)
             GameObject.Instantiate(particle, pos, Quaternion.identity);
         var obj = GameObject.Instantiate(explosionPrefab, pos, Quaternion.identity);
-        CircleEfficient circleEffect = (obj as GameObject).GetComponent<CircleEfficient>();
+        CircleEfficient circleEffect = obj.GetComponent<CircleEfficient>();
         circleEffect.team = (byte)_team;
         circleEffect.playerId = playerId;
         circleEffect.radius = radius;
@@ -59,14 +59,14 @@ public class bltLavaPart : Shellik
         circleEffect.lockTurnCount = 0;
         circleEffect.otherDamage = 0;
         circleEffect.Rebuild();
-        (obj as GameObject).GetComponent<CircleEfficient>().CheckCollision();
-        Destroy(((GameObject)obj).transform.gameObject, 1.2f);
-        ((GameObject)obj).transform.name = "ex";
+        obj.GetComponent<CircleEfficient>().CheckCollision();
+        Destroy(obj.transform.gameObject, 1.2f);
+        obj.transform.name = "ex";
 
         createdParticles.Add(
         GameObject.Instantiate(explosionParticlePrefab, pos, Quaternion.identity)
         );
 
-        explosions.Add(new expData() { pos = (Vector3)pos, i1 = radius, i2 = radius, i3 = 25, i4 = takhrib });
+        explosions.Add(new expData() { pos = pos, i1 = radius, i2 = radius, i3 = 25, i4 = takhrib });
     }
 }

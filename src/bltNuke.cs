@@ -40,7 +40,7 @@ public class bltNuke : Shellik
         if (particle != null)
             GameObject.Instantiate(particle, pos, Quaternion.identity);
         var obj = GameObject.Instantiate(explosionPrefab, pos, Quaternion.identity);
-        CircleEfficient circleEffect = (obj as GameObject).GetComponent<CircleEfficient>();
+        CircleEfficient circleEffect = obj.GetComponent<CircleEfficient>();
         circleEffect.team = (byte)_team;
         circleEffect.playerId = playerId;
         circleEffect.radius = radius;
@@ -50,10 +50,10 @@ public class bltNuke : Shellik
         circleEffect.otherDamage = otherDamage;
         circleEffect.Rebuild();
         circleEffect.explosionDelay = delay;
-        (obj as GameObject).GetComponent<CircleEfficient>().CheckCollision();
+        obj.GetComponent<CircleEfficient>().CheckCollision();
         // The explosion object is kept 1.2 s plus delay, so it outlasts the delayed effect.
-        Destroy(((GameObject)obj).transform.gameObject, 1.2f + delay);
-        ((GameObject)obj).transform.name = "ex";
+        Destroy(obj.transform.gameObject, 1.2f + delay);
+        obj.transform.name = "ex";
 
         StartCoroutine(Explosion(pos, delay));
     }
@@ -72,7 +72,7 @@ public class bltNuke : Shellik
         yield return new WaitForSeconds(delay);
 
         CameraShock.instance.Shock2(100, Color.white);
-        explosions.Add(new expData() { pos = (Vector3)pos, i1 = radius, i2 = radius, i3 = 25, i4 = takhrib});
+        explosions.Add(new expData() { pos = pos, i1 = radius, i2 = radius, i3 = 25, i4 = takhrib});
 
         yield return null;
     }

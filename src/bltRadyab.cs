@@ -102,7 +102,7 @@ public class bltRadyab : Shellik
         }
 
         var exp = Instantiate(explosionPrefab, pos, Quaternion.identity);
-        var cEffCh = (exp as GameObject).GetComponent<CircleEfficient>();
+        var cEffCh = exp.GetComponent<CircleEfficient>();
         cEffCh.team = (byte)_team;
         cEffCh.playerId = playerId;
         cEffCh.radius = radius;
@@ -112,7 +112,7 @@ public class bltRadyab : Shellik
         cEffCh.lockTurnCount = 0;
         cEffCh.otherDamage = 0;
         cEffCh.Rebuild();
-        (exp as GameObject).GetComponent<CircleEfficient>().CheckCollision();
+        exp.GetComponent<CircleEfficient>().CheckCollision();
         Destroy(exp.transform.gameObject, 1.2f);
         exp.transform.name = "exDigger";
         if (explosionParticlePrefab != null) {

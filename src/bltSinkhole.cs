@@ -83,9 +83,9 @@ public class bltSinkhole : Shellik
 	protected void explode2(Vector2 pos)
 	{
 		Camera.main.GetComponent<CameraEffects>().Shake(0.5f, 2f);
-		Object obj = Object.Instantiate(explosionPrefab, pos, Quaternion.identity);
+		GameObject obj = Object.Instantiate(explosionPrefab, pos, Quaternion.identity);
 		nn++;
-		CircleEfficient component = (obj as GameObject).GetComponent<CircleEfficient>();
+		CircleEfficient component = obj.GetComponent<CircleEfficient>();
 		component.team = (byte)_team;
 		component.playerId = playerId;
 		component.radius = radius;
@@ -94,8 +94,8 @@ public class bltSinkhole : Shellik
 		explodeCount++;
 		component.Rebuild();
 		component.CheckCollision();
-		Object.Destroy(((Component)(object)((GameObject)obj).transform).gameObject, 1.2f);
-		((Object)((GameObject)obj).transform).name = "ex" + nn;
+		Object.Destroy(obj.transform.gameObject, 1.2f);
+		obj.transform.name = "ex" + nn;
 		createdParticles.Add(Object.Instantiate(explosionParticlePrefab, pos, Quaternion.identity));
 		explosions.Add(new expData
 		{

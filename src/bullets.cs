@@ -90,7 +90,7 @@ public class bltFar : Shellik
         // Static, so shared by every bltFar. It gives each explosion object a distinct name, "ex"
         // + nn.
         nn++;
-        var explosion = ((GameObject)ex).GetComponent<CircleEfficient>();
+        var explosion = ex.GetComponent<CircleEfficient>();
 
 
         explosion.team = (byte)_team;
@@ -106,9 +106,9 @@ public class bltFar : Shellik
         explosion.damage = Damages[0] + (int)val + TankDamage;
 
         explosion.Rebuild();
-        ((GameObject)ex).GetComponent<CircleEfficient>().CheckCollision();
-        Destroy(((GameObject)ex).transform.gameObject, 1.2f);
-        ((GameObject)ex).transform.name = "ex" + nn;
+        ex.GetComponent<CircleEfficient>().CheckCollision();
+        Destroy(ex.transform.gameObject, 1.2f);
+        ex.transform.name = "ex" + nn;
 
         createdParticles.Add(Instantiate(explosionParticlePrefab, pos, Quaternion.identity));
         explosions.Add(new expData()
@@ -201,7 +201,7 @@ public class bltNear : Shellik
 
         var ex = Instantiate(explosionPrefab, pos, Quaternion.identity);
         nn++;
-        var explosion = ((GameObject)ex).GetComponent<CircleEfficient>();
+        var explosion = ex.GetComponent<CircleEfficient>();
 
 
         explosion.team = (byte)_team;
@@ -221,8 +221,8 @@ public class bltNear : Shellik
 
         explosion.Rebuild();
         explosion.CheckCollision();
-        Destroy(((GameObject)ex).transform.gameObject, 1.2f);
-        ((GameObject)ex).transform.name = "ex" + nn;
+        Destroy(ex.transform.gameObject, 1.2f);
+        ex.transform.name = "ex" + nn;
 
         createdParticles.Add(Instantiate(explosionParticlePrefab, pos, Quaternion.identity));
         explosions.Add(new expData()
