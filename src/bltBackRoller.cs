@@ -41,7 +41,7 @@ public class bltBackRoller : Shellik
     {
         // Only the first terrain hit while still ballistic starts rolling. The trigger collider
         // routes later tank contact to OnTriggerEnter2D.
-        if (((Object) other.collider).name.ToLower() == "terrain" && rg != null)
+        if (other.collider.name.ToLower() == "terrain" && rg != null)
         {
             Destroy(rg);
             rg = null;
@@ -51,7 +51,7 @@ public class bltBackRoller : Shellik
                 activeAudio.active = true;
         }
 
-        if (((Object)other.collider).name.ToLower() == "player" || ((Object)other.collider).name.ToLower().Contains("tank"))
+        if (other.collider.name.ToLower() == "player" || other.collider.name.ToLower().Contains("tank"))
         {
             if (explided)
                 return;
@@ -62,7 +62,7 @@ public class bltBackRoller : Shellik
    
     private void OnTriggerEnter2D(UnityEngine.Collider2D other)
     {
-        if (((Object)other).name.ToLower() == "player" || ((Object)other).name.ToLower().Contains("tank"))
+        if (other.name.ToLower() == "player" || other.name.ToLower().Contains("tank"))
         {
             if (explided)
                 return;

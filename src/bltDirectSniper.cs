@@ -16,7 +16,7 @@ public class bltDirectSniper : Shellik {
     /// </summary>
     public virtual void OnCollisionStay2D(Collision2D other)
     {
-        if (this.CollisionEnterStartTime > 0f && ((double)Time.time - (double)this.CollisionEnterStartTime > 0.100000001490116 && ((Object)other.collider).name.ToLower() == "terrain"))
+        if (this.CollisionEnterStartTime > 0f && ((double)Time.time - (double)this.CollisionEnterStartTime > 0.100000001490116 && other.collider.name.ToLower() == "terrain"))
         {
             Destroy(gameObject);
         }
@@ -25,9 +25,9 @@ public class bltDirectSniper : Shellik {
     public virtual void OnCollisionEnter2D(Collision2D other)
     {
         Debug.Log(other.contacts.Length);
-        if (((Object)other.collider).name.ToLower() == "terrain")
+        if (other.collider.name.ToLower() == "terrain")
             this.CollisionEnterStartTime = Time.time;
-        if (((Object)other.collider).name.ToLower() == "terrain" || ((Object)other.collider).name.ToLower() == "player" || ((Object)other.collider).name.ToLower().Contains("tank"))
+        if (other.collider.name.ToLower() == "terrain" || other.collider.name.ToLower() == "player" || other.collider.name.ToLower().Contains("tank"))
         {
             float time = Time.time;
 
@@ -70,7 +70,7 @@ public class bltDirectSniper : Shellik {
     /// </summary>
     void OnCollisionExit2D(Collision2D other)
     {
-        if (((Object)other.collider).name.ToLower() == "terrain")
+        if (other.collider.name.ToLower() == "terrain")
             this.CollisionEnterStartTime = 0f;
     }
     /// <summary>

@@ -9,7 +9,7 @@ public class bltDrone : Shellik {
     public GameObject droneObject;
     public override void OnCollisionEnter2D(Collision2D other)
     {
-        if (((Object)other.collider).name.ToLower() == "terrain" || ((Object)other.collider).name.ToLower() == "player" || ((Object)other.collider).name.ToLower().Contains("tank"))
+        if (other.collider.name.ToLower() == "terrain" || other.collider.name.ToLower() == "player" || other.collider.name.ToLower().Contains("tank"))
         {
             float time = Time.time;
             if (explided)

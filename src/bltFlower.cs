@@ -20,7 +20,7 @@ public class bltFlower : Shellik {
     {
         // Only counts as stuck after more than 0.1 s of terrain contact. A CollisionEnterStartTime
         // of 0 means no terrain touch has been recorded.
-        if (this.CollisionEnterStartTime > 0f && ((double) Time.time - (double) this.CollisionEnterStartTime > 0.100000001490116 && ((Object) other.collider).name.ToLower() == "terrain"))
+        if (this.CollisionEnterStartTime > 0f && ((double) Time.time - (double) this.CollisionEnterStartTime > 0.100000001490116 && other.collider.name.ToLower() == "terrain"))
         {
             // Enter and Stay can both get here, so the explided flag makes ShotSinkhole start only
             // once.
@@ -37,9 +37,9 @@ public class bltFlower : Shellik {
 
     public override void OnCollisionEnter2D (Collision2D other)
     {
-        if (((Object) other.collider).name.ToLower() == "terrain")
+        if (other.collider.name.ToLower() == "terrain")
             this.CollisionEnterStartTime = Time.time;
-        if (((Object) other.collider).name.ToLower() == "terrain" || ((Object) other.collider).name.ToLower() == "player" || ((Object) other.collider).name.ToLower().Contains("tank"))
+        if (other.collider.name.ToLower() == "terrain" || other.collider.name.ToLower() == "player" || other.collider.name.ToLower().Contains("tank"))
         {
             float time = Time.time;
             if (this.explided)

@@ -90,7 +90,7 @@ public class bltLaser2 : Shellik {
 
     public override void OnCollisionEnter2D(Collision2D other)
     {
-        if (((Object)other.collider).name.ToLower() == "player" || ((Object)other.collider).name.ToLower().Contains("tank"))
+        if (other.collider.name.ToLower() == "player" || other.collider.name.ToLower().Contains("tank"))
         {
             this.damaged = true;
             float time = Time.time;
@@ -103,7 +103,7 @@ public class bltLaser2 : Shellik {
     }
     public void OnTriggerEnter2D(Collider2D other)
     {
-        if (((Object)other).name.ToLower() == "player" || ((Object)other).name.ToLower().Contains("tank"))
+        if (other.name.ToLower() == "player" || other.name.ToLower().Contains("tank"))
         {
             this.damaged = true;
             float time = Time.time;

@@ -43,7 +43,7 @@ public class bltRoller : Shellik
         // rg being non-null means the shell is still in flight, so only the first terrain hit
         // starts rolling. A trigger collider lets rolling contact with tanks reach
         // OnTriggerEnter2D.
-        if (((Object) other.collider).name.ToLower() == "terrain" && rg != null)
+        if (other.collider.name.ToLower() == "terrain" && rg != null)
         {
             Destroy(rg);
             rg = null;
@@ -53,7 +53,7 @@ public class bltRoller : Shellik
                 activeAudio.active = true;
         }
 
-        if (((Object)other.collider).name.ToLower() == "player" || ((Object)other.collider).name.ToLower().Contains("tank"))
+        if (other.collider.name.ToLower() == "player" || other.collider.name.ToLower().Contains("tank"))
         {
             if (explided)
                 return;
@@ -63,7 +63,7 @@ public class bltRoller : Shellik
 
     private void OnTriggerEnter2D(UnityEngine.Collider2D other)
     {
-        if (((Object)other).name.ToLower() == "player" || ((Object)other).name.ToLower().Contains("tank"))
+        if (other.name.ToLower() == "player" || other.name.ToLower().Contains("tank"))
         {
             if (explided)
                 return;
