@@ -42,7 +42,6 @@ public class bltArrow : Shellik
 		}
 		if (other.collider.name.ToLower() == "terrain" || other.collider.name.ToLower() == "player" || other.collider.name.ToLower().Contains("tank"))
 		{
-			_ = Time.time;
 			if (!explided)
 			{
 				explided = true;

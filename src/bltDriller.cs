@@ -45,7 +45,6 @@ public class bltDriller : Shellik
 		}
 		if (other.collider.name.ToLower() == "terrain" || other.collider.name.ToLower() == "player" || other.collider.name.ToLower().Contains("tank"))
 		{
-			_ = Time.time;
 			if (!explided)
 			{
 				explided = true;

@@ -46,7 +46,6 @@ public class bltFireworks : Shellik
 		}
 		if (other.collider.name.ToLower() == "terrain" || other.collider.name.ToLower() == "player" || other.collider.name.ToLower().Contains("tank"))
 		{
-			_ = Time.time;
 			if (explided)
 			{
 				return;

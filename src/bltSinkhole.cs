@@ -37,7 +37,6 @@ public class bltSinkhole : Shellik
 		}
 		if (other.collider.name.ToLower() == "terrain" || other.collider.name.ToLower() == "player" || other.collider.name.ToLower().Contains("tank"))
 		{
-			_ = Time.time;
 			if (!explided)
 			{
 				explided = true;
