@@ -50,7 +50,7 @@ public class FireworksPart : MonoBehaviour
 		for (int i = 0; i < 10; i++)
 		{
 			Shellik shellik = Object.Instantiate(bulletPrefab, transform.position, Quaternion.Euler(0f, 0f, 0f));
-			shellik.Shot(new Vector2(Mathf.Cos((float)angle * ((float)Mathf.PI / 180f)), Mathf.Sin((float)angle * ((float)Mathf.PI / 180f))) * (float)SharedInfo.settings.BulletShotPower.Get() * (power / 100f), _team, damages[i] + (int)(_tankDamage / 10f), false, color, playerId);
+			shellik.Shot(new Vector2(Mathf.Cos(angle * (Mathf.PI / 180f)), Mathf.Sin(angle * (Mathf.PI / 180f))) * SharedInfo.settings.BulletShotPower.Get() * (power / 100f), _team, damages[i] + (int)(_tankDamage / 10f), false, color, playerId);
 			angle += 36;
 		}
 		Shellik.BulletCount--;

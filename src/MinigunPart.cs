@@ -124,8 +124,8 @@ public class MinigunPart : InBattleInteractableObject
             muzzleFlash.Play();
             // shotCount is never reset, so each burst reads the next ten entries of Damages, and
             // the array needs ten entries per burst fired. _tankDamage / 20 is integer division:
-            // 39 gives 1. Speed is (int)BulletShotPower times 2 along the aim.
-            bullet.GetComponent<Shellik>().Shot(new Vector2(Mathf.Cos(angle * Mathf.PI / 180), Mathf.Sin(angle * Mathf.PI / 180)) * (int)SharedInfo.settings.BulletShotPower.Get()*2, _team, Damages[shotCount] + _tankDamage / 20, _playerId);
+            // 39 gives 1. Speed is BulletShotPower times 2 along the aim.
+            bullet.GetComponent<Shellik>().Shot(new Vector2(Mathf.Cos(angle * Mathf.PI / 180), Mathf.Sin(angle * Mathf.PI / 180)) * SharedInfo.settings.BulletShotPower.Get()*2, _team, Damages[shotCount] + _tankDamage / 20, _playerId);
             shotCount++;
             yield return new WaitForSeconds(0.07f);
         }

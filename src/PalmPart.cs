@@ -54,7 +54,7 @@ public class PalmPart : MonoBehaviour
             Vector3 startPos = new Vector3(transform.position.x, pos.y + height, 0f);
             Shellik sh = Instantiate(BulletPrefab, startPos, Quaternion.Euler(0f, 0f, 0f));
             // Each bomblet adds a fifth of _tankDamage, truncated.
-            sh.Shot(new Vector2(Mathf.Cos(dg * Mathf.PI / 180f), Mathf.Sin(dg * Mathf.PI / 180f)) * (float)SharedInfo.settings.BulletShotPower.Get() * (force / 100f / forceDivisors[i]), _team, (float)(Damages[i] + (int)(_tankDamage / 5f)), false, color, playerId);
+            sh.Shot(new Vector2(Mathf.Cos(dg * Mathf.PI / 180f), Mathf.Sin(dg * Mathf.PI / 180f)) * SharedInfo.settings.BulletShotPower.Get() * (force / 100f / forceDivisors[i]), _team, Damages[i] + (int)(_tankDamage / 5f), false, color, playerId);
             dg += 45;
         }
         Shellik.BulletCount--;

@@ -75,7 +75,7 @@ public class bltBouncplode : Shellik {
         // explodeCount indexes Damages, so Damages needs one entry per explosion: bounceCount
         // entries with ExplodeEveryBounce, otherwise one. TankDamage / 10 is truncated, so 45 adds
         // 4.
-        cEffCh.damage = Damages[explodeCount] + (int)(TankDamage / 10);
+        cEffCh.damage = Damages[explodeCount] + TankDamage / 10;
         explodeCount++;
         cEffCh.lockType = LockType.None;
         cEffCh.lockTurnCount = 0;

@@ -56,11 +56,11 @@ public class bltBreaker : Shellik {
         float force = 35;
         // Fragments leave at 35% of BulletShotPower. Damages needs at least two entries, and each
         // fragment adds half of TankDamage, truncated.
-        sh.Shot(new Vector2(Mathf.Cos(dg * Mathf.PI / 180f), Mathf.Sin(dg * Mathf.PI / 180f)) * (float)SharedInfo.settings.BulletShotPower.Get() * (force / 100f), _team, (float)(Damages[0] + (int)(TankDamage / 2)),false, color,playerId);
+        sh.Shot(new Vector2(Mathf.Cos(dg * Mathf.PI / 180f), Mathf.Sin(dg * Mathf.PI / 180f)) * SharedInfo.settings.BulletShotPower.Get() * (force / 100f), _team, Damages[0] + TankDamage / 2,false, color,playerId);
         Shellik sh2 = Instantiate(SingleShotPart, this.transform.position, Quaternion.Euler(0f, 0f, 0));
         sh2.transform.position = this.transform.position;
         dg = 105;
-        sh2.Shot(new Vector2(Mathf.Cos(dg * Mathf.PI / 180f), Mathf.Sin(dg * Mathf.PI / 180f)) * (float)SharedInfo.settings.BulletShotPower.Get() * (force / 100f), _team, (float)(Damages[1] + (int)(TankDamage / 2)),false, color,playerId);
+        sh2.Shot(new Vector2(Mathf.Cos(dg * Mathf.PI / 180f), Mathf.Sin(dg * Mathf.PI / 180f)) * SharedInfo.settings.BulletShotPower.Get() * (force / 100f), _team, Damages[1] + TankDamage / 2,false, color,playerId);
 
     }
 }

@@ -72,7 +72,7 @@ public class bltCactus : Shellik {
         // 25% of BulletShotPower, and each adds a tenth of TankDamage, truncated.
         for (int i = 0; i < 10; i++) {
             Shellik sh = Instantiate(SingleShotPart, this.transform.position, Quaternion.Euler(0f, 0f, 0));
-            sh.Shot(new Vector2(Mathf.Cos(dg * Mathf.PI / 180f), Mathf.Sin(dg * Mathf.PI / 180f)) * (float)SharedInfo.settings.BulletShotPower.Get() * (force / 100f), _team, (float)(Damages[i] + (int)(TankDamage / 10)),false, color,playerId);
+            sh.Shot(new Vector2(Mathf.Cos(dg * Mathf.PI / 180f), Mathf.Sin(dg * Mathf.PI / 180f)) * SharedInfo.settings.BulletShotPower.Get() * (force / 100f), _team, Damages[i] + TankDamage / 10,false, color,playerId);
             dg += 36;//360/10
         }
     }

@@ -92,7 +92,7 @@ public class bltFireworks : Shellik
 		float power = 65f;
 		// The force is the unit vector for angle scaled by BulletShotPower and power/100, so
 		// 65 gives 65% of the shot power.
-		fireworksPart.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Cos(angle * ((float)Mathf.PI / 180f)), Mathf.Sin(angle * ((float)Mathf.PI / 180f))) * (float)SharedInfo.settings.BulletShotPower.Get() * (power / 100f));
+		fireworksPart.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Cos(angle * (Mathf.PI / 180f)), Mathf.Sin(angle * (Mathf.PI / 180f))) * SharedInfo.settings.BulletShotPower.Get() * (power / 100f));
 		yield return new WaitForSeconds(0.1f);
 		fireworksPart = Object.Instantiate(this.fireworksPart);
 		fireworksPart._tankDamage = TankDamage / 3;
@@ -109,7 +109,7 @@ public class bltFireworks : Shellik
 		// The third part reuses this power of 50.
 		power = 50f;
 		angle = 75f;
-		fireworksPart.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Cos(angle * ((float)Mathf.PI / 180f)), Mathf.Sin(angle * ((float)Mathf.PI / 180f))) * (float)SharedInfo.settings.BulletShotPower.Get() * (power / 100f));
+		fireworksPart.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Cos(angle * (Mathf.PI / 180f)), Mathf.Sin(angle * (Mathf.PI / 180f))) * SharedInfo.settings.BulletShotPower.Get() * (power / 100f));
 		yield return new WaitForSeconds(0.1f);
 		fireworksPart = Object.Instantiate(this.fireworksPart);
 		fireworksPart._tankDamage = TankDamage / 3;
@@ -124,7 +124,7 @@ public class bltFireworks : Shellik
 		fireworksPart.transform.position = transform.position;
 		fireworksPart._team = _team;
 		angle = 110f;
-		fireworksPart.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Cos(angle * ((float)Mathf.PI / 180f)), Mathf.Sin(angle * ((float)Mathf.PI / 180f))) * (float)SharedInfo.settings.BulletShotPower.Get() * (power / 100f));
+		fireworksPart.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Cos(angle * (Mathf.PI / 180f)), Mathf.Sin(angle * (Mathf.PI / 180f))) * SharedInfo.settings.BulletShotPower.Get() * (power / 100f));
 	}
 
 	/// <summary>
@@ -147,7 +147,7 @@ public class bltFireworks : Shellik
 			array[i] = Damages[i];
 		}
 		fireworksPart.damages = array;
-		fireworksPart.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Cos(angle * ((float)Mathf.PI / 180f)), Mathf.Sin(angle * ((float)Mathf.PI / 180f))) * (float)SharedInfo.settings.BulletShotPower.Get() * (power / 100f));
+		fireworksPart.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Cos(angle * (Mathf.PI / 180f)), Mathf.Sin(angle * (Mathf.PI / 180f))) * SharedInfo.settings.BulletShotPower.Get() * (power / 100f));
 		yield return new WaitForSeconds(0.1f);
 		fireworksPart = Object.Instantiate(this.fireworksPart);
 		fireworksPart.playerId = playerId;
@@ -163,6 +163,6 @@ public class bltFireworks : Shellik
 			array2[j - 10] = Damages[j];
 		}
 		fireworksPart.damages = array2;
-		fireworksPart.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Cos(angle * ((float)Mathf.PI / 180f)), Mathf.Sin(angle * ((float)Mathf.PI / 180f))) * (float)SharedInfo.settings.BulletShotPower.Get() * (power / 100f));
+		fireworksPart.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Cos(angle * (Mathf.PI / 180f)), Mathf.Sin(angle * (Mathf.PI / 180f))) * SharedInfo.settings.BulletShotPower.Get() * (power / 100f));
 	}
 }

@@ -190,7 +190,7 @@ public class bltPacMan : Shellik
         float deltaY = point.y - center.y;
         float deltaX = point.x - center.x;
 
-        float angleInDegrees = (float)(Mathf.Atan2(deltaY, deltaX) / Mathf.PI * 180);
+        float angleInDegrees = Mathf.Atan2(deltaY, deltaX) / Mathf.PI * 180;
 
         // Atan2 yields negatives for downward vectors; -30 becomes 330.
         if (angleInDegrees < 0)

@@ -89,7 +89,7 @@ public class bltRadyab : Shellik
         if (isCollide)
             return;
         isCollide = true;
-        explode2((Vector2)transform.position);
+        explode2(transform.position);
         Destroy(gameObject, 0.03f);
     }
 
@@ -107,7 +107,7 @@ public class bltRadyab : Shellik
         cEffCh.playerId = playerId;
         cEffCh.radius = radius;
         // Adds a fifth of TankDamage, truncated.
-        cEffCh.damage = Damage + (int)(TankDamage / 5);
+        cEffCh.damage = Damage + TankDamage / 5;
         cEffCh.lockType = LockType.None;
         cEffCh.lockTurnCount = 0;
         cEffCh.otherDamage = 0;
@@ -162,7 +162,7 @@ public class bltRadyab : Shellik
             // angleLength cancels out. At speed 10, speedZarib 200 and eTime 0.02, that is 40° per
             // step.
             angleLength = (radius * radius * 3.14f) / 360;
-            rotationSpeed = (float)(force.magnitude / angleLength) * speedZarib;
+            rotationSpeed = force.magnitude / angleLength * speedZarib;
 
             dg = angleBetween(Vector2.zero, force);
 

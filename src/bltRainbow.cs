@@ -36,7 +36,7 @@ public class bltRainbow : Shellik {
             if (explided)
                 return;
             explided = true;
-            explode((Vector2)transform.position);
+            explode(transform.position);
             Invoke("removeParticles", 1f);
 
             GetComponent<Rigidbody2D>().velocity = new Vector2(0f, 0f);

@@ -336,7 +336,7 @@ public class bltBigPunch : Shellik
         // The force points straight up at 55% of the integer shot power, so a power of 100 gives
         // about (0, 55). Cosine of 90° in float is a tiny nonzero value, so the sideways part is
         // near zero, not exactly zero.
-        p.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Cos(angle * Mathf.PI / 180), Mathf.Sin(angle * Mathf.PI / 180)) * (int)SharedInfo.settings.BulletShotPower.Get() * (Power / 100));
+        p.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Cos(angle * Mathf.PI / 180), Mathf.Sin(angle * Mathf.PI / 180)) * SharedInfo.settings.BulletShotPower.Get() * (Power / 100));
     }
 }
 
