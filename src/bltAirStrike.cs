@@ -20,11 +20,11 @@ public class bltAirStrike : Shellik
 		// whatever it touches; exploded keeps it to one plane.
 		if (!exploded && rg.velocity.magnitude < 2f)
 		{
-			GameObject gameObject = Object.Instantiate(Monavvar);
-			gameObject.gameObject.active = true;
-			gameObject.transform.parent = null;
-			gameObject.transform.position = base.transform.position;
-			Object.Destroy(gameObject, 3f);
+			GameObject monavvar = Object.Instantiate(Monavvar);
+			monavvar.gameObject.active = true;
+			monavvar.transform.parent = null;
+			monavvar.transform.position = base.transform.position;
+			Object.Destroy(monavvar, 3f);
 			AirPlane airPlane = Object.Instantiate(this.airPlane);
 			airPlane.TankDamage = TankDamage;
 			airPlane.playerId = playerId;
