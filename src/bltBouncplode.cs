@@ -68,20 +68,20 @@ public class bltBouncplode : Shellik {
         }
 
         var exp = Instantiate(explosionPrefab, pos, Quaternion.identity);
-        var cEffCh = (exp as GameObject).GetComponent<CircleEfficient>();
+        var cEffCh = exp.GetComponent<CircleEfficient>();
         cEffCh.team = (byte)_team;
         cEffCh.playerId = playerId;
         cEffCh.radius = radius;
         // explodeCount indexes Damages, so Damages needs one entry per explosion: bounceCount
         // entries with ExplodeEveryBounce, otherwise one. TankDamage / 10 is truncated, so 45 adds
         // 4.
-        cEffCh.damage = Damages[explodeCount] + (int)(TankDamage / 10);
+        cEffCh.damage = Damages[explodeCount] + TankDamage / 10;
         explodeCount++;
         cEffCh.lockType = LockType.None;
         cEffCh.lockTurnCount = 0;
         cEffCh.otherDamage = 0;
         cEffCh.Rebuild();
-        (exp as GameObject).GetComponent<CircleEfficient>().CheckCollision();
+        exp.GetComponent<CircleEfficient>().CheckCollision();
         Destroy(exp.transform.gameObject, 1.2f);
         createdParticles.Add(Instantiate(explosionParticlePrefab, pos, Quaternion.identity));
 

@@ -16,7 +16,7 @@ public class bltDirectSniper : Shellik {
     /// </summary>
     public virtual void OnCollisionStay2D(Collision2D other)
     {
-        if (this.CollisionEnterStartTime > 0f && ((double)Time.time - (double)this.CollisionEnterStartTime > 0.100000001490116 && ((Object)other.collider).name.ToLower() == "terrain"))
+        if (this.CollisionEnterStartTime > 0f && ((double)Time.time - (double)this.CollisionEnterStartTime > 0.100000001490116 && other.collider.name.ToLower() == "terrain"))
         {
             Destroy(gameObject);
         }
@@ -25,9 +25,9 @@ public class bltDirectSniper : Shellik {
     public virtual void OnCollisionEnter2D(Collision2D other)
     {
         Debug.Log(other.contacts.Length);
-        if (((Object)other.collider).name.ToLower() == "terrain")
+        if (other.collider.name.ToLower() == "terrain")
             this.CollisionEnterStartTime = Time.time;
-        if (((Object)other.collider).name.ToLower() == "terrain" || ((Object)other.collider).name.ToLower() == "player" || ((Object)other.collider).name.ToLower().Contains("tank"))
+        if (other.collider.name.ToLower() == "terrain" || other.collider.name.ToLower() == "player" || other.collider.name.ToLower().Contains("tank"))
         {
             float time = Time.time;
 
@@ -70,7 +70,7 @@ public class bltDirectSniper : Shellik {
     /// </summary>
     void OnCollisionExit2D(Collision2D other)
     {
-        if (((Object)other.collider).name.ToLower() == "terrain")
+        if (other.collider.name.ToLower() == "terrain")
             this.CollisionEnterStartTime = 0f;
     }
     /// <summary>
@@ -86,12 +86,11 @@ public class bltDirectSniper : Shellik {
         Camera.main.GetComponent<CameraEffects>().Shake(0.5f, 2f);
         if (this.particle != null)
         {
-            Vector3 position = pos;
-            Instantiate(this.particle, position, Quaternion.identity);
+            Instantiate(this.particle, pos, Quaternion.identity);
         }
-        GameObject original = Instantiate(this.explosionPrefab, pos, Quaternion.identity);
+        GameObject ex = Instantiate(this.explosionPrefab, pos, Quaternion.identity);
         nn++;
-        CircleEfficient component = (original as GameObject).GetComponent<CircleEfficient>();
+        CircleEfficient component = ex.GetComponent<CircleEfficient>();
         component.team = (byte)this._team;
         component.playerId = this.playerId;
         component.radius = this.radius;
@@ -101,9 +100,9 @@ public class bltDirectSniper : Shellik {
         component.otherDamage = otherDamage;
 
         component.Rebuild();
-        (original as GameObject).GetComponent<CircleEfficient>().CheckCollision();
-        Destroy(original.transform.gameObject, 1.2f);
-        original.transform.name = "ex" + nn;
+        ex.GetComponent<CircleEfficient>().CheckCollision();
+        Destroy(ex.transform.gameObject, 1.2f);
+        ex.transform.name = "ex" + nn;
         this.createdParticles.Add(Instantiate(this.explosionParticlePrefab, pos, Quaternion.identity));
         explosions.Add(new expData() { pos = pos, i1 = this.radius, i2 = this.radius, i3 = 25, i4 = takhrib });
     }

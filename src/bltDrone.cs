@@ -9,7 +9,7 @@ public class bltDrone : Shellik {
     public GameObject droneObject;
     public override void OnCollisionEnter2D(Collision2D other)
     {
-        if (((Object)other.collider).name.ToLower() == "terrain" || ((Object)other.collider).name.ToLower() == "player" || ((Object)other.collider).name.ToLower().Contains("tank"))
+        if (other.collider.name.ToLower() == "terrain" || other.collider.name.ToLower() == "player" || other.collider.name.ToLower().Contains("tank"))
         {
             float time = Time.time;
             if (explided)
@@ -27,12 +27,12 @@ public class bltDrone : Shellik {
             }
             else
             {
-                var raa = droned.GetComponent<MinigunPart>();
-                if (raa != null)
+                var minigun = droned.GetComponent<MinigunPart>();
+                if (minigun != null)
                 {
-                    raa._team = this._team;
-                    raa._tankDamage = this.TankDamage;
-                    raa.Damages = this.Damages;
+                    minigun._team = this._team;
+                    minigun._tankDamage = this.TankDamage;
+                    minigun.Damages = this.Damages;
                 }
             }
             Invoke("removeParticles", 1f);

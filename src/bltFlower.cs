@@ -20,7 +20,7 @@ public class bltFlower : Shellik {
     {
         // Only counts as stuck after more than 0.1 s of terrain contact. A CollisionEnterStartTime
         // of 0 means no terrain touch has been recorded.
-        if (this.CollisionEnterStartTime > 0f && ((double) Time.time - (double) this.CollisionEnterStartTime > 0.100000001490116 && ((Object) other.collider).name.ToLower() == "terrain"))
+        if (this.CollisionEnterStartTime > 0f && ((double) Time.time - (double) this.CollisionEnterStartTime > 0.100000001490116 && other.collider.name.ToLower() == "terrain"))
         {
             // Enter and Stay can both get here, so the explided flag makes ShotSinkhole start only
             // once.
@@ -37,9 +37,9 @@ public class bltFlower : Shellik {
 
     public override void OnCollisionEnter2D (Collision2D other)
     {
-        if (((Object) other.collider).name.ToLower() == "terrain")
+        if (other.collider.name.ToLower() == "terrain")
             this.CollisionEnterStartTime = Time.time;
-        if (((Object) other.collider).name.ToLower() == "terrain" || ((Object) other.collider).name.ToLower() == "player" || ((Object) other.collider).name.ToLower().Contains("tank"))
+        if (other.collider.name.ToLower() == "terrain" || other.collider.name.ToLower() == "player" || other.collider.name.ToLower().Contains("tank"))
         {
             float time = Time.time;
             if (this.explided)
@@ -79,9 +79,9 @@ public class bltFlower : Shellik {
         Camera.main.GetComponent<CameraEffects> ().Shake (0.5f, 2f);
         // Each blast is its own CircleEfficient. The static nn keeps names unique across every
         // bltFlower.
-        GameObject original = Instantiate (this.explosionPrefab, (Vector3)pos, Quaternion.identity);
+        GameObject ex = Instantiate (this.explosionPrefab, pos, Quaternion.identity);
         nn++;
-        CircleEfficient component = (original as GameObject).GetComponent<CircleEfficient> ();
+        CircleEfficient component = ex.GetComponent<CircleEfficient> ();
         component.team = (byte)this._team;
         component.playerId = this.playerId;
         component.radius = this.radius;
@@ -92,9 +92,9 @@ public class bltFlower : Shellik {
         explosionCount++;
         component.Rebuild ();
         component.CheckCollision ();
-        Destroy (original.transform.gameObject, 1.2f);
-        original.transform.name = "ex" + nn;
-        this.createdParticles.Add (Instantiate (this.explosionParticlePrefab, (Vector3)pos, Quaternion.identity));
+        Destroy (ex.transform.gameObject, 1.2f);
+        ex.transform.name = "ex" + nn;
+        this.createdParticles.Add (Instantiate (this.explosionParticlePrefab, pos, Quaternion.identity));
         // Only queues the terrain cut; it is not applied here.
         explosions.Add(new expData() { pos = pos, i1 = this.radius, i2 = this.radius, i3 = 25, i4 = takhrib });
     }

@@ -37,7 +37,6 @@ public class bltSinkhole : Shellik
 		}
 		if (other.collider.name.ToLower() == "terrain" || other.collider.name.ToLower() == "player" || other.collider.name.ToLower().Contains("tank"))
 		{
-			_ = Time.time;
 			if (!explided)
 			{
 				explided = true;
@@ -59,20 +58,20 @@ public class bltSinkhole : Shellik
 	{
 		// Every position is read from transform, which stays fixed because the handlers made the
 		// body kinematic with zero velocity.
-		float num = 0f;
+		float offset = 0f;
 		explode2(new Vector2(transform.position.x, transform.position.y));
 		for (int i = 0; i < 4; i++)
 		{
-			num += 25f;
-			explode2(new Vector2(transform.position.x + num, transform.position.y));
-			explode2(new Vector2(transform.position.x - num, transform.position.y));
+			offset += 25f;
+			explode2(new Vector2(transform.position.x + offset, transform.position.y));
+			explode2(new Vector2(transform.position.x - offset, transform.position.y));
 			yield return new WaitForSeconds(0.1f);
 		}
 		for (int j = 0; j < 3; j++)
 		{
-			num -= 25f;
-			explode2(new Vector2(transform.position.x + num, transform.position.y));
-			explode2(new Vector2(transform.position.x - num, transform.position.y));
+			offset -= 25f;
+			explode2(new Vector2(transform.position.x + offset, transform.position.y));
+			explode2(new Vector2(transform.position.x - offset, transform.position.y));
 			yield return new WaitForSeconds(0.1f);
 		}
 		// Destroy comes only after the last blast, because destroying the object stops this
@@ -83,9 +82,9 @@ public class bltSinkhole : Shellik
 	protected void explode2(Vector2 pos)
 	{
 		Camera.main.GetComponent<CameraEffects>().Shake(0.5f, 2f);
-		Object obj = Object.Instantiate(explosionPrefab, pos, Quaternion.identity);
+		GameObject obj = Object.Instantiate(explosionPrefab, pos, Quaternion.identity);
 		nn++;
-		CircleEfficient component = (obj as GameObject).GetComponent<CircleEfficient>();
+		CircleEfficient component = obj.GetComponent<CircleEfficient>();
 		component.team = (byte)_team;
 		component.playerId = playerId;
 		component.radius = radius;
@@ -94,8 +93,8 @@ public class bltSinkhole : Shellik
 		explodeCount++;
 		component.Rebuild();
 		component.CheckCollision();
-		Object.Destroy(((Component)(object)((GameObject)obj).transform).gameObject, 1.2f);
-		((Object)((GameObject)obj).transform).name = "ex" + nn;
+		Object.Destroy(obj.transform.gameObject, 1.2f);
+		obj.transform.name = "ex" + nn;
 		createdParticles.Add(Object.Instantiate(explosionParticlePrefab, pos, Quaternion.identity));
 		explosions.Add(new expData
 		{

@@ -90,7 +90,7 @@ public class bltFar : Shellik
         // Static, so shared by every bltFar. It gives each explosion object a distinct name, "ex"
         // + nn.
         nn++;
-        var explosion = ((GameObject)ex).GetComponent<CircleEfficient>();
+        var explosion = ex.GetComponent<CircleEfficient>();
 
 
         explosion.team = (byte)_team;
@@ -106,9 +106,9 @@ public class bltFar : Shellik
         explosion.damage = Damages[0] + (int)val + TankDamage;
 
         explosion.Rebuild();
-        ((GameObject)ex).GetComponent<CircleEfficient>().CheckCollision();
-        Destroy(((GameObject)ex).transform.gameObject, 1.2f);
-        ((GameObject)ex).transform.name = "ex" + nn;
+        ex.GetComponent<CircleEfficient>().CheckCollision();
+        Destroy(ex.transform.gameObject, 1.2f);
+        ex.transform.name = "ex" + nn;
 
         createdParticles.Add(Instantiate(explosionParticlePrefab, pos, Quaternion.identity));
         explosions.Add(new expData()
@@ -201,7 +201,7 @@ public class bltNear : Shellik
 
         var ex = Instantiate(explosionPrefab, pos, Quaternion.identity);
         nn++;
-        var explosion = ((GameObject)ex).GetComponent<CircleEfficient>();
+        var explosion = ex.GetComponent<CircleEfficient>();
 
 
         explosion.team = (byte)_team;
@@ -221,8 +221,8 @@ public class bltNear : Shellik
 
         explosion.Rebuild();
         explosion.CheckCollision();
-        Destroy(((GameObject)ex).transform.gameObject, 1.2f);
-        ((GameObject)ex).transform.name = "ex" + nn;
+        Destroy(ex.transform.gameObject, 1.2f);
+        ex.transform.name = "ex" + nn;
 
         createdParticles.Add(Instantiate(explosionParticlePrefab, pos, Quaternion.identity));
         explosions.Add(new expData()
@@ -336,7 +336,7 @@ public class bltBigPunch : Shellik
         // The force points straight up at 55% of the integer shot power, so a power of 100 gives
         // about (0, 55). Cosine of 90° in float is a tiny nonzero value, so the sideways part is
         // near zero, not exactly zero.
-        p.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Cos(angle * Mathf.PI / 180), Mathf.Sin(angle * Mathf.PI / 180)) * (int)SharedInfo.settings.BulletShotPower.Get() * (Power / 100));
+        p.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Cos(angle * Mathf.PI / 180), Mathf.Sin(angle * Mathf.PI / 180)) * SharedInfo.settings.BulletShotPower.Get() * (Power / 100));
     }
 }
 
