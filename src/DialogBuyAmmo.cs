@@ -475,7 +475,7 @@ public class DialogBuyAmmo : Dialog
             // The XP fly-in and collection start only after the card animation calls back.
             CardUpdaterController.instance.Show(res.ammoId, res.level, () =>
             {
-                GalveNix.instance.Collect(GetComponent<RectTransform>(), CollectorPositions.XPRectTransform, ResourceType.Experience, 5, 0.1f, 0, "fuix_(23)");
+                ResourceFlyer.instance.Collect(GetComponent<RectTransform>(), CollectorPositions.XPRectTransform, ResourceType.Experience, 5, 0.1f, 0, "fuix_(23)");
                 StartCoroutine(AmmoShopController.instance.CollectResources(ResourceType.Experience, res.xp, 1));
             });
             ChangeAmmoLevel(res.level);

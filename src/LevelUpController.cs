@@ -83,8 +83,8 @@ public class LevelUpController : MonoBehaviour
     public void Collect(float fillAmount, ResourceType resourceType)
     {
         RectTransform to = resourceType == ResourceType.Oil ? CollectorPositions.oilRectTransform : CollectorPositions.metalRectTransform;
-        if (GalveNix.instance == null || to == null)
+        if (ResourceFlyer.instance == null || to == null)
             return;
-        GalveNix.instance.Collect(transform, to, resourceType, Mathf.Max(1, Mathf.RoundToInt(fillAmount * 10)), 0.05f);
+        ResourceFlyer.instance.Collect(transform, to, resourceType, Mathf.Max(1, Mathf.RoundToInt(fillAmount * 10)), 0.05f);
     }
 }

@@ -97,7 +97,7 @@ public class TankShopController : MonoBehaviour
     private IEnumerator PlayXpAnimation(int earnXP, float delay)
     {
         yield return new WaitForSeconds(delay);
-        GalveNix.instance.Collect(TankDisplayer.transform, CollectorPositions.XPRectTransform, ResourceType.Experience, earnXP, 0.1f, 0f, "fuix_(23)");
+        ResourceFlyer.instance.Collect(TankDisplayer.transform, CollectorPositions.XPRectTransform, ResourceType.Experience, earnXP, 0.1f, 0f, "fuix_(23)");
     }
 
     private void Awake()
@@ -404,7 +404,7 @@ public class TankShopController : MonoBehaviour
                     int earnXP = nextLevel.EarnXP / 5;
                     if (earnXP > 20)
                         earnXP = 20;
-                    GalveNix.instance.Collect(TankDisplayer.transform, CollectorPositions.XPRectTransform, ResourceType.Experience, earnXP, 0.1f, 0f, "fuix_(23)");
+                    ResourceFlyer.instance.Collect(TankDisplayer.transform, CollectorPositions.XPRectTransform, ResourceType.Experience, earnXP, 0.1f, 0f, "fuix_(23)");
                     StartCoroutine(CollectResources(ResourceType.Experience, SharedInfo.resources.XP.Get() + nextLevel.EarnXP, 1f));
 
                     // The bought tank is added locally at level 1 and selected, so the next tap on
@@ -652,7 +652,7 @@ public class TankShopController : MonoBehaviour
                     int earnXP = removableTank.EarnXP / 5;
                     if (earnXP > 20)
                         earnXP = 20;
-                    GalveNix.instance.Collect(TankDisplayer.transform, CollectorPositions.XPRectTransform, ResourceType.Experience, earnXP, 0.1f, 0f, "fuix_(23)");
+                    ResourceFlyer.instance.Collect(TankDisplayer.transform, CollectorPositions.XPRectTransform, ResourceType.Experience, earnXP, 0.1f, 0f, "fuix_(23)");
                 }
                 else
                 {
@@ -672,7 +672,7 @@ public class TankShopController : MonoBehaviour
                     int earnXP = removableTank.EarnXP / 5;
                     if (earnXP > 20)
                         earnXP = 20;
-                    GalveNix.instance.Collect(TankDisplayer.transform, CollectorPositions.XPRectTransform, ResourceType.Experience, earnXP, 0.1f, 0f, "fuix_(23)");
+                    ResourceFlyer.instance.Collect(TankDisplayer.transform, CollectorPositions.XPRectTransform, ResourceType.Experience, earnXP, 0.1f, 0f, "fuix_(23)");
                 }
                 else
                 {
@@ -690,7 +690,7 @@ public class TankShopController : MonoBehaviour
                     int earnXP = removableTank.EarnXP / 5;
                     if (earnXP > 20)
                         earnXP = 20;
-                    GalveNix.instance.Collect(TankDisplayer.transform, CollectorPositions.XPRectTransform, ResourceType.Experience, earnXP, 0.1f, 0f, "fuix_(23)");
+                    ResourceFlyer.instance.Collect(TankDisplayer.transform, CollectorPositions.XPRectTransform, ResourceType.Experience, earnXP, 0.1f, 0f, "fuix_(23)");
                 }
                 else
                 {

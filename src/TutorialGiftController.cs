@@ -23,13 +23,13 @@ public class TutorialGiftController : MonoBehaviour
 			case ResourceType.Metal:
 				// The target RectTransforms are static fields filled in CollectorPositions.Start,
 				// so they are null until one has started.
-				GalveNix.instance.Collect(transform.transform, CollectorPositions.metalRectTransform, ResourceType.Metal, 10, 0.05f, 0, "fuix_(23)");
+				ResourceFlyer.instance.Collect(transform.transform, CollectorPositions.metalRectTransform, ResourceType.Metal, 10, 0.05f, 0, "fuix_(23)");
 				break;
 			case ResourceType.Oil:
-				GalveNix.instance.Collect(transform.transform, CollectorPositions.oilRectTransform, ResourceType.Oil, 10, 0.05f, 0, "fuix_(23)");
+				ResourceFlyer.instance.Collect(transform.transform, CollectorPositions.oilRectTransform, ResourceType.Oil, 10, 0.05f, 0, "fuix_(23)");
 				break;
 			case ResourceType.Gem:
-				GalveNix.instance.Collect(transform.transform, CollectorPositions.gemRectTransform, ResourceType.Gem, 10, 0.05f, 0, "fuix_(23)");
+				ResourceFlyer.instance.Collect(transform.transform, CollectorPositions.gemRectTransform, ResourceType.Gem, 10, 0.05f, 0, "fuix_(23)");
 				break;
 			case ResourceType.Toman:
 				break;

@@ -488,7 +488,7 @@ public class UIController : MonoBehaviour
                         {
                             xpPower = 20;
                         }
-                        GalveNix.instance.Collect(tankXPCoinMotion.transform, CollectorPositions.XPRectTransform, ResourceType.Experience, xpPower, 0.1f, 0, "fuix_(23)");
+                        ResourceFlyer.instance.Collect(tankXPCoinMotion.transform, CollectorPositions.XPRectTransform, ResourceType.Experience, xpPower, 0.1f, 0, "fuix_(23)");
                         StartCoroutine(CollectResources(ResourceType.Experience, SharedInfo.resources.XP.Get() + nextLevelInfo.EarnXP, 1));
 
                         foreach (var k in MyTanks)

@@ -48,7 +48,7 @@ public static class GarageScene
     {
         SceneBuilder.Add<SFXManager>(SceneBuilder.Root("SFX"));
         SceneBuilder.Fill(SceneBuilder.Add<CollectorPositions>(SceneBuilder.Root("CollectorPositions")));
-        GalveNix flyer = SceneBuilder.Add<GalveNix>(SceneBuilder.Root("GalveNix"));
+        ResourceFlyer flyer = SceneBuilder.Add<ResourceFlyer>(SceneBuilder.Root("ResourceFlyer"));
         flyer.GemPrefab = SceneBuilder.Prefab("Gem");
         flyer.OilPrefab = SceneBuilder.Prefab("Oil");
         flyer.MetalPrefab = SceneBuilder.Prefab("Metal");

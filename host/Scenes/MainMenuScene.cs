@@ -26,7 +26,7 @@ public static class MainMenuScene
         CollectorPositions positions = SceneBuilder.Add<CollectorPositions>(SceneBuilder.Root("CollectorPositions"));
         SceneBuilder.Fill(positions);
 
-        GalveNix flyer = SceneBuilder.Add<GalveNix>(SceneBuilder.Root("GalveNix"));
+        ResourceFlyer flyer = SceneBuilder.Add<ResourceFlyer>(SceneBuilder.Root("ResourceFlyer"));
         flyer.GemPrefab = SceneBuilder.Prefab("Gem");
         flyer.OilPrefab = SceneBuilder.Prefab("Oil");
         flyer.MetalPrefab = SceneBuilder.Prefab("Metal");

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 
-public class GalveNix : MonoBehaviour
+public class ResourceFlyer : MonoBehaviour
 {
     public GameObject GemPrefab;
     public GameObject OilPrefab;
@@ -23,7 +23,7 @@ public class GalveNix : MonoBehaviour
     public int startTelorence = 50;
     public float duration = 1f;
 
-    public static GalveNix instance;
+    public static ResourceFlyer instance;
     // Use this for initialization
 	void Start () {
         // instance stays null until this first Start, so callers before then get null.
