@@ -57,7 +57,7 @@ public class DailyGiftButton : MonoBehaviour
     {
         btn.interactable = IsReady();
         takenObject.SetActive(currentStep > Step);
-        txtTimer.text = currentStep == Step && !IsReady() ? ZenteNor.TimeSpanToText(readyTime - DateTime.Now) : "";
+        txtTimer.text = currentStep == Step && !IsReady() ? Utility.TimeSpanToText(readyTime - DateTime.Now) : "";
     }
 
     void btn_Click()

@@ -62,7 +62,7 @@ public class DialogAmmoShop : Dialog
         {
             Bar.NextLevelValue = SharedInfo.menuData.AmmoShop.NextLevelCollectRate();
             txtMetal.text = SharedInfo.menuData.AmmoShop.LevelupMetalRequire().ToString();
-            txtTimer.text = ZenteNor.TimeSpanToText(SharedInfo.menuData.AmmoShop.GetUpdateTime());
+            txtTimer.text = Utility.TimeSpanToText(SharedInfo.menuData.AmmoShop.GetUpdateTime());
             txtEarnXP.text = SharedInfo.menuData.AmmoShop.GetNextLevel().EarnXp.ToString();
         }
 

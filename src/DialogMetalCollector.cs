@@ -106,7 +106,7 @@ public class DialogMetalCollector : Dialog
             BarCollectorStorage.NextLevelValue = SharedInfo.menuData.MetalCollector.NextLevelCollectorCapacity();
 
             txtMetal.text = (SharedInfo.menuData.MetalCollector.LevelupMetalRequire()).ToString();
-            txtTimer.text = ZenteNor.TimeSpanToText(SharedInfo.menuData.MetalCollector.GetUpdateTime());
+            txtTimer.text = Utility.TimeSpanToText(SharedInfo.menuData.MetalCollector.GetUpdateTime());
             txtEarnXP.text = SharedInfo.menuData.MetalCollector.GetNextLevel().EarnXp.ToString();
         }
 

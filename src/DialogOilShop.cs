@@ -92,7 +92,7 @@ public class DialogOilShop : Dialog
 
             btnResourceLevelup.interactable = true;
             txtMetal.text = SharedInfo.menuData.OilCollector.LevelupMetalRequire().ToString();
-            txtTimer.text = ZenteNor.TimeSpanToText(SharedInfo.menuData.OilCollector.GetUpdateTime());
+            txtTimer.text = Utility.TimeSpanToText(SharedInfo.menuData.OilCollector.GetUpdateTime());
             txtEarnXP.text = SharedInfo.menuData.OilCollector.GetNextLevel().EarnXp.ToString();
         }
 

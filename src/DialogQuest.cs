@@ -310,7 +310,7 @@ public class DialogQuest : Dialog
         {
             return;
         }
-        txtQuestEndTime.text = ZenteNor.TimeSpanToText(questEndTime - DateTime.Now);
+        txtQuestEndTime.text = Utility.TimeSpanToText(questEndTime - DateTime.Now);
         UpdateChestCoinBar();
     }
 

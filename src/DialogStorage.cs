@@ -85,7 +85,7 @@ public class DialogStorage : Dialog {
 
                 btnResourceLevelup.interactable = true;
                 txtMetal.text = SharedInfo.menuData.Storage.LevelupMetalRequire().ToString();
-                txtTimer.text = ZenteNor.TimeSpanToText(SharedInfo.menuData.Storage.GetUpdateTime());
+                txtTimer.text = Utility.TimeSpanToText(SharedInfo.menuData.Storage.GetUpdateTime());
 
                 txtEarnXP.text = SharedInfo.menuData.Storage.GetNextLevel().EarnXp.ToString();
 

@@ -96,7 +96,7 @@ public class DialogTankShop : Dialog {
         else
         {
             txtMetal.text = SharedInfo.menuData.TankShop.LevelupMetalRequire().ToString();
-            txtTimer.text = ZenteNor.TimeSpanToText(SharedInfo.menuData.TankShop.GetUpdateTime());
+            txtTimer.text = Utility.TimeSpanToText(SharedInfo.menuData.TankShop.GetUpdateTime());
             txtEarnXP.text = SharedInfo.menuData.TankShop.GetNextLevel().EarnXp.ToString();
         }
         

@@ -92,7 +92,7 @@ public class ShopBundleButton : MonoBehaviour
         TimeSpan remaining = this.bundleInfo.RemainingTime - DateTime.Now;
         if (remaining > TimeSpan.Zero)
         {
-            this.txtTimer.text = ZenteNor.TimeSpanToText(remaining);
+            this.txtTimer.text = Utility.TimeSpanToText(remaining);
         }
         else if (this.btn.interactable)
         {

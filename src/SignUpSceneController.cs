@@ -48,7 +48,7 @@ public class SignUpSceneController : MonoBehaviour
 
     /// <summary>
     /// Each table comes as JSON under its PlayerPrefs cache key; the cache keeps it in the form
-    /// ZenteNor serialises, and SharedInfo is filled from the cache.
+    /// Utility serialises, and SharedInfo is filled from the cache.
     /// </summary>
     void getGameTablesComplete(Dictionary<string, string> tables)
     {

@@ -19,7 +19,7 @@ public class UpdateTime : MonoBehaviour
         TimeSpan left = EndTime - DateTime.Now;
         if (left < TimeSpan.Zero)
             left = TimeSpan.Zero;
-        txtTime.text = ZenteNor.TimeSpanToText(left);
+        txtTime.text = Utility.TimeSpanToText(left);
         if (txtGem != null)
             txtGem.text = ((int)Mathf.Ceil((float)left.TotalMinutes * (GemPerHour / 60f))).ToString();
     }

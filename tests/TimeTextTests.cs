@@ -13,13 +13,13 @@ public class TimeTextTests
     [InlineData(0, 0, 0, 45, "45s")]
     public void ShowsTheTwoLargestUnits(int days, int hours, int minutes, int seconds, string text)
     {
-        Assert.Equal(text, ZenteNor.TimeSpanToText(new TimeSpan(days, hours, minutes, seconds)));
+        Assert.Equal(text, Utility.TimeSpanToText(new TimeSpan(days, hours, minutes, seconds)));
     }
 
     [Fact]
     public void NoTimeGivesAnEmptyText()
     {
-        Assert.Equal("", ZenteNor.TimeSpanToText(TimeSpan.Zero));
-        Assert.Equal("", ZenteNor.TimeSpanToText(TimeSpan.FromMinutes(-3)));
+        Assert.Equal("", Utility.TimeSpanToText(TimeSpan.Zero));
+        Assert.Equal("", Utility.TimeSpanToText(TimeSpan.FromMinutes(-3)));
     }
 }

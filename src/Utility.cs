@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using System.Xml.Serialization;
-public static class ZenteNor
+public static class Utility
 {
     /// <summary>
     /// Uses only the two largest units: 1 day 3 h 20 min formats message 7 with (1, 3). Zero or
