@@ -201,15 +201,15 @@ public class DialogOilShop : Dialog
 
     private void Update()
     {
-        float m = 0;
-        // Once updateTime has passed, m stays 0, so the label shows 0 and the buy-time button is
-        // made non-interactable.
+        float buyTimeGems = 0;
+        // Once updateTime has passed, buyTimeGems stays 0, so the label shows 0 and the buy-time
+        // button is made non-interactable.
         if ((updateTime - DateTime.Now) > TimeSpan.Zero)
         {
             // Cost is whole minutes left times gems per minute, rounded up; with GemPerHour 60 and
             // 2.5 minutes left this gives ceil(2.5) = 3 gems, so any remaining fraction costs at
             // least one gem.
-            m = Mathf.Ceil((float)(updateTime - DateTime.Now).TotalMinutes * ((float)GemPerHour / (float)60));
+            buyTimeGems = Mathf.Ceil((float)(updateTime - DateTime.Now).TotalMinutes * (GemPerHour / 60f));
             // The flag means the button's interactable state is set only when it changes, not on
             // every frame.
             if (!btnBuyTimeActive)
@@ -229,10 +229,10 @@ public class DialogOilShop : Dialog
 
         // oldGemPerMinute starts at -1 so the first frame always writes the label, even when the
         // cost is 0.
-        if (m != oldGemPerMinute)
+        if (buyTimeGems != oldGemPerMinute)
         {
-            oldGemPerMinute = m;
-            txtBuyTimeGem.text = ((int)m).ToString();
+            oldGemPerMinute = buyTimeGems;
+            txtBuyTimeGem.text = ((int)buyTimeGems).ToString();
         }
 
         // The colour is only ever set to red here; nothing in this class turns it back when metal
