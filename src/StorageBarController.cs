@@ -116,7 +116,7 @@ public class StorageBarController : MonoBehaviour
 
         // Fraction measured from Min. For example, Min 20, Max 120 and 70 shown give 0.5. Max must
         // exceed Min, or the float division yields infinity or NaN.
-        float f = ((float)(displayedValue - Min)) / (Max - Min);
+        float f = (displayedValue - Min) / (Max - Min);
         
         // Bar and text are rewritten only when the fraction or Max changes.
         if (fa != f || Max != oldMax)
