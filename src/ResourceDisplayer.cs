@@ -68,20 +68,20 @@ public class ResourceDisplayer : MonoBehaviour
             {
                 if (!minusMijn)
                 {
-                    string Setin = ((int)displayedValue) + "/" + Max;
+                    string valueText = ((int)displayedValue) + "/" + Max;
                     if (!ShowMax)
-                        Setin = ((int)displayedValue) + "";
-                    text.text = Setin;
-                    txt = Setin;
+                        valueText = ((int)displayedValue) + "";
+                    text.text = valueText;
+                    txt = valueText;
                 }
                 else
                 {
                     // Counts from Min, so XP 150 in level 100–300 reads "50/200".
-                    string Setin = ((int)(displayedValue - Min)) + "/" + (Max - Min);
+                    string valueText = ((int)(displayedValue - Min)) + "/" + (Max - Min);
                     if (!ShowMax)
-                        Setin = ((int)(displayedValue - Min)) + "";
-                    text.text = Setin;
-                    txt = Setin;
+                        valueText = ((int)(displayedValue - Min)) + "";
+                    text.text = valueText;
+                    txt = valueText;
                 }
             }
         }
@@ -96,11 +96,11 @@ public class ResourceDisplayer : MonoBehaviour
         displayedValue = value;
         if (text != null)
         {
-            string Setin = ((int)displayedValue) + "/" + Max;
+            string valueText = ((int)displayedValue) + "/" + Max;
             if (!ShowMax)
-                Setin = ((int)displayedValue) + "";
-            text.text = Setin;
-            txt = Setin;
+                valueText = ((int)displayedValue) + "";
+            text.text = valueText;
+            txt = valueText;
         }
     }
 
