@@ -81,13 +81,13 @@ public class TwoPartBarController : MonoBehaviour
                     // The splitter sits at Bar1's width times the fill fraction. For example,
                     // width 300, Value 40 and Max 100 give 120. It is never placed left of
                     // minimumSplitterPosition.
-                    float ddx = Bar1.GetComponent<RectTransform>().sizeDelta.x * f;
-                    if (ddx < minimumSplitterPosition)
+                    float splitX = Bar1.GetComponent<RectTransform>().sizeDelta.x * f;
+                    if (splitX < minimumSplitterPosition)
                     {
-                        ddx = minimumSplitterPosition;
+                        splitX = minimumSplitterPosition;
                     }
 
-                    splitRT.anchoredPosition = new Vector2(ddx, splitRT.anchoredPosition.y);
+                    splitRT.anchoredPosition = new Vector2(splitX, splitRT.anchoredPosition.y);
                 }
                 else
                 {
