@@ -532,11 +532,11 @@ public class UIController : MonoBehaviour
 
             // The tank's current level must exist in AllTanks. Unlike the next-level lookup, this
             // First is not guarded.
-            C_TankInfo ref1 = SharedInfo.cache.AllTanks.First(x => x.Id == thisLevel.TankId && x.Level == thisLevel.Level);
-            d.BarAttack.Value = ref1.Damage;
-            d.BarFuel.Value = ref1.Fuel;
-            d.BarHealth.Value = ref1.MaxHealth;
-            d.BarMovePower.Value = ref1.Degree.Value;
+            C_TankInfo thisLevelInfo = SharedInfo.cache.AllTanks.First(x => x.Id == thisLevel.TankId && x.Level == thisLevel.Level);
+            d.BarAttack.Value = thisLevelInfo.Damage;
+            d.BarFuel.Value = thisLevelInfo.Fuel;
+            d.BarHealth.Value = thisLevelInfo.MaxHealth;
+            d.BarMovePower.Value = thisLevelInfo.Degree.Value;
 
 
             if (nextLevelInfo != null)
