@@ -1127,9 +1127,9 @@ public class UIController : MonoBehaviour
     /// Adds the step's gift on top of current resources after 1 s. Gem and metal gifts also show a
     /// popup; oil does not.
     /// </summary>
-    void GetTutorialGift(int p, bool collect = false)
+    void GetTutorialGift(int stepId, bool collect = false)
     {
-        TutorialGift gift = SharedInfo.GetTutorialGift(p);
+        TutorialGift gift = SharedInfo.GetTutorialGift(stepId);
         if (gift.Gem > 0)
         {
             gemGift.Show(gift.Gem);
