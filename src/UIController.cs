@@ -1143,7 +1143,7 @@ public class UIController : MonoBehaviour
             {
                 // With collect set, the collector animates the gift's share of its capacity,
                 // capped at 1. For example, 50 of 200 gives 0.25, and 300 of 200 gives 1.
-                float fillAmount = (float)gift.Metal / (float)SharedInfo.menuData.MetalCollector.CollectorCapacity();
+                float fillAmount = (float)gift.Metal / SharedInfo.menuData.MetalCollector.CollectorCapacity();
                 if (fillAmount > 1)
                 {
                     fillAmount = 1;
@@ -1156,7 +1156,7 @@ public class UIController : MonoBehaviour
             StartCoroutine(CollectResources(ResourceType.Oil, SharedInfo.resources.Oil + gift.Oil, 1));
             if (collect)
             {
-                float fillAmount = (float)gift.Oil / (float)SharedInfo.menuData.OilCollector.CollectorCapacity();
+                float fillAmount = (float)gift.Oil / SharedInfo.menuData.OilCollector.CollectorCapacity();
                 if (fillAmount > 1)
                 {
                     fillAmount = 1;
@@ -1210,7 +1210,7 @@ public class UIController : MonoBehaviour
         }
         else
         {
-            float fillAmount = (float)SharedInfo.menuData.MetalCollector.CollectorValue / (float)SharedInfo.menuData.MetalCollector.CollectorCapacity();
+            float fillAmount = (float)SharedInfo.menuData.MetalCollector.CollectorValue / SharedInfo.menuData.MetalCollector.CollectorCapacity();
             if (fillAmount > 0.1f)
             {
                 socket.RequestMetalColect();
@@ -1513,7 +1513,7 @@ public class UIController : MonoBehaviour
             }
             else
             {
-                float fillAmount = (float)SharedInfo.menuData.OilCollector.CollectorValue / (float)SharedInfo.menuData.OilCollector.CollectorCapacity();
+                float fillAmount = (float)SharedInfo.menuData.OilCollector.CollectorValue / SharedInfo.menuData.OilCollector.CollectorCapacity();
                 // Oil can be collected above 5% full, half the metal threshold. With capacity 200,
                 // more than 10 oil is needed.
                 if (fillAmount > 0.05f)
