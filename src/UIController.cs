@@ -2229,17 +2229,16 @@ public class UIController : MonoBehaviour
             // shows if metal covers the selected tank's level 2.
             if (data.TutorialStep > 90 && data.AmmoShopLevel == 1 && data.TankShopLevel == 1 && data.MetalCollectorLevel == 1 && data.StorageLevel == 1 && data.OilCollectorLevel == 1)
             {
-                C_Level tmp = SharedInfo.cache.biuldingLevels.AmmoShop.Find(x => x.LLevel == 2);
-                if (tmp.MetalRequire <= data.Metal)
+                C_Level ammoShopLevel2 = SharedInfo.cache.biuldingLevels.AmmoShop.Find(x => x.LLevel == 2);
+                if (ammoShopLevel2.MetalRequire <= data.Metal)
                 {
                     ammoShopNotification.active = true;
                 }
             }
             else if (data.TankLevel == 1 && data.TutorialStep > 90 && data.AmmoShopLevel >= 1 && data.TankShopLevel >= 1 && data.MetalCollectorLevel >= 1 && data.StorageLevel >= 1 && data.OilCollectorLevel >= 1)
             {
-                C_TankInfo temp = SharedInfo.cache.AllTanks.First(x => x.Level == 2 && x.Id == data.TankModel);
-                int metalReq = temp.MetalRequire;
-                if (data.Metal >= metalReq)
+                C_TankInfo tankLevel2 = SharedInfo.cache.AllTanks.First(x => x.Level == 2 && x.Id == data.TankModel);
+                if (data.Metal >= tankLevel2.MetalRequire)
                 {
                     tankNotification.active = true;
                 }
