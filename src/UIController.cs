@@ -2244,9 +2244,9 @@ public class UIController : MonoBehaviour
                 }
             }
         }
-        catch (Exception ds)
+        catch (Exception ex)
         {
-            Debug.LogError(ds.Message);
+            Debug.LogError(ex.Message);
         }
 
         Inbox = data.Inbox;
