@@ -2466,10 +2466,10 @@ public class UIController : MonoBehaviour
         }
         _updatesWindowHasDisplayed = true;
 
-        string[] rr = Application.version.Split('.');
+        string[] versionParts = Application.version.Split('.');
         // Version code = major * 1000 + minor, so "1.13" gives 1013. Application.version needs at
         // least two numeric parts.
-        int version = (int.Parse(rr[0]) * 1000) + int.Parse(rr[1]);
+        int version = (int.Parse(versionParts[0]) * 1000) + int.Parse(versionParts[1]);
 
         if (tutorialStep < 95)
         {
@@ -2500,15 +2500,15 @@ public class UIController : MonoBehaviour
 
             if (show)
             {
-                bool show2 = false;
+                bool isNotesVersion = false;
                 foreach (var x in showIt)
                 {
                     if (x == version)
                     {
-                        show2 = true;
+                        isNotesVersion = true;
                     }
                 }
-                if (show2)
+                if (isNotesVersion)
                 {
                     ribbonGameObject.active = true;
                     DialogManager.instance.Show("DialogUpdateFeatures" + version, "", "", (res) =>
