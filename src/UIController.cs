@@ -48,8 +48,8 @@ public class UIController : MonoBehaviour
 
     void DestroyBattleBackGrounds()
     {
-        GameObject[] obj = GameObject.FindGameObjectsWithTag("BattleBackground");
-        foreach (var item in obj)
+        GameObject[] backgrounds = GameObject.FindGameObjectsWithTag("BattleBackground");
+        foreach (var item in backgrounds)
         {
             GameObject.Destroy(item);
         }
