@@ -48,8 +48,8 @@ public class UIController : MonoBehaviour
 
     void DestroyBattleBackGrounds()
     {
-        GameObject[] obj = GameObject.FindGameObjectsWithTag("BattleBackground");
-        foreach (var item in obj)
+        GameObject[] backgrounds = GameObject.FindGameObjectsWithTag("BattleBackground");
+        foreach (var item in backgrounds)
         {
             GameObject.Destroy(item);
         }
@@ -488,7 +488,7 @@ public class UIController : MonoBehaviour
                         {
                             xpPower = 20;
                         }
-                        GalveNix.instance.Collect(tankXPCoinMotion.transform, CollectorPositions.XPRectTransform, ResourceType.Experience, xpPower, 0.1f, 0, "fuix_(23)");
+                        ResourceFlyer.instance.Collect(tankXPCoinMotion.transform, CollectorPositions.XPRectTransform, ResourceType.Experience, xpPower, 0.1f, 0, "fuix_(23)");
                         StartCoroutine(CollectResources(ResourceType.Experience, SharedInfo.resources.XP.Get() + nextLevelInfo.EarnXP, 1));
 
                         foreach (var k in MyTanks)
@@ -532,11 +532,11 @@ public class UIController : MonoBehaviour
 
             // The tank's current level must exist in AllTanks. Unlike the next-level lookup, this
             // First is not guarded.
-            C_TankInfo ref1 = SharedInfo.cache.AllTanks.First(x => x.Id == thisLevel.TankId && x.Level == thisLevel.Level);
-            d.BarAttack.Value = ref1.Damage;
-            d.BarFuel.Value = ref1.Fuel;
-            d.BarHealth.Value = ref1.MaxHealth;
-            d.BarMovePower.Value = ref1.Degree.Value;
+            C_TankInfo thisLevelInfo = SharedInfo.cache.AllTanks.First(x => x.Id == thisLevel.TankId && x.Level == thisLevel.Level);
+            d.BarAttack.Value = thisLevelInfo.Damage;
+            d.BarFuel.Value = thisLevelInfo.Fuel;
+            d.BarHealth.Value = thisLevelInfo.MaxHealth;
+            d.BarMovePower.Value = thisLevelInfo.Degree.Value;
 
 
             if (nextLevelInfo != null)
@@ -1127,9 +1127,9 @@ public class UIController : MonoBehaviour
     /// Adds the step's gift on top of current resources after 1 s. Gem and metal gifts also show a
     /// popup; oil does not.
     /// </summary>
-    void GetTutorialGift(int p, bool collect = false)
+    void GetTutorialGift(int stepId, bool collect = false)
     {
-        TutorialGift gift = SharedInfo.GetTutorialGift(p);
+        TutorialGift gift = SharedInfo.GetTutorialGift(stepId);
         if (gift.Gem > 0)
         {
             gemGift.Show(gift.Gem);
@@ -1143,7 +1143,7 @@ public class UIController : MonoBehaviour
             {
                 // With collect set, the collector animates the gift's share of its capacity,
                 // capped at 1. For example, 50 of 200 gives 0.25, and 300 of 200 gives 1.
-                float fillAmount = (float)gift.Metal / (float)SharedInfo.menuData.MetalCollector.CollectorCapacity();
+                float fillAmount = (float)gift.Metal / SharedInfo.menuData.MetalCollector.CollectorCapacity();
                 if (fillAmount > 1)
                 {
                     fillAmount = 1;
@@ -1156,7 +1156,7 @@ public class UIController : MonoBehaviour
             StartCoroutine(CollectResources(ResourceType.Oil, SharedInfo.resources.Oil + gift.Oil, 1));
             if (collect)
             {
-                float fillAmount = (float)gift.Oil / (float)SharedInfo.menuData.OilCollector.CollectorCapacity();
+                float fillAmount = (float)gift.Oil / SharedInfo.menuData.OilCollector.CollectorCapacity();
                 if (fillAmount > 1)
                 {
                     fillAmount = 1;
@@ -1210,7 +1210,7 @@ public class UIController : MonoBehaviour
         }
         else
         {
-            float fillAmount = (float)SharedInfo.menuData.MetalCollector.CollectorValue / (float)SharedInfo.menuData.MetalCollector.CollectorCapacity();
+            float fillAmount = (float)SharedInfo.menuData.MetalCollector.CollectorValue / SharedInfo.menuData.MetalCollector.CollectorCapacity();
             if (fillAmount > 0.1f)
             {
                 socket.RequestMetalColect();
@@ -1513,7 +1513,7 @@ public class UIController : MonoBehaviour
             }
             else
             {
-                float fillAmount = (float)SharedInfo.menuData.OilCollector.CollectorValue / (float)SharedInfo.menuData.OilCollector.CollectorCapacity();
+                float fillAmount = (float)SharedInfo.menuData.OilCollector.CollectorValue / SharedInfo.menuData.OilCollector.CollectorCapacity();
                 // Oil can be collected above 5% full, half the metal threshold. With capacity 200,
                 // more than 10 oil is needed.
                 if (fillAmount > 0.05f)
@@ -2229,25 +2229,24 @@ public class UIController : MonoBehaviour
             // shows if metal covers the selected tank's level 2.
             if (data.TutorialStep > 90 && data.AmmoShopLevel == 1 && data.TankShopLevel == 1 && data.MetalCollectorLevel == 1 && data.StorageLevel == 1 && data.OilCollectorLevel == 1)
             {
-                C_Level tmp = SharedInfo.cache.biuldingLevels.AmmoShop.Find(x => x.LLevel == 2);
-                if (tmp.MetalRequire <= data.Metal)
+                C_Level ammoShopLevel2 = SharedInfo.cache.biuldingLevels.AmmoShop.Find(x => x.LLevel == 2);
+                if (ammoShopLevel2.MetalRequire <= data.Metal)
                 {
                     ammoShopNotification.active = true;
                 }
             }
             else if (data.TankLevel == 1 && data.TutorialStep > 90 && data.AmmoShopLevel >= 1 && data.TankShopLevel >= 1 && data.MetalCollectorLevel >= 1 && data.StorageLevel >= 1 && data.OilCollectorLevel >= 1)
             {
-                C_TankInfo temp = SharedInfo.cache.AllTanks.First(x => x.Level == 2 && x.Id == data.TankModel);
-                int metalReq = temp.MetalRequire;
-                if (data.Metal >= metalReq)
+                C_TankInfo tankLevel2 = SharedInfo.cache.AllTanks.First(x => x.Level == 2 && x.Id == data.TankModel);
+                if (data.Metal >= tankLevel2.MetalRequire)
                 {
                     tankNotification.active = true;
                 }
             }
         }
-        catch (Exception ds)
+        catch (Exception ex)
         {
-            Debug.LogError(ds.Message);
+            Debug.LogError(ex.Message);
         }
 
         Inbox = data.Inbox;
@@ -2467,10 +2466,10 @@ public class UIController : MonoBehaviour
         }
         _updatesWindowHasDisplayed = true;
 
-        string[] rr = Application.version.Split('.');
+        string[] versionParts = Application.version.Split('.');
         // Version code = major * 1000 + minor, so "1.13" gives 1013. Application.version needs at
         // least two numeric parts.
-        int version = (int.Parse(rr[0]) * 1000) + int.Parse(rr[1]);
+        int version = (int.Parse(versionParts[0]) * 1000) + int.Parse(versionParts[1]);
 
         if (tutorialStep < 95)
         {
@@ -2501,15 +2500,15 @@ public class UIController : MonoBehaviour
 
             if (show)
             {
-                bool show2 = false;
+                bool isNotesVersion = false;
                 foreach (var x in showIt)
                 {
                     if (x == version)
                     {
-                        show2 = true;
+                        isNotesVersion = true;
                     }
                 }
-                if (show2)
+                if (isNotesVersion)
                 {
                     ribbonGameObject.active = true;
                     DialogManager.instance.Show("DialogUpdateFeatures" + version, "", "", (res) =>
