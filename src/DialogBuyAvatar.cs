@@ -37,11 +37,11 @@ public class DialogBuyAvatar : Dialog
             if (!exists)
             {
                 GameObject go = Instantiate(BuyAvatarButtonPrefab, panel.transform);
-                RectTransform butrt = go.GetComponent<RectTransform>();
-                butrt.localScale = new Vector3(1, 1);
+                RectTransform buttonRect = go.GetComponent<RectTransform>();
+                buttonRect.localScale = new Vector3(1, 1);
                 // Buttons run left to right, 238 apart: the third sits at x = 476. The panel then
                 // grows to i * space, so three buttons make it 714 wide.
-                butrt.anchoredPosition = new Vector2(i * space, -120);
+                buttonRect.anchoredPosition = new Vector2(i * space, -120);
                 ButAvatarButton buyButton = go.GetComponent<ButAvatarButton>();
                 buyButton.dialogManager = parentDialogManager;
                 buyButton.AvatarId = avatar.Id;
