@@ -99,12 +99,12 @@ public class DialogProfile : Dialog
         foreach (string subAchivementId in profile.achivementMedals)
         {
             //آیا این مدال با دیگر مدالها یکسان هست؟
-            ProfileMedalController sender = achivementMedals.FirstOrDefault(x => x.subAchivementsId.FirstOrDefault(y => y == (subAchivementId)) != null);
+            ProfileMedalController medal = achivementMedals.FirstOrDefault(x => x.subAchivementsId.FirstOrDefault(y => y == (subAchivementId)) != null);
 
-            if (sender != null)
+            if (medal != null)
             {
                 //آهسته و پی در پی روشن کردن مدالها
-                sender.Init2(subAchivementId);
+                medal.Init2(subAchivementId);
             }
         }
     }
