@@ -56,7 +56,7 @@ public class AchivementsPanel : MonoBehaviour
     {
         if (!socket.OpenMainQuest(achivement.AchivementId))
         {
-            MessaageManager.instance.Show(1);
+            MessaageManager.instance.Show(MessageId.ConnectionError);
             return;
         }
         achivement.Claimed = true;

@@ -192,7 +192,7 @@ public class DialogProfile : Dialog
         if (!socket.ChangePlayerAvatar(id))
         {
             //خطا: تغییر تنظیمات پروفایل به دلیل خرابی سرور امکانپذیر نیست
-            MessaageManager.instance.Show(1);
+            MessaageManager.instance.Show(MessageId.ConnectionError);
             return;
         }
 
