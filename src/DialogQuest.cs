@@ -195,16 +195,16 @@ public class DialogQuest : Dialog
         loaded = true;
     }
 
-    private void openDailyGiftComplete(C_DailyGift obj)
+    private void openDailyGiftComplete(C_DailyGift gift)
     {
-        StartCoroutine(Show(obj));
+        StartCoroutine(Show(gift));
     }
 
-    IEnumerator Show(C_DailyGift obj)
+    IEnumerator Show(C_DailyGift gift)
     {
-        if (obj.giftType == DailyGiftType.LightAmmo || obj.giftType == DailyGiftType.AmmoType2 || obj.giftType == DailyGiftType.AmmoType3)
+        if (gift.giftType == DailyGiftType.LightAmmo || gift.giftType == DailyGiftType.AmmoType2 || gift.giftType == DailyGiftType.AmmoType3)
         {
-            cardDisplayer.Show(obj.AmmoId, obj.value);
+            cardDisplayer.Show(gift.AmmoId, gift.value);
         }
 
         yield return null;
@@ -239,7 +239,7 @@ public class DialogQuest : Dialog
     /// </summary>
     private void getPlayerQuestComplete(C_Quest[] quests)
     {
-        List<C_Quest> Q = new List<C_Quest>();
+        List<C_Quest> otherQuests = new List<C_Quest>();
 
         for (int i = 0; i < quests.Length; i++)
         {
@@ -257,11 +257,11 @@ public class DialogQuest : Dialog
 
             if (!done)
             {
-                Q.Add(quests[i]);
+                otherQuests.Add(quests[i]);
             }
         }
 
-        foreach (var quest in Q)
+        foreach (var quest in otherQuests)
         {
             QuestButton Quest = null;
             if (dQuest1.Type == "")
