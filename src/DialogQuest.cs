@@ -117,7 +117,6 @@ public class DialogQuest : Dialog
         achivementsPanel.Initial(aData.achivementsValueList, aData.claimedList, socket);
 
         var allQuests = qData.quests;
-        var dateTime = qData.endTime;
 
         var CoinChestData = qData.coinChestData;
 
@@ -146,7 +145,7 @@ public class DialogQuest : Dialog
         // displayedValue and the shared coin both take the server value here. UpdateChestCoinBar
         // then finds no gap, so the bar jumps instead of animating.
         displayedValue = CoinChestData.Coin;
-        SharedInfo.resources.Coin = (SafeInt)CoinChestData.Coin;
+        SharedInfo.resources.Coin = CoinChestData.Coin;
 
         coinChestBar.Value = CoinChestData.Coin;
         for (int i = 0; i < chestIcons.Length; i++)
@@ -163,7 +162,7 @@ public class DialogQuest : Dialog
             return;
         }
         dataRecieved = true;
-        questEndTime = dateTime;
+        questEndTime = qData.endTime;
         // There are only two slots, so quests past index 1 are ignored.
         for (int i = 0; i < allQuests.Length; i++)
         {
