@@ -49,7 +49,7 @@ public class DialogSettings : Dialog
         GameObject music = GameObject.Find("Music1");
         if (music != null)
         {
-            Music = (music as GameObject).GetComponent<AudioSource>();
+            Music = music.GetComponent<AudioSource>();
         }
         sfxMana = GameObject.Find("SFX").GetComponent<SFXManager>();
 
