@@ -121,7 +121,7 @@ public class DialogSettings : Dialog
         }
     }
 
-    private void GooglePlayChangeState(bool obj)
+    private void GooglePlayChangeState(bool signedIn)
     {
         if (PlayerPrefs.HasKey(PlayerPrefKeys.GoogleLoggedIn) && PlayerPrefs.GetString(PlayerPrefKeys.GoogleLoggedIn).Trim() != "")
         {
