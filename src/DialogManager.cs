@@ -168,7 +168,7 @@ public class DialogManager : MonoBehaviour
                 ? Instantiate(dialog, BackPanel.transform.position, Quaternion.identity, BackPanel.transform)
                 : Instantiate(dialog, pos.GetValueOrDefault(), Quaternion.identity, BackPanel.transform);
 
-            Dialog newDialog = (Dialog)newOject;
+            Dialog newDialog = newOject;
 
             newDialog._Text = Text;
             newDialog._Caption = Caption;
