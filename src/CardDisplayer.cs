@@ -39,27 +39,27 @@ public class CardDisplayer : MonoBehaviour
     /// </summary>
     void CheckClick()
     {
-        var check = false;
+        var isPressed = false;
 
         if (!Application.isEditor)
         {
 
             if (Input.touchCount > 0)
             {
-                check = Input.touches[0].phase != TouchPhase.Ended;
+                isPressed = Input.touches[0].phase != TouchPhase.Ended;
             }
         }
         else
         {
-            check = Input.GetMouseButton(0);
+            isPressed = Input.GetMouseButton(0);
         }
 
-        if (!isMouseDown && check)
+        if (!isMouseDown && isPressed)
         {
             isMouseDown = true;
             Click();
         }
-        if (isMouseDown && check == false)
+        if (isMouseDown && isPressed == false)
         {
             isMouseDown = false;
         }
