@@ -117,7 +117,6 @@ public class DialogQuest : Dialog
         achivementsPanel.Initial(aData.achivementsValueList, aData.claimedList, socket);
 
         var allQuests = qData.quests;
-        var dateTime = qData.endTime;
 
         var CoinChestData = qData.coinChestData;
 
@@ -146,7 +145,7 @@ public class DialogQuest : Dialog
         // displayedValue and the shared coin both take the server value here. UpdateChestCoinBar
         // then finds no gap, so the bar jumps instead of animating.
         displayedValue = CoinChestData.Coin;
-        SharedInfo.resources.Coin = (SafeInt)CoinChestData.Coin;
+        SharedInfo.resources.Coin = CoinChestData.Coin;
 
         coinChestBar.Value = CoinChestData.Coin;
         for (int i = 0; i < chestIcons.Length; i++)
@@ -163,7 +162,7 @@ public class DialogQuest : Dialog
             return;
         }
         dataRecieved = true;
-        questEndTime = dateTime;
+        questEndTime = qData.endTime;
         // There are only two slots, so quests past index 1 are ignored.
         for (int i = 0; i < allQuests.Length; i++)
         {
@@ -195,16 +194,16 @@ public class DialogQuest : Dialog
         loaded = true;
     }
 
-    private void openDailyGiftComplete(C_DailyGift obj)
+    private void openDailyGiftComplete(C_DailyGift gift)
     {
-        StartCoroutine(Show(obj));
+        StartCoroutine(Show(gift));
     }
 
-    IEnumerator Show(C_DailyGift obj)
+    IEnumerator Show(C_DailyGift gift)
     {
-        if (obj.giftType == DailyGiftType.LightAmmo || obj.giftType == DailyGiftType.AmmoType2 || obj.giftType == DailyGiftType.AmmoType3)
+        if (gift.giftType == DailyGiftType.LightAmmo || gift.giftType == DailyGiftType.AmmoType2 || gift.giftType == DailyGiftType.AmmoType3)
         {
-            cardDisplayer.Show(obj.AmmoId, obj.value);
+            cardDisplayer.Show(gift.AmmoId, gift.value);
         }
 
         yield return null;
@@ -239,7 +238,7 @@ public class DialogQuest : Dialog
     /// </summary>
     private void getPlayerQuestComplete(C_Quest[] quests)
     {
-        List<C_Quest> Q = new List<C_Quest>();
+        List<C_Quest> otherQuests = new List<C_Quest>();
 
         for (int i = 0; i < quests.Length; i++)
         {
@@ -257,11 +256,11 @@ public class DialogQuest : Dialog
 
             if (!done)
             {
-                Q.Add(quests[i]);
+                otherQuests.Add(quests[i]);
             }
         }
 
-        foreach (var quest in Q)
+        foreach (var quest in otherQuests)
         {
             QuestButton Quest = null;
             if (dQuest1.Type == "")

@@ -49,7 +49,7 @@ public class DialogSettings : Dialog
         GameObject music = GameObject.Find("Music1");
         if (music != null)
         {
-            Music = (music as GameObject).GetComponent<AudioSource>();
+            Music = music.GetComponent<AudioSource>();
         }
         sfxMana = GameObject.Find("SFX").GetComponent<SFXManager>();
 
@@ -121,7 +121,7 @@ public class DialogSettings : Dialog
         }
     }
 
-    private void GooglePlayChangeState(bool obj)
+    private void GooglePlayChangeState(bool signedIn)
     {
         if (PlayerPrefs.HasKey(PlayerPrefKeys.GoogleLoggedIn) && PlayerPrefs.GetString(PlayerPrefKeys.GoogleLoggedIn).Trim() != "")
         {
