@@ -1190,10 +1190,10 @@ public class InputManager : MonoBehaviour
                 }
                 else
                 {
-                    var att = SharedInfo.playerInfo.PlayerAmmoes.FirstOrDefault(x => x.AmmoId == ammoId);
-                    if (att != null)
+                    var ammo = SharedInfo.playerInfo.PlayerAmmoes.FirstOrDefault(x => x.AmmoId == ammoId);
+                    if (ammo != null)
                     {
-                        AmmoLevel = att.Level;
+                        AmmoLevel = ammo.Level;
                     }
                 }
                 if (ammoId == 1000)
@@ -1247,18 +1247,18 @@ public class InputManager : MonoBehaviour
                 {
                     // A bot's rage shot takes the level of the tier its current rage falls in.
                     // Tier ranges include From and exclude To.
-                    var ratt = SharedInfo.cache.rageLevels.FirstOrDefault(x => x.From <= Bots[0].rage && x.To > Bots[0].rage);
-                    if (ratt != null)
+                    var rageTier = SharedInfo.cache.rageLevels.FirstOrDefault(x => x.From <= Bots[0].rage && x.To > Bots[0].rage);
+                    if (rageTier != null)
                     {
-                        AmmoLevel = ratt.Level;
+                        AmmoLevel = rageTier.Level;
                     }
                 }
                 else
                 {
-                    var att = SharedInfo.battleData.AIAmmoList.FirstOrDefault(x => x.AmmoId == ammoId);
-                    if (att != null)
+                    var ammo = SharedInfo.battleData.AIAmmoList.FirstOrDefault(x => x.AmmoId == ammoId);
+                    if (ammo != null)
                     {
-                        AmmoLevel = att.Level;
+                        AmmoLevel = ammo.Level;
                     }
                 }
                 Bots[0].Shot(ammoId, AmmoLevel);
@@ -1978,10 +1978,10 @@ public class InputManager : MonoBehaviour
             int lvl = 1;
             if (index < 12)
             {
-                var attr = SharedInfo.playerInfo.PlayerAmmoes.FirstOrDefault(x => x.AmmoId == bltId);
-                if (attr != null)
+                var ammo = SharedInfo.playerInfo.PlayerAmmoes.FirstOrDefault(x => x.AmmoId == bltId);
+                if (ammo != null)
                 {
-                    lvl = attr.Level;
+                    lvl = ammo.Level;
                 }
 
                 this.bulletInfoPanel.Show(bltId, _player.Damage.Get(), lvl);
@@ -1990,10 +1990,10 @@ public class InputManager : MonoBehaviour
             {
                 // The rage shot shows level 0 when the current rage matches no tier.
                 lvl = 0;
-                var ratt = SharedInfo.cache.rageLevels.FirstOrDefault(x => x.From <= _player.rage.Get() && x.To > _player.rage.Get());
-                if (ratt != null)
+                var rageTier = SharedInfo.cache.rageLevels.FirstOrDefault(x => x.From <= _player.rage.Get() && x.To > _player.rage.Get());
+                if (rageTier != null)
                 {
-                    lvl = ratt.Level;
+                    lvl = rageTier.Level;
                 }
                 this.bulletInfoPanel.Show(bltId, _player.Damage.Get(), lvl);
             }
@@ -2849,31 +2849,31 @@ public class InputManager : MonoBehaviour
         if (lastRage != value && SharedInfo.cache.rageLevels != null && SharedInfo.cache.rageLevels.Count > 0)
         {
 
-            var oldRatt = SharedInfo.cache.rageLevels.FirstOrDefault(x => x.From <= lastRage && x.To > lastRage);
+            var oldRageTier = SharedInfo.cache.rageLevels.FirstOrDefault(x => x.From <= lastRage && x.To > lastRage);
             int oldRageLevel = 0;
-            if (oldRatt != null)
+            if (oldRageTier != null)
             {
-                oldRageLevel = oldRatt.Level;
+                oldRageLevel = oldRageTier.Level;
             }
-            var ratt = SharedInfo.cache.rageLevels.FirstOrDefault(x => value >= x.From && value < x.To);
+            var rageTier = SharedInfo.cache.rageLevels.FirstOrDefault(x => value >= x.From && value < x.To);
 
             int rageLevel = 0;
-            if (ratt != null)
+            if (rageTier != null)
             {
-                rageLevel = ratt.Level;
+                rageLevel = rageTier.Level;
             }
             // Rage beyond the top tier matches none: the bar and damage keep the last tier's.
-            if (oldRageLevel != rageLevel && ratt != null)
+            if (oldRageLevel != rageLevel && rageTier != null)
             {
                 btnRage.LevelupRage();
-                rageBar.Max = ratt.To;
-                rageBar.Min = ratt.From;
+                rageBar.Max = rageTier.To;
+                rageBar.Min = rageTier.From;
             }
             rageBar.Value = value;
             lastRage = value;
-            if (ratt != null)
+            if (rageTier != null)
             {
-                btnRage.txtDamage.text = ratt.From.ToString();
+                btnRage.txtDamage.text = rageTier.From.ToString();
             }
             btnRage.txtAmmoLevel.text = string.Format(MessaageManager.GetMessage(6), rageLevel);
         }
@@ -2887,31 +2887,31 @@ public class InputManager : MonoBehaviour
     {
         if (lastRagePreview != value && SharedInfo.cache.rageLevels != null && SharedInfo.cache.rageLevels.Count > 0)
         {
-            var oldRatt = SharedInfo.cache.rageLevels.FirstOrDefault(x => lastRagePreview >= x.From && lastRagePreview < x.To);
+            var oldRageTier = SharedInfo.cache.rageLevels.FirstOrDefault(x => lastRagePreview >= x.From && lastRagePreview < x.To);
             int oldRageLevel = 0;
-            if (oldRatt != null)
+            if (oldRageTier != null)
             {
-                oldRageLevel = oldRatt.Level;
+                oldRageLevel = oldRageTier.Level;
             }
-            var ratt = SharedInfo.cache.rageLevels.FirstOrDefault(x => value >= x.From && value < x.To);
+            var rageTier = SharedInfo.cache.rageLevels.FirstOrDefault(x => value >= x.From && value < x.To);
 
             int rageLevel = 0;
-            if (ratt != null)
+            if (rageTier != null)
             {
-                rageLevel = ratt.Level;
+                rageLevel = rageTier.Level;
             }
             // Rage beyond the top tier matches none: the bar and damage keep the last tier's.
-            if (oldRageLevel != rageLevel && ratt != null)
+            if (oldRageLevel != rageLevel && rageTier != null)
             {
                 btnRage.LevelupRage();
-                rageBar.Max = ratt.To;
-                rageBar.Min = ratt.From;
+                rageBar.Max = rageTier.To;
+                rageBar.Min = rageTier.From;
             }
             rageBar.Value = value;
             lastRagePreview = value;
-            if (ratt != null)
+            if (rageTier != null)
             {
-                btnRage.txtDamage.text = ratt.From.ToString();
+                btnRage.txtDamage.text = rageTier.From.ToString();
             }
             btnRage.txtAmmoLevel.text = string.Format(MessaageManager.GetMessage(6), rageLevel);
         }
