@@ -261,9 +261,9 @@ public class InputManager : MonoBehaviour
         catch
         {
         }
-        foreach (var bgt in btnTirs)
+        foreach (var btn in btnTirs)
         {
-            bgt.Select(false);
+            btn.Select(false);
         }
         btnRage.Select(false);
 
@@ -1665,9 +1665,9 @@ public class InputManager : MonoBehaviour
                 if (TutorialManager.StepNumber == 10 && TutorialManager.SubStepNumber == 7)
                 {
                     _player.health = 0;
-                    foreach (var bott in Bots)
+                    foreach (var bot in Bots)
                     {
-                        bott.health = 0;
+                        bot.health = 0;
                     }
                     Tutorial10HideCanvases();
                     ShowStarsInEnd();
@@ -2386,9 +2386,9 @@ public class InputManager : MonoBehaviour
     {
         if (TutorialManager.StepNumber == 10)
         {
-            foreach (var bott in Bots)
+            foreach (var bot in Bots)
             {
-                bott.health = 10;
+                bot.health = 10;
             }
             _player.health = 10;
         }
@@ -2727,10 +2727,10 @@ public class InputManager : MonoBehaviour
     {
         if (AIMode)
         {
-            int tmRage = GetPlayerBulletCount();
+            int bulletCount = GetPlayerBulletCount();
             // In AI mode, bombs come on turns 3, 6, 8, 11 and 12. They also come in tutorial step
             // 50, substep 10, on the turn equal to the player's bullet count.
-            if (tmRage == turnNumber && TutorialManager.StepNumber == 50 && TutorialManager.SubStepNumber == 10 ||
+            if (bulletCount == turnNumber && TutorialManager.StepNumber == 50 && TutorialManager.SubStepNumber == 10 ||
                 (turnNumber == 3 ||
                 turnNumber == 6 ||
                 turnNumber == 8 ||
@@ -2752,7 +2752,7 @@ public class InputManager : MonoBehaviour
 
                         // The tutorial's first bomb lands on the bot. It is type 3, and its damage
                         // equals the bot's current health.
-                        if (tmRage == turnNumber &&
+                        if (bulletCount == turnNumber &&
                             i == 0 &&
                             TutorialManager.StepNumber == 50 &&
                             TutorialManager.SubStepNumber == 10)
@@ -2810,11 +2810,11 @@ public class InputManager : MonoBehaviour
                 bombLocationList.Add(loc);
             }
         }
-        foreach (var bmb in Bots)
+        foreach (var bot in Bots)
         {
             // Bots share this list itself rather than a copy, so later additions and the clearing
             // are visible to them.
-            bmb.bombList = bombList;
+            bot.bombList = bombList;
         }
     }
 
