@@ -2133,16 +2133,16 @@ public class InputManager : MonoBehaviour
                     isMouseDown = true;
                     lastMousePos = mouse;
 
-                    float jPower;
+                    float jOffsetX;
                     // This places the joystick base so that the finger starts at the current angle
                     // and power. For example, angle 0 and half of MaxTankPower put the base 128
                     // units left of the finger.
-                    jPower = Mathf.Cos(_player.Angle * Mathf.Deg2Rad) * ((float)_player.Power / SharedInfo.settings.MaxTankPower * ControlRadius);
+                    jOffsetX = Mathf.Cos(_player.Angle * Mathf.Deg2Rad) * (_player.Power / SharedInfo.settings.MaxTankPower * ControlRadius);
 
-                    float jAngle;
-                    jAngle = Mathf.Sin(_player.Angle * Mathf.Deg2Rad) * ((float)_player.Power / SharedInfo.settings.MaxTankPower * ControlRadius);
+                    float jOffsetY;
+                    jOffsetY = Mathf.Sin(_player.Angle * Mathf.Deg2Rad) * (_player.Power / SharedInfo.settings.MaxTankPower * ControlRadius);
 
-                    joystick.transform.position = new Vector3(lastMousePos.x - jPower, lastMousePos.y - jAngle, joystick.transform.position.z);
+                    joystick.transform.position = new Vector3(lastMousePos.x - jOffsetX, lastMousePos.y - jOffsetY, joystick.transform.position.z);
                     lastMousePos = joystick.transform.position;
                     if (joystick.active)
                         joystick.GetComponent<Animator>().Play("FadeIn");
