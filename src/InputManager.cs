@@ -1054,8 +1054,7 @@ public class InputManager : MonoBehaviour
 
     private void SendAllDataForTestToServer()
     {
-        Vector2[] map = null;
-        map = TerrainManager.vertices;
+        Vector2[] map = TerrainManager.vertices;
 
         float[] newmap = new float[map.Length];
 
@@ -1306,11 +1305,11 @@ public class InputManager : MonoBehaviour
                     if (bombList[i].type == 3)
                         damage = currarena.BombardmentType3;
                 }
-                shell.Shot(Vector2.zero, 3, (float)damage, false);
+                shell.Shot(Vector2.zero, 3, damage, false);
             }
             else
             {
-                shell.Shot(Vector2.zero, 3, (float)bombList[i].damage, false);
+                shell.Shot(Vector2.zero, 3, bombList[i].damage, false);
             }
         }
         // The list is emptied after the drop, so each set of bombs falls only once.
@@ -2690,7 +2689,6 @@ public class InputManager : MonoBehaviour
 
     private void getTankPositionFromServer(string playerId, float _x)
     {
-        float recv_x = _x;
         // Only x is streamed during a move, so y is stored as 0. The player Id must already be in
         // botsPos.
         float recv_y = 0;
@@ -2705,7 +2703,7 @@ public class InputManager : MonoBehaviour
                     break;
                 }
             }
-            botsPos[index].X = recv_x;
+            botsPos[index].X = _x;
             botsPos[index].Y = recv_y;
         }
     }
