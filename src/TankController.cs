@@ -171,8 +171,8 @@ public class TankController : MonoBehaviour
                                 {
                                     health -= item.damage;
                                     PoisonObject.Show();
-                                    var destroyTimer = Instantiate<textmmeshtest>(DamageNumberDisplayerPrefab, transform.position, Quaternion.identity);
-                                    destroyTimer.GetComponent<textmmeshtest>().value = item.damage;
+                                    var damageNumber = Instantiate<textmmeshtest>(DamageNumberDisplayerPrefab, transform.position, Quaternion.identity);
+                                    damageNumber.GetComponent<textmmeshtest>().value = item.damage;
                                 }
                             }
                             break;
@@ -190,9 +190,9 @@ public class TankController : MonoBehaviour
                                     if (TutorialManager.StepNumber == 50 &&
                                         TutorialManager.SubStepNumber == 10)
                                     {
-                                        var aiBulletCount = GetPlayerBulletCount();
+                                        var bulletCount = GetPlayerBulletCount();
 
-                                        if (this.turnNumber + 1 != aiBulletCount)
+                                        if (this.turnNumber + 1 != bulletCount)
                                         {
                                             AI.Move(turnNumber, bombList);
                                         }
@@ -217,7 +217,7 @@ public class TankController : MonoBehaviour
     /// </summary>
     private int GetPlayerBulletCount()
     {
-        var aiBulletCount =
+        var bulletCount =
             SharedInfo.bullets.Count(x =>
                 x != null && x.bltID >= 0);
         var tankID = SharedInfo.battleData.players.First(x =>
@@ -227,12 +227,12 @@ public class TankController : MonoBehaviour
         var currentTank = SharedInfo.cache.AllTanks
             .First(x => x.Id == tankID && x.Level == 1);
 
-        aiBulletCount += currentTank.SpecialBullets.Length;
-        if (aiBulletCount > 12)
+        bulletCount += currentTank.SpecialBullets.Length;
+        if (bulletCount > 12)
         {
-            aiBulletCount = 12;
+            bulletCount = 12;
         }
-        return aiBulletCount;
+        return bulletCount;
     }
 
     public void Teleport(Vector2 newPos)
@@ -461,8 +461,8 @@ public class TankController : MonoBehaviour
     {
         AI = GetComponent<TankAI>();
         coll = this.gameObject.GetComponent<PolygonCollider2D>();
-        Transform[] AllChilds1 = this.transform.GetComponentsInChildren<Transform>();
-        foreach (Transform obj in AllChilds1)
+        Transform[] AllChilds = this.transform.GetComponentsInChildren<Transform>();
+        foreach (Transform obj in AllChilds)
         {
             if (obj.gameObject.name == "Badane")
             {
@@ -493,17 +493,17 @@ public class TankController : MonoBehaviour
         }
         if(IsBot==false)
         {
-            float temp = audioSource.volume;
+            float volume = audioSource.volume;
             if(isMoving)
             {
-                temp += 1f* (Time.deltaTime / 0.2f);
+                volume += 1f* (Time.deltaTime / 0.2f);
             }
             else
             {
-                temp -= 1f* (Time.deltaTime / 0.2f);
+                volume -= 1f* (Time.deltaTime / 0.2f);
             }
-            audioSource.volume = temp/1.2f;
-            if(temp<0.2)
+            audioSource.volume = volume/1.2f;
+            if(volume<0.2)
             {
                 // Dust stops once the ramped engine volume falls below 0.2.
                 LeftKhaakParticle.Stop();
@@ -715,16 +715,16 @@ public class TankController : MonoBehaviour
     }
     public bool Lock_Shot()
     {
-        bool LOCK_target = false;
+        bool LOCK_shot = false;
         foreach (var item in _tankItems)
         {
             if (item.type == LockType.Shot && item.turnCount > 0)
             {
-                LOCK_target = true;
+                LOCK_shot = true;
                 break;
             }
         }
-        return LOCK_target;
+        return LOCK_shot;
     }
     public void Shot(int bulletIndex , int ammoLevel)
     {
@@ -789,9 +789,9 @@ public class TankController : MonoBehaviour
             }
         }
 
-        dx = point.y - center.y;
-        dy = point.x - center.x;
-        degress = (float)(Mathf.Atan2(dx, dy) / Mathf.PI * 180);
+        dy = point.y - center.y;
+        dx = point.x - center.x;
+        degress = (float)(Mathf.Atan2(dy, dx) / Mathf.PI * 180);
         if (degress < 0)
         {
             degress = 360 + degress;
@@ -805,7 +805,7 @@ public class TankController : MonoBehaviour
     /// </summary>
     private void SetOnGround()
     {
-        float power;
+        float step;
         float NewYPosition = 0;
         float _x = this.transform.position.x;
 
@@ -839,30 +839,30 @@ public class TankController : MonoBehaviour
 
                     // The step is proportional to the remaining difference times deltaTime * 10,
                     // with a minimum of 1 degree so small gaps still close.
-                    power = Mathf.Abs(_deg - deg) * (Time.deltaTime * 10);
+                    step = Mathf.Abs(_deg - deg) * (Time.deltaTime * 10);
 
-                    if (power > 0 && power < 1)
+                    if (step > 0 && step < 1)
                     {
-                        power = 1;
+                        step = 1;
                     }
 
 
                     if ((int) deg >= 0 && _deg < deg)
                     {
-                        this.transform.localRotation = Quaternion.Euler(0, 0, _deg + power);
+                        this.transform.localRotation = Quaternion.Euler(0, 0, _deg + step);
                     }
                     else if (deg >= 0 && _deg > deg)
                     {
-                        this.transform.localRotation = Quaternion.Euler(0, 0, _deg - power);
+                        this.transform.localRotation = Quaternion.Euler(0, 0, _deg - step);
                     }
 
                     if ((int) deg <= 0 && _deg < deg)
                     {
-                        this.transform.localRotation = Quaternion.Euler(0, 0, _deg + power);
+                        this.transform.localRotation = Quaternion.Euler(0, 0, _deg + step);
                     }
                     else if (deg <= 0 && _deg > deg)
                     {
-                        this.transform.localRotation = Quaternion.Euler(0, 0, _deg - power);
+                        this.transform.localRotation = Quaternion.Euler(0, 0, _deg - step);
                     }
                 }
 
@@ -965,7 +965,7 @@ public class TankController : MonoBehaviour
             }
         }
 
-        float deg1 = 0;
+        float deg = 0;
         if (mainGround == null)
         {
             return;
@@ -974,12 +974,12 @@ public class TankController : MonoBehaviour
         {
             if (checkBack.transform.position.x >= mainGround[i].x && checkBack.transform.position.x <= mainGround[i + 1].x)
             {
-                deg1 = GetDegress(mainGround[i], mainGround[i + 1]);
+                deg = GetDegress(mainGround[i], mainGround[i + 1]);
                 // Moving left, a climb is a segment falling to the right, angle in (270, 360).
                 // Anything under 360 - MaxDegress (295 at 65) is too steep.
-                if (deg1 > 180 && deg1 <= 360)
+                if (deg > 180 && deg <= 360)
                 {
-                    if (deg1 < (360 - MaxDegress))
+                    if (deg < (360 - MaxDegress))
                     {
                         return;
                     }
