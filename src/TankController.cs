@@ -290,7 +290,7 @@ public class TankController : MonoBehaviour
             { 
             // Percent is truncated to one decimal. For example, 1234 / 1500 * 1000 = 822.67, which
             // becomes 822, which becomes 82.2.
-            healthPercent = ((float) (int)(_health / MaxHealth * (float) 1000f))/10f;
+            healthPercent = ((int)(_health / MaxHealth * 1000f))/10f;
             }
             else
             {
@@ -318,7 +318,7 @@ public class TankController : MonoBehaviour
         {
             if (value > MaxOil)
             {
-                _oil = (float)MaxOil;
+                _oil = MaxOil;
             }
             else
             {
@@ -791,7 +791,7 @@ public class TankController : MonoBehaviour
 
         dy = point.y - center.y;
         dx = point.x - center.x;
-        degress = (float)(Mathf.Atan2(dy, dx) / Mathf.PI * 180);
+        degress = Mathf.Atan2(dy, dx) / Mathf.PI * 180;
         if (degress < 0)
         {
             degress = 360 + degress;
@@ -880,8 +880,7 @@ public class TankController : MonoBehaviour
         {
             if (x >= mainGround[i].x && x <= mainGround[i + 1].x)
             {
-                float ss = (float)Math.Sqrt(Math.Pow(mainGround[i + 1].x - mainGround[i].x, 2)+ Math.Pow(mainGround[i + 1].y - mainGround[i].y, 2));
-                return ss;
+                return (float)Math.Sqrt(Math.Pow(mainGround[i + 1].x - mainGround[i].x, 2)+ Math.Pow(mainGround[i + 1].y - mainGround[i].y, 2));
             }
         }
         return 1;
