@@ -245,7 +245,7 @@ public class HealthBarController : MonoBehaviour
 		}
 
 
-		float newFillAmount = (float)(displayedValue - min) / (float)(maxHealth - min);
+		float newFillAmount = (displayedValue - min) / (maxHealth - min);
 
 		// Fill and text are rewritten only when the fill changes. fa starts at -1, so the first
 		// frame always writes.
