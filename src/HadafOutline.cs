@@ -59,13 +59,13 @@ public class HadafOutline : MonoBehaviour
 
         // Length is radius scaled by power / MaxTankPower, which must be non-zero. For example,
         // radius 208 with power 50 of 100 gives 104, so this corner is about (103.2, -12.7).
-        var xDeg = radius * (_power / SharedInfo.settings.MaxTankPower) * Mathf.Cos(-7.0f * Mathf.Deg2Rad);
-        var yDeg = radius * (_power / SharedInfo.settings.MaxTankPower) * Mathf.Sin(-7.0f * Mathf.Deg2Rad);
-        newVertices[2] = new Vector3(xDeg, yDeg, 0);
+        var cornerX = radius * (_power / SharedInfo.settings.MaxTankPower) * Mathf.Cos(-7.0f * Mathf.Deg2Rad);
+        var cornerY = radius * (_power / SharedInfo.settings.MaxTankPower) * Mathf.Sin(-7.0f * Mathf.Deg2Rad);
+        newVertices[2] = new Vector3(cornerX, cornerY, 0);
 
-        xDeg = radius * (_power / SharedInfo.settings.MaxTankPower) * Mathf.Cos(7.0f * Mathf.Deg2Rad);
-        yDeg = radius * (_power / SharedInfo.settings.MaxTankPower) * Mathf.Sin(7.0f * Mathf.Deg2Rad);
-        newVertices[3] = new Vector3(xDeg, yDeg, 0);
+        cornerX = radius * (_power / SharedInfo.settings.MaxTankPower) * Mathf.Cos(7.0f * Mathf.Deg2Rad);
+        cornerY = radius * (_power / SharedInfo.settings.MaxTankPower) * Mathf.Sin(7.0f * Mathf.Deg2Rad);
+        newVertices[3] = new Vector3(cornerX, cornerY, 0);
 
         // The edges run from the apex to one corner, across to the other corner, and back. All
         // three lines must be assigned.
