@@ -261,9 +261,9 @@ public class InputManager : MonoBehaviour
         catch
         {
         }
-        foreach (var bgt in btnTirs)
+        foreach (var btn in btnTirs)
         {
-            bgt.Select(false);
+            btn.Select(false);
         }
         btnRage.Select(false);
 
@@ -1054,8 +1054,7 @@ public class InputManager : MonoBehaviour
 
     private void SendAllDataForTestToServer()
     {
-        Vector2[] map = null;
-        map = TerrainManager.vertices;
+        Vector2[] map = TerrainManager.vertices;
 
         float[] newmap = new float[map.Length];
 
@@ -1190,10 +1189,10 @@ public class InputManager : MonoBehaviour
                 }
                 else
                 {
-                    var att = SharedInfo.playerInfo.PlayerAmmoes.FirstOrDefault(x => x.AmmoId == ammoId);
-                    if (att != null)
+                    var ammo = SharedInfo.playerInfo.PlayerAmmoes.FirstOrDefault(x => x.AmmoId == ammoId);
+                    if (ammo != null)
                     {
-                        AmmoLevel = att.Level;
+                        AmmoLevel = ammo.Level;
                     }
                 }
                 if (ammoId == 1000)
@@ -1247,18 +1246,18 @@ public class InputManager : MonoBehaviour
                 {
                     // A bot's rage shot takes the level of the tier its current rage falls in.
                     // Tier ranges include From and exclude To.
-                    var ratt = SharedInfo.cache.rageLevels.FirstOrDefault(x => x.From <= Bots[0].rage && x.To > Bots[0].rage);
-                    if (ratt != null)
+                    var rageTier = SharedInfo.cache.rageLevels.FirstOrDefault(x => x.From <= Bots[0].rage && x.To > Bots[0].rage);
+                    if (rageTier != null)
                     {
-                        AmmoLevel = ratt.Level;
+                        AmmoLevel = rageTier.Level;
                     }
                 }
                 else
                 {
-                    var att = SharedInfo.battleData.AIAmmoList.FirstOrDefault(x => x.AmmoId == ammoId);
-                    if (att != null)
+                    var ammo = SharedInfo.battleData.AIAmmoList.FirstOrDefault(x => x.AmmoId == ammoId);
+                    if (ammo != null)
                     {
-                        AmmoLevel = att.Level;
+                        AmmoLevel = ammo.Level;
                     }
                 }
                 Bots[0].Shot(ammoId, AmmoLevel);
@@ -1306,11 +1305,11 @@ public class InputManager : MonoBehaviour
                     if (bombList[i].type == 3)
                         damage = currarena.BombardmentType3;
                 }
-                shell.Shot(Vector2.zero, 3, (float)damage, false);
+                shell.Shot(Vector2.zero, 3, damage, false);
             }
             else
             {
-                shell.Shot(Vector2.zero, 3, (float)bombList[i].damage, false);
+                shell.Shot(Vector2.zero, 3, bombList[i].damage, false);
             }
         }
         // The list is emptied after the drop, so each set of bombs falls only once.
@@ -1665,9 +1664,9 @@ public class InputManager : MonoBehaviour
                 if (TutorialManager.StepNumber == 10 && TutorialManager.SubStepNumber == 7)
                 {
                     _player.health = 0;
-                    foreach (var bott in Bots)
+                    foreach (var bot in Bots)
                     {
-                        bott.health = 0;
+                        bot.health = 0;
                     }
                     Tutorial10HideCanvases();
                     ShowStarsInEnd();
@@ -1978,10 +1977,10 @@ public class InputManager : MonoBehaviour
             int lvl = 1;
             if (index < 12)
             {
-                var attr = SharedInfo.playerInfo.PlayerAmmoes.FirstOrDefault(x => x.AmmoId == bltId);
-                if (attr != null)
+                var ammo = SharedInfo.playerInfo.PlayerAmmoes.FirstOrDefault(x => x.AmmoId == bltId);
+                if (ammo != null)
                 {
-                    lvl = attr.Level;
+                    lvl = ammo.Level;
                 }
 
                 this.bulletInfoPanel.Show(bltId, _player.Damage.Get(), lvl);
@@ -1990,10 +1989,10 @@ public class InputManager : MonoBehaviour
             {
                 // The rage shot shows level 0 when the current rage matches no tier.
                 lvl = 0;
-                var ratt = SharedInfo.cache.rageLevels.FirstOrDefault(x => x.From <= _player.rage.Get() && x.To > _player.rage.Get());
-                if (ratt != null)
+                var rageTier = SharedInfo.cache.rageLevels.FirstOrDefault(x => x.From <= _player.rage.Get() && x.To > _player.rage.Get());
+                if (rageTier != null)
                 {
-                    lvl = ratt.Level;
+                    lvl = rageTier.Level;
                 }
                 this.bulletInfoPanel.Show(bltId, _player.Damage.Get(), lvl);
             }
@@ -2133,16 +2132,16 @@ public class InputManager : MonoBehaviour
                     isMouseDown = true;
                     lastMousePos = mouse;
 
-                    float jPower;
+                    float jOffsetX;
                     // This places the joystick base so that the finger starts at the current angle
                     // and power. For example, angle 0 and half of MaxTankPower put the base 128
                     // units left of the finger.
-                    jPower = Mathf.Cos(_player.Angle * Mathf.Deg2Rad) * ((float)_player.Power / SharedInfo.settings.MaxTankPower * ControlRadius);
+                    jOffsetX = Mathf.Cos(_player.Angle * Mathf.Deg2Rad) * (_player.Power / SharedInfo.settings.MaxTankPower * ControlRadius);
 
-                    float jAngle;
-                    jAngle = Mathf.Sin(_player.Angle * Mathf.Deg2Rad) * ((float)_player.Power / SharedInfo.settings.MaxTankPower * ControlRadius);
+                    float jOffsetY;
+                    jOffsetY = Mathf.Sin(_player.Angle * Mathf.Deg2Rad) * (_player.Power / SharedInfo.settings.MaxTankPower * ControlRadius);
 
-                    joystick.transform.position = new Vector3(lastMousePos.x - jPower, lastMousePos.y - jAngle, joystick.transform.position.z);
+                    joystick.transform.position = new Vector3(lastMousePos.x - jOffsetX, lastMousePos.y - jOffsetY, joystick.transform.position.z);
                     lastMousePos = joystick.transform.position;
                     if (joystick.active)
                         joystick.GetComponent<Animator>().Play("FadeIn");
@@ -2386,9 +2385,9 @@ public class InputManager : MonoBehaviour
     {
         if (TutorialManager.StepNumber == 10)
         {
-            foreach (var bott in Bots)
+            foreach (var bot in Bots)
             {
-                bott.health = 10;
+                bot.health = 10;
             }
             _player.health = 10;
         }
@@ -2690,7 +2689,6 @@ public class InputManager : MonoBehaviour
 
     private void getTankPositionFromServer(string playerId, float _x)
     {
-        float recv_x = _x;
         // Only x is streamed during a move, so y is stored as 0. The player Id must already be in
         // botsPos.
         float recv_y = 0;
@@ -2705,7 +2703,7 @@ public class InputManager : MonoBehaviour
                     break;
                 }
             }
-            botsPos[index].X = recv_x;
+            botsPos[index].X = _x;
             botsPos[index].Y = recv_y;
         }
     }
@@ -2727,10 +2725,10 @@ public class InputManager : MonoBehaviour
     {
         if (AIMode)
         {
-            int tmRage = GetPlayerBulletCount();
+            int bulletCount = GetPlayerBulletCount();
             // In AI mode, bombs come on turns 3, 6, 8, 11 and 12. They also come in tutorial step
             // 50, substep 10, on the turn equal to the player's bullet count.
-            if (tmRage == turnNumber && TutorialManager.StepNumber == 50 && TutorialManager.SubStepNumber == 10 ||
+            if (bulletCount == turnNumber && TutorialManager.StepNumber == 50 && TutorialManager.SubStepNumber == 10 ||
                 (turnNumber == 3 ||
                 turnNumber == 6 ||
                 turnNumber == 8 ||
@@ -2752,7 +2750,7 @@ public class InputManager : MonoBehaviour
 
                         // The tutorial's first bomb lands on the bot. It is type 3, and its damage
                         // equals the bot's current health.
-                        if (tmRage == turnNumber &&
+                        if (bulletCount == turnNumber &&
                             i == 0 &&
                             TutorialManager.StepNumber == 50 &&
                             TutorialManager.SubStepNumber == 10)
@@ -2810,11 +2808,11 @@ public class InputManager : MonoBehaviour
                 bombLocationList.Add(loc);
             }
         }
-        foreach (var bmb in Bots)
+        foreach (var bot in Bots)
         {
             // Bots share this list itself rather than a copy, so later additions and the clearing
             // are visible to them.
-            bmb.bombList = bombList;
+            bot.bombList = bombList;
         }
     }
 
@@ -2849,31 +2847,31 @@ public class InputManager : MonoBehaviour
         if (lastRage != value && SharedInfo.cache.rageLevels != null && SharedInfo.cache.rageLevels.Count > 0)
         {
 
-            var oldRatt = SharedInfo.cache.rageLevels.FirstOrDefault(x => x.From <= lastRage && x.To > lastRage);
+            var oldRageTier = SharedInfo.cache.rageLevels.FirstOrDefault(x => x.From <= lastRage && x.To > lastRage);
             int oldRageLevel = 0;
-            if (oldRatt != null)
+            if (oldRageTier != null)
             {
-                oldRageLevel = oldRatt.Level;
+                oldRageLevel = oldRageTier.Level;
             }
-            var ratt = SharedInfo.cache.rageLevels.FirstOrDefault(x => value >= x.From && value < x.To);
+            var rageTier = SharedInfo.cache.rageLevels.FirstOrDefault(x => value >= x.From && value < x.To);
 
             int rageLevel = 0;
-            if (ratt != null)
+            if (rageTier != null)
             {
-                rageLevel = ratt.Level;
+                rageLevel = rageTier.Level;
             }
             // Rage beyond the top tier matches none: the bar and damage keep the last tier's.
-            if (oldRageLevel != rageLevel && ratt != null)
+            if (oldRageLevel != rageLevel && rageTier != null)
             {
                 btnRage.LevelupRage();
-                rageBar.Max = ratt.To;
-                rageBar.Min = ratt.From;
+                rageBar.Max = rageTier.To;
+                rageBar.Min = rageTier.From;
             }
             rageBar.Value = value;
             lastRage = value;
-            if (ratt != null)
+            if (rageTier != null)
             {
-                btnRage.txtDamage.text = ratt.From.ToString();
+                btnRage.txtDamage.text = rageTier.From.ToString();
             }
             btnRage.txtAmmoLevel.text = string.Format(MessaageManager.GetMessage(6), rageLevel);
         }
@@ -2887,31 +2885,31 @@ public class InputManager : MonoBehaviour
     {
         if (lastRagePreview != value && SharedInfo.cache.rageLevels != null && SharedInfo.cache.rageLevels.Count > 0)
         {
-            var oldRatt = SharedInfo.cache.rageLevels.FirstOrDefault(x => lastRagePreview >= x.From && lastRagePreview < x.To);
+            var oldRageTier = SharedInfo.cache.rageLevels.FirstOrDefault(x => lastRagePreview >= x.From && lastRagePreview < x.To);
             int oldRageLevel = 0;
-            if (oldRatt != null)
+            if (oldRageTier != null)
             {
-                oldRageLevel = oldRatt.Level;
+                oldRageLevel = oldRageTier.Level;
             }
-            var ratt = SharedInfo.cache.rageLevels.FirstOrDefault(x => value >= x.From && value < x.To);
+            var rageTier = SharedInfo.cache.rageLevels.FirstOrDefault(x => value >= x.From && value < x.To);
 
             int rageLevel = 0;
-            if (ratt != null)
+            if (rageTier != null)
             {
-                rageLevel = ratt.Level;
+                rageLevel = rageTier.Level;
             }
             // Rage beyond the top tier matches none: the bar and damage keep the last tier's.
-            if (oldRageLevel != rageLevel && ratt != null)
+            if (oldRageLevel != rageLevel && rageTier != null)
             {
                 btnRage.LevelupRage();
-                rageBar.Max = ratt.To;
-                rageBar.Min = ratt.From;
+                rageBar.Max = rageTier.To;
+                rageBar.Min = rageTier.From;
             }
             rageBar.Value = value;
             lastRagePreview = value;
-            if (ratt != null)
+            if (rageTier != null)
             {
-                btnRage.txtDamage.text = ratt.From.ToString();
+                btnRage.txtDamage.text = rageTier.From.ToString();
             }
             btnRage.txtAmmoLevel.text = string.Format(MessaageManager.GetMessage(6), rageLevel);
         }
