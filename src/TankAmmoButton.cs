@@ -54,14 +54,14 @@ public class TankAmmoButton : MonoBehaviour
 	/// </summary>
 	public void Initial(int ammoId, int ammoIndex, int totalCount, Action<int> clickAction)
 	{
-		bool flag = C_AmmoInfo.IsHealthyAmmo(ammoId);
-		bool flag2 = C_AmmoInfo.IsShieldAmmo(ammoId);
-		skullIcon.enabled = (!flag && !flag2);
-		healthIcon.enabled = flag;
-		shieldIcon.enabled = flag2;
+		bool isHealthy = C_AmmoInfo.IsHealthyAmmo(ammoId);
+		bool isShield = C_AmmoInfo.IsShieldAmmo(ammoId);
+		skullIcon.enabled = (!isHealthy && !isShield);
+		healthIcon.enabled = isHealthy;
+		shieldIcon.enabled = isShield;
 		Click = clickAction;
 		btn.onClick.AddListener(btn_Click);
-		StartCoroutine(_Flip(0.1f * (float)ammoIndex, ammoIndex, totalCount, 12f));
+		StartCoroutine(_Flip(0.1f * ammoIndex, ammoIndex, totalCount, 12f));
 		_ammoId = ammoId;
 		bulletIcon.sprite = sprites.sprites[ammoId];
 		// Ammo the player doesn't own is shown at level 1.
@@ -75,7 +75,7 @@ public class TankAmmoButton : MonoBehaviour
 		}
 		GameBullet gameBullet = new List<GameBullet>(SharedInfo.cache.AllBulletsInfo).Find((GameBullet x) => x.bltID == ammoId);
 		UpdateAmmoValue updateAmmoValue = null;
-		float num = 1f;
+		float multiplier = 1f;
 		// If no upgrade table is loaded, the level and damage texts keep their previous values.
 		if (SharedInfo.cache.updateAmmoValues != null)
 		{
@@ -85,45 +85,42 @@ public class TankAmmoButton : MonoBehaviour
 			switch (gameBullet.type)
 			{
 			case BulletType.Ligh:
-				num = updateAmmoValue.type1;
+				multiplier = updateAmmoValue.type1;
 				break;
 			case BulletType.Medium:
-				num = updateAmmoValue.type2;
+				multiplier = updateAmmoValue.type2;
 				break;
 			case BulletType.Heavy:
-				num = updateAmmoValue.type3;
+				multiplier = updateAmmoValue.type3;
 				break;
 			case BulletType.Special:
 				switch (gameBullet.subType)
 				{
 				case BulletType.Ligh:
-					num = updateAmmoValue.type1;
+					multiplier = updateAmmoValue.type1;
 					break;
 				case BulletType.Medium:
-					num = updateAmmoValue.type2;
+					multiplier = updateAmmoValue.type2;
 					break;
 				case BulletType.Heavy:
-					num = updateAmmoValue.type3;
+					multiplier = updateAmmoValue.type3;
 					break;
 				}
 				break;
 			}
-			int num2 = 0;
+			int damageSum = 0;
 			GameBullet gameBullet2 = SharedInfo.cache.AllBulletsInfo.FirstOrDefault((GameBullet x) => x.bltID == ammoId);
 			if (gameBullet2 != null)
 			{
-				int[] damage = gameBullet2.Damage;
-				foreach (int num3 in damage)
+				foreach (int damage in gameBullet2.Damage)
 				{
-					num2 += num3;
+					damageSum += damage;
 				}
 			}
 			txtLevel.text = string.Format(MessaageManager.GetMessage(6), ammoLevel);
-			Text obj = txtDamage;
 			// Shown damage is the sum of the Damage array times the multiplier, truncated. For
 			// example, damages {10, 20} with multiplier 1.5 give 45.
-			int num4 = (int)((float)num2 * num);
-			obj.text = num4.ToString();
+			txtDamage.text = ((int)(damageSum * multiplier)).ToString();
 		}
 	}
 
@@ -132,7 +129,7 @@ public class TankAmmoButton : MonoBehaviour
 		yield return new WaitForSeconds(0.1f);
 		// Angles are centered on zero. With count 3 and base 12°, indexes 0, 1, 2 get 12°, 0° and
 		// −12°.
-		float value = 0f - (float)index * baseRotation + ((float)count / 2f - 0.5f) * baseRotation;
+		float value = 0f - index * baseRotation + (count / 2f - 0.5f) * baseRotation;
 		// Quaternion.EulerAngles takes radians.
 		value = value * (float)Math.PI / 180f;
 		float tMax = 0.2f;
