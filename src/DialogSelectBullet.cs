@@ -66,11 +66,11 @@ public class DialogSelectBullet : Dialog
 		foreach (GameBullet b in current)
 		{
 
-			// row here is the column index (0-6) and col is the row index. Every seventh bullet
+			// column is the index within the row (0-6) and row the row index. Every seventh bullet
 			// starts a new row, which moves the offset down by ROWHEIGHT.
-			int row = cnt % COLUMNCOUNT;
-			int col = cnt / COLUMNCOUNT;
-			if (row == 0 && col > 0)
+			int column = cnt % COLUMNCOUNT;
+			int row = cnt / COLUMNCOUNT;
+			if (column == 0 && row > 0)
 			{
 				currentPanelHeight -= ROWHEIGHT;
 			}
@@ -78,7 +78,7 @@ public class DialogSelectBullet : Dialog
 			GameObject temp = Instantiate(SelectBulletButtonPrefab.gameObject, scrollablePanel.transform);
 			RectTransform rTemp = temp.GetComponent<RectTransform>();
 			// x = 18 + 135 * column - 47, so the first button sits at -29 and the seventh at 781.
-			rTemp.anchoredPosition = new Vector2(18 + COLUMNWIDTH * row + bPos.x, currentPanelHeight + bPos.y);
+			rTemp.anchoredPosition = new Vector2(18 + COLUMNWIDTH * column + bPos.x, currentPanelHeight + bPos.y);
 			rTemp.localScale = new Vector3(1f, 1f, 1f);
 			SelectBulletButton sbb = temp.GetComponent<SelectBulletButton>();
 			sbb.bulletId = b.bltID.Get();
@@ -108,16 +108,16 @@ public class DialogSelectBullet : Dialog
 		}
 		foreach (GameBullet b in current)
 		{
-			int row = cnt % COLUMNCOUNT;
-			int col = cnt / COLUMNCOUNT;
-			if (row == 0 && col > 0)
+			int column = cnt % COLUMNCOUNT;
+			int row = cnt / COLUMNCOUNT;
+			if (column == 0 && row > 0)
 			{
 				currentPanelHeight -= ROWHEIGHT;
 			}
 
 			GameObject temp = Instantiate(SelectBulletButtonPrefab.gameObject, scrollablePanel.transform);
 			RectTransform rTemp = temp.GetComponent<RectTransform>();
-			rTemp.anchoredPosition = new Vector2(18 + COLUMNWIDTH * row + bPos.x, currentPanelHeight + bPos.y);
+			rTemp.anchoredPosition = new Vector2(18 + COLUMNWIDTH * column + bPos.x, currentPanelHeight + bPos.y);
 			rTemp.localScale = new Vector3(1f, 1f, 1f);
 			SelectBulletButton sbb = temp.GetComponent<SelectBulletButton>();
 			sbb.bulletId = b.bltID.Get();
@@ -145,16 +145,16 @@ public class DialogSelectBullet : Dialog
 		}
 		foreach (GameBullet b in current)
 		{
-			int row = cnt % COLUMNCOUNT;
-			int col = cnt / COLUMNCOUNT;
-			if (row == 0 && col > 0)
+			int column = cnt % COLUMNCOUNT;
+			int row = cnt / COLUMNCOUNT;
+			if (column == 0 && row > 0)
 			{
 				currentPanelHeight -= ROWHEIGHT;
 			}
 
 			GameObject temp = Instantiate(SelectBulletButtonPrefab.gameObject, scrollablePanel.transform);
 			RectTransform rTemp = temp.GetComponent<RectTransform>();
-			rTemp.anchoredPosition = new Vector2(18 + COLUMNWIDTH * row + bPos.x, currentPanelHeight + bPos.y);
+			rTemp.anchoredPosition = new Vector2(18 + COLUMNWIDTH * column + bPos.x, currentPanelHeight + bPos.y);
 			rTemp.localScale = new Vector3(1f, 1f, 1f);
 			SelectBulletButton sbb = temp.GetComponent<SelectBulletButton>();
 			sbb.bulletId = b.bltID.Get();
@@ -195,8 +195,8 @@ public class DialogSelectBullet : Dialog
 		bulletInfoPanel.transform.position = new Vector3(trans.position.x + 120, trans.position.y - 60, trans.position.z);
 		                                                       
 		// bltId must be in PlayerAmmoes, since Level is read straight from the match.
-		int cnt = SharedInfo.playerInfo.PlayerAmmoes.FirstOrDefault(x => x.AmmoId == bltId).Level;
-		bulletInfoPanel.Show(bltId, myTank.Damage, cnt);
+		int level = SharedInfo.playerInfo.PlayerAmmoes.FirstOrDefault(x => x.AmmoId == bltId).Level;
+		bulletInfoPanel.Show(bltId, myTank.Damage, level);
 	}
 
 
