@@ -69,10 +69,10 @@ public class TankAI : MonoBehaviour
             float bestPower = 50;
             for (int i = 50; i < 110; i++)
             {
-                float ris = Mathf.Abs(FindPointY(x, y, angle, i) - endY);
-                if (ris < distance)
+                float miss = Mathf.Abs(FindPointY(x, y, angle, i) - endY);
+                if (miss < distance)
                 {
-                    distance = ris;
+                    distance = miss;
                     bestPower = i;
                 }
             }
@@ -93,10 +93,10 @@ public class TankAI : MonoBehaviour
             float bestPower = 50;
             for (int i = 50; i > 10; i--)
             {
-                float ris = Mathf.Abs(FindPointY(x, y, angle, i) - endY);
-                if (ris < distance)
+                float miss = Mathf.Abs(FindPointY(x, y, angle, i) - endY);
+                if (miss < distance)
                 {
-                    distance = ris;
+                    distance = miss;
                     bestPower = i;
                 }
             }
@@ -388,10 +388,10 @@ public class TankAI : MonoBehaviour
     /// </summary>
     IEnumerator DoMove()
     {
-        bool resid = false;
+        bool arrived = false;
 
         bool MoveRight = moveOffset > 0;
-        while (!resid && ModeMove)
+        while (!arrived && ModeMove)
         {
           float lx = tank.transform.position.x;
             if (MoveRight)
@@ -402,7 +402,7 @@ public class TankAI : MonoBehaviour
                 moveOffset -= (x - lx);
                 if (moveOffset <= 0)
                 {
-                  resid = true;
+                  arrived = true;
                 }
             }
             else
@@ -413,7 +413,7 @@ public class TankAI : MonoBehaviour
                 moveOffset -= (x - lx); 
                 if (moveOffset >= 0)
                 {
-                    resid = true;
+                    arrived = true;
                 }
             }
         }
@@ -421,7 +421,7 @@ public class TankAI : MonoBehaviour
 
     /// <summary>
     /// Falls linearly from 30 at 0 trophies to 5 at 1000 trophies or more. Example: 400 trophies
-    /// give bili 0.6, and (25 * 0.6) + 5 = 20. Tutorial step 10 is exact.
+    /// give toleranceShare 0.6, and (25 * 0.6) + 5 = 20. Tutorial step 10 is exact.
     /// </summary>
     private int CalculateAngleTelorance() // npc
     {
@@ -436,8 +436,8 @@ public class TankAI : MonoBehaviour
             trophy = maxTrophy;
         }
 
-        float bili = 1 - ((float)trophy / (maxTrophy - minTrophy));
-        return (int)((maxAngleTelorance - minAngleTelorance) * bili) + minAngleTelorance;
+        float toleranceShare = 1 - ((float)trophy / (maxTrophy - minTrophy));
+        return (int)((maxAngleTelorance - minAngleTelorance) * toleranceShare) + minAngleTelorance;
     }
 
     private int CalculatePowerTelorance() // npc
@@ -453,8 +453,8 @@ public class TankAI : MonoBehaviour
             trophy = maxTrophy;
         }
 
-        float bili = 1 - ((float)trophy / (maxTrophy - minTrophy));
-        return (int)((maxPowerTelorance - minPowerTelorance) * bili) + minPowerTelorance;
+        float toleranceShare = 1 - ((float)trophy / (maxTrophy - minTrophy));
+        return (int)((maxPowerTelorance - minPowerTelorance) * toleranceShare) + minPowerTelorance;
     }
 
     /// <summary>
@@ -761,8 +761,8 @@ public class TankAI : MonoBehaviour
         List<GameBullet> heavyBullets = SharedInfo.cache.AllBulletsInfo.Where(x => x.LevelRequire <= ammoShopLevel && x.type == BulletType.Heavy && !bannedIdes.Contains(x.bltID.Get()))
             .ToList();
 
-        int _2x = 4;
-        int _3x = 10;
+        int mediumWeight = 4;
+        int heavyWeight = 10;
 
         for (int i = 0; i < tankInfo.LightDeckCount; i++)
         {
@@ -772,7 +772,7 @@ public class TankAI : MonoBehaviour
 
         for (int i = 0; i < tankInfo.MediumDeckCount; i++)
         {
-            int sel = UnityEngine.Random.Range(0, lightBullets.Count + mediumBullets.Count * _2x);
+            int sel = UnityEngine.Random.Range(0, lightBullets.Count + mediumBullets.Count * mediumWeight);
             if (sel < lightBullets.Count)
             {
                 tankDeck.Add(lightBullets[sel].bltID.Value);
@@ -780,14 +780,14 @@ public class TankAI : MonoBehaviour
             else
             {
                 sel -= lightBullets.Count;
-                sel /= _2x;
+                sel /= mediumWeight;
                 tankDeck.Add(mediumBullets[sel].bltID.Value);
             }
         }
 
         for (int i = 0; i < tankInfo.HeavyDeckCount; i++)
         {
-            int sel = UnityEngine.Random.Range(0, lightBullets.Count + mediumBullets.Count * _2x + heavyBullets.Count * _3x);
+            int sel = UnityEngine.Random.Range(0, lightBullets.Count + mediumBullets.Count * mediumWeight + heavyBullets.Count * heavyWeight);
             if (sel < lightBullets.Count)
             {
                 tankDeck.Add(lightBullets[sel].bltID.Value);
@@ -795,15 +795,15 @@ public class TankAI : MonoBehaviour
             else
             {
                 sel -= lightBullets.Count;
-                if (sel < mediumBullets.Count * _2x)
+                if (sel < mediumBullets.Count * mediumWeight)
                 {
-                    sel /= _2x;
+                    sel /= mediumWeight;
                     tankDeck.Add(mediumBullets[sel].bltID.Value);
                 }
                 else
                 {
-                    sel -= mediumBullets.Count * _2x;
-                    sel /= _3x;
+                    sel -= mediumBullets.Count * mediumWeight;
+                    sel /= heavyWeight;
                     tankDeck.Add(heavyBullets[sel].bltID.Value);
                 }
             }
@@ -827,15 +827,15 @@ public class TankAI : MonoBehaviour
     {
         List<Vector2> newGround = new List<Vector2>();
 
-        foreach (Vector2 ground in ground)
+        foreach (Vector2 point in ground)
         {
-            if (ground.x != 0 || ground.y != 0)
+            if (point.x != 0 || point.y != 0)
             {
-                if (ground.x != TerrainManager.mapWidth || ground.y != 0)
+                if (point.x != TerrainManager.mapWidth || point.y != 0)
                 {
-                    if (ground.x != TerrainManager.mapWidth)
+                    if (point.x != TerrainManager.mapWidth)
                     {
-                        newGround.Add(ground);
+                        newGround.Add(point);
                     }
                 }
             }
