@@ -594,7 +594,7 @@ public class TankAI : MonoBehaviour
 
         // With tries left, 1000 is chosen when no deck shell reaches tank.rage. Otherwise a clear
         // direct line prefers the first linear, non-ghost shell.
-        if ((tryCount > 0) && (SafeInt)MaxDamage < tank.rage)
+        if ((tryCount > 0) && MaxDamage < tank.rage)
         {
             selectBulletIndex = 1000;
         }
