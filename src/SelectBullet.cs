@@ -638,10 +638,10 @@ public class SelectBullet : MonoBehaviour
 
                 // Ammo the player has no record for shows at level 1.
                 var lightLevel = 1;
-                var x1 = SharedInfo.playerInfo.PlayerAmmoes.FirstOrDefault(x => x.AmmoId == blid);
-                if (x1 != null)
+                var lightAmmo = SharedInfo.playerInfo.PlayerAmmoes.FirstOrDefault(x => x.AmmoId == blid);
+                if (lightAmmo != null)
                 {
-                    lightLevel = x1.Level;
+                    lightLevel = lightAmmo.Level;
                 }
                 // Slots chosen here hold a copy with only id and type. Slots restored by
                 // LoadLastBullets hold the shared stock entry itself.
@@ -663,10 +663,10 @@ public class SelectBullet : MonoBehaviour
                 mediumBullets[bulletBoxIndex].changeBorder(borderSprite);
                 mediumBullets[bulletBoxIndex].ShowBorder(true);
                 var mediumLevel = 1;
-                var x2 = SharedInfo.playerInfo.PlayerAmmoes.FirstOrDefault(x => x.AmmoId == blid);
-                if (x2 != null)
+                var mediumAmmo = SharedInfo.playerInfo.PlayerAmmoes.FirstOrDefault(x => x.AmmoId == blid);
+                if (mediumAmmo != null)
                 {
-                    mediumLevel = x2.Level;
+                    mediumLevel = mediumAmmo.Level;
                 }
                 mediumBullets[bulletBoxIndex].bulletInfo = GetGameBullet(blid);
                 mediumBullets[bulletBoxIndex].SetLevel(mediumLevel);
@@ -686,10 +686,10 @@ public class SelectBullet : MonoBehaviour
                 heavyBullets[bulletBoxIndex].changeBorder(borderSprite);
                 heavyBullets[bulletBoxIndex].ShowBorder(true);
                 var heavyLevel = 1;
-                var x3 = SharedInfo.playerInfo.PlayerAmmoes.FirstOrDefault(x => x.AmmoId == blid);
-                if (x3 != null)
+                var heavyAmmo = SharedInfo.playerInfo.PlayerAmmoes.FirstOrDefault(x => x.AmmoId == blid);
+                if (heavyAmmo != null)
                 {
-                    heavyLevel = x3.Level;
+                    heavyLevel = heavyAmmo.Level;
                 }
                 heavyBullets[bulletBoxIndex].bulletInfo = GetGameBullet(blid);
                 heavyBullets[bulletBoxIndex].SetLevel(heavyLevel);
@@ -1129,14 +1129,14 @@ public class SelectBullet : MonoBehaviour
         }
 
         // Start is enabled only if every slot in all three bars ended up filled.
-        bool flag = true;
+        bool isDeckFull = true;
 
         foreach (var t in lightBullets)
         {
             if (t.bulletInfo.bltID == -1)
             {
                 btnStartBattleEnabled = false;
-                flag = false;
+                isDeckFull = false;
             }
         }
         foreach (var t in mediumBullets)
@@ -1144,7 +1144,7 @@ public class SelectBullet : MonoBehaviour
             if (t.bulletInfo.bltID == -1)
             {
                 btnStartBattleEnabled = false;
-                flag = false;
+                isDeckFull = false;
             }
         }
         foreach (var t in heavyBullets)
@@ -1152,11 +1152,11 @@ public class SelectBullet : MonoBehaviour
             if (t.bulletInfo.bltID == -1)
             {
                 btnStartBattleEnabled = false;
-                flag = false;
+                isDeckFull = false;
             }
         }
 
-        if (flag)
+        if (isDeckFull)
         {
             btnStartBattleEnabled = true;
         }
@@ -1280,7 +1280,7 @@ public class SelectBullet : MonoBehaviour
         // Offered bullets are those the ammo shop level unlocks, ordered by required level. Owned
         // bullets outside that set are appended after them.
         ClAllBulletes.AllBulletes.Clear();
-        List<GameBullet> tmp = (from x in SharedInfo.cache.AllBulletsInfo
+        List<GameBullet> offeredBullets = (from x in SharedInfo.cache.AllBulletsInfo
                                         where x.LevelRequire <= SharedInfo.menuData.AmmoShop.Level
                                         orderby x.LevelRequire
                                         select x)
@@ -1288,9 +1288,9 @@ public class SelectBullet : MonoBehaviour
 
         foreach (var item in playerBulletes)
         {
-            if (tmp.FirstOrDefault(x => x.bltID == item.AmmoId) == null)
+            if (offeredBullets.FirstOrDefault(x => x.bltID == item.AmmoId) == null)
             {
-                    tmp.Add(new GameBullet()
+                    offeredBullets.Add(new GameBullet()
                     {
                         bltID = item.AmmoId,
                         Count = item.Count
@@ -1298,9 +1298,9 @@ public class SelectBullet : MonoBehaviour
 
             }
         }
-        foreach (var item in tmp)
+        foreach (var item in offeredBullets)
         {
-            GameBullet tmp1 = new GameBullet()
+            GameBullet stockBullet = new GameBullet()
             {
                 bltID = item.bltID,
                 IsInfinit = item.IsInfinit,
@@ -1308,15 +1308,15 @@ public class SelectBullet : MonoBehaviour
             };
             // First throws if an owned ammo id is absent from the cache, so every id the server
             // returns must exist in AllBulletsInfo.
-            tmp1.type = SharedInfo.cache.AllBulletsInfo.First(x => x.bltID == item.bltID).type;
+            stockBullet.type = SharedInfo.cache.AllBulletsInfo.First(x => x.bltID == item.bltID).type;
 
-            var x2 = playerBulletes.FirstOrDefault(x => x.AmmoId == item.bltID);
-            if (x2 != null)
+            var ownedAmmo = playerBulletes.FirstOrDefault(x => x.AmmoId == item.bltID);
+            if (ownedAmmo != null)
             {
-                tmp1.Count = x2.Count;
+                stockBullet.Count = ownedAmmo.Count;
             }
 
-            ClAllBulletes.AllBulletes.Add(tmp1);
+            ClAllBulletes.AllBulletes.Add(stockBullet);
         }
         LoadLastBullets();
         socket.RequestChestPerview();
@@ -1327,10 +1327,10 @@ public class SelectBullet : MonoBehaviour
         {
             int bltId = specialBullets[i].bulletInfo.bltID.Get();
             int level = 1;
-            var x1 = SharedInfo.playerInfo.PlayerAmmoes.FirstOrDefault(x => x.AmmoId == bltId);
-            if (x1 != null)
+            var ammo = SharedInfo.playerInfo.PlayerAmmoes.FirstOrDefault(x => x.AmmoId == bltId);
+            if (ammo != null)
             {
-                level = x1.Level;
+                level = ammo.Level;
             }
             specialBullets[i].SetLevel(level);
         }
@@ -1423,15 +1423,15 @@ public class SelectBullet : MonoBehaviour
         if (!isAnalyticsSended)
         {
             isAnalyticsSended = true;
-            bool hasRealPlayer = false;
+            bool hasAI = false;
             foreach (C_PlayerState item in players)
             {
                 if (item.IsAI)
                 {
-                    hasRealPlayer = true;
+                    hasAI = true;
                 }
             }
-            if (hasRealPlayer)
+            if (hasAI)
             {
                 GameAnalyticsSDK.GameAnalytics.NewDesignEvent("StartBattle:AI");
                 GameAnalyticsSDK.GameAnalytics.NewDesignEvent("StartBattle:Arena" + backgroundId + ":AI");
