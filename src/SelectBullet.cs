@@ -568,7 +568,7 @@ public class SelectBullet : MonoBehaviour
         // The picker offers only bullets whose type value is not above the slot's type. This
         // depends on BulletType's declaration order: a light slot gets light bullets, and a heavy
         // slot gets any of the three.
-        dlg.allBullets = ClAllBulletes.AllBulletes.FindAll(x => (int) x.type <= (int) type );
+        dlg.allBullets = ClAllBulletes.AllBulletes.FindAll(x => x.type <= type );
         dlg.lastSelectedBulletId = bulletid;
         // Each opening of the picker asks the server for the chest preview again.
         socket.RequestChestPerview();
