@@ -782,7 +782,6 @@ public class SelectBullet : MonoBehaviour
     private void SaveDeck()
     {
         string temp = "";
-        int total = 0;
         foreach (var blt in lightBullets)
         {
             if (blt == null)
@@ -793,8 +792,6 @@ public class SelectBullet : MonoBehaviour
             {
                 temp += blt.bulletInfo.bltID.Get().ToString() + " ";
             }
-
-            total += 1;
         }
 
         PlayerPrefs.SetString("lastLightbullets", temp.Trim());
@@ -810,8 +807,6 @@ public class SelectBullet : MonoBehaviour
             {
                 temp += blt.bulletInfo.bltID.Get().ToString() + " ";
             }
-
-            total += 1;
         }
 
         PlayerPrefs.SetString("lastMediumbullets", temp.Trim());
@@ -827,8 +822,6 @@ public class SelectBullet : MonoBehaviour
             {
                 temp += blt.bulletInfo.bltID.Get().ToString() + " ";
             }
-
-            total += 1;
         }
 
         PlayerPrefs.SetString("lastHeavybullets", temp.Trim());
