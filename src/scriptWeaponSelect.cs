@@ -51,9 +51,9 @@ public class scriptWeaponSelect : MonoBehaviour
         try
         {
             signalRConnection = GameObject.Find("SignalRConnection").GetComponent<SignalRConnectionController>();
-            signalRConnection.joinBattleComplete = new System.Action<string, C_PlayerState[],int, int,List<C_PlayerAmmo>>(joinBattleComplete);
-            signalRConnection.DoLogin = new System.Action(DoLogin);
-            signalRConnection.requestPlayerAmmoComplete = new System.Action<C_PlayerAmmo[], int>(requestPlayerAmmoComplete);
+            signalRConnection.joinBattleComplete = joinBattleComplete;
+            signalRConnection.DoLogin = DoLogin;
+            signalRConnection.requestPlayerAmmoComplete = requestPlayerAmmoComplete;
             signalRConnection.RequestPlayerAmmo();
         }
         catch
