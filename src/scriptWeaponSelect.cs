@@ -138,12 +138,12 @@ public class scriptWeaponSelect : MonoBehaviour
         // 1 to 4, heavy 1 to 2. A string with any other number of entries is ignored.
         if (lastBullets.Trim() != "")
         {
-            string[] cl = lastBullets.Split(' ');
-            if (cl.Length == 11)
+            string[] savedIds = lastBullets.Split(' ');
+            if (savedIds.Length == 11)
             {
                 for (int i = 0; i < 11; i++)
                 {
-                    var id = int.Parse(cl[i]);
+                    var id = int.Parse(savedIds[i]);
                     GameBullet b = ClAllBulletes.AllBulletes.Find(x => x.bltID == id);
                     // Ammo that is out of stock or disabled leaves its slot empty, which keeps
                     // Start disabled until the player refills it.
@@ -466,7 +466,7 @@ public class scriptWeaponSelect : MonoBehaviour
             if (box[i].Count == 0)
                 buttons[buttons.Count - 1].GetComponent<UnityEngine.UI.Button>().interactable = false;
             CreateEvent(buttons[buttons.Count - 1], i, bulletType);
-            var m = Resources.Load("blt2");
+            Resources.Load("blt2");
             buttons[buttons.Count - 1].GetComponent<UnityEngine.UI.Image>().sprite = BulletTextures[box[i].bltID];
 
         }
