@@ -168,7 +168,7 @@ public class Shellik : MonoBehaviour
         removable.Clear();
         foreach (var exp in explosions)
         {
-            TerrainManager.vertices = TerrainManager.Explode(TerrainManager.vertices, exp.pos, exp.i1, exp.i2, exp.i3, exp.i4);
+            TerrainManager.vertices = TerrainManager.Explode(TerrainManager.vertices, exp.pos, exp.radiusX, exp.radiusY, exp.minHeight, exp.depth);
             foreach (var tank in TerrainManager.MustBeSetPosition)
             {
                 tank.SetAbsoluteOnGround();
@@ -274,10 +274,10 @@ public class Shellik : MonoBehaviour
         explosions.Add(new expData()
         {
             pos = pos,
-            i1 = radius,
-            i2 = radius,
-            i3 = 25,
-            i4 = takhrib,
+            radiusX = radius,
+            radiusY = radius,
+            minHeight = 25,
+            depth = takhrib,
         });
     }
 

@@ -87,10 +87,10 @@ public class bltBouncplode : Shellik {
 
         expData dstr = new expData();
         dstr.pos = pos;
-        dstr.i1 = radius;
-        dstr.i2 = radius;
-        dstr.i3 = 25;
-        dstr.i4 = takhrib;
+        dstr.radiusX = radius;
+        dstr.radiusY = radius;
+        dstr.minHeight = 25;
+        dstr.depth = takhrib;
         explosions.Add(dstr);
     }
 }

@@ -64,8 +64,8 @@ public class bltDeadWeaght : Shellik
         removable.Clear();
         foreach (var exp in explosions)
         {
-            TerrainManager.vertices = TerrainManager.Explode(TerrainManager.vertices, exp.pos, exp.i1, exp.i2, exp.i3,
-                exp.i4);
+            TerrainManager.vertices = TerrainManager.Explode(TerrainManager.vertices, exp.pos, exp.radiusX, exp.radiusY, exp.minHeight,
+                exp.depth);
             foreach (var tan in TerrainManager.MustBeSetPosition)
             {
                 tan.SetAbsoluteOnGround();

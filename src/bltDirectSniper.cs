@@ -104,6 +104,6 @@ public class bltDirectSniper : Shellik {
         Destroy(ex.transform.gameObject, 1.2f);
         ex.transform.name = "ex" + nn;
         this.createdParticles.Add(Instantiate(this.explosionParticlePrefab, pos, Quaternion.identity));
-        explosions.Add(new expData() { pos = pos, i1 = this.radius, i2 = this.radius, i3 = 25, i4 = takhrib });
+        explosions.Add(new expData() { pos = pos, radiusX = this.radius, radiusY = this.radius, minHeight = 25, depth = takhrib });
     }
 }

@@ -98,10 +98,10 @@ public class bltDriller : Shellik
 		explosions.Add(new expData
 		{
 			pos = pos,
-			i1 = rad,
-			i2 = rad,
-			i3 = 25,
-			i4 = rad
+			radiusX = rad,
+			radiusY = rad,
+			minHeight = 25,
+			depth = rad
 		});
 	}
 }

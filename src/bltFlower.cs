@@ -96,6 +96,6 @@ public class bltFlower : Shellik {
         ex.transform.name = "ex" + nn;
         this.createdParticles.Add (Instantiate (this.explosionParticlePrefab, pos, Quaternion.identity));
         // Only queues the terrain cut; it is not applied here.
-        explosions.Add(new expData() { pos = pos, i1 = this.radius, i2 = this.radius, i3 = 25, i4 = takhrib });
+        explosions.Add(new expData() { pos = pos, radiusX = this.radius, radiusY = this.radius, minHeight = 25, depth = takhrib });
     }
 }

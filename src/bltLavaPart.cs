@@ -67,6 +67,6 @@ public class bltLavaPart : Shellik
         GameObject.Instantiate(explosionParticlePrefab, pos, Quaternion.identity)
         );
 
-        explosions.Add(new expData() { pos = pos, i1 = radius, i2 = radius, i3 = 25, i4 = takhrib });
+        explosions.Add(new expData() { pos = pos, radiusX = radius, radiusY = radius, minHeight = 25, depth = takhrib });
     }
 }

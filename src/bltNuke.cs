@@ -72,7 +72,7 @@ public class bltNuke : Shellik
         yield return new WaitForSeconds(delay);
 
         CameraShock.instance.Shock2(100, Color.white);
-        explosions.Add(new expData() { pos = pos, i1 = radius, i2 = radius, i3 = 25, i4 = takhrib});
+        explosions.Add(new expData() { pos = pos, radiusX = radius, radiusY = radius, minHeight = 25, depth = takhrib});
 
         yield return null;
     }

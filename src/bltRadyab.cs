@@ -122,10 +122,10 @@ public class bltRadyab : Shellik
 
         expData dstr = new expData();
         dstr.pos = pos;
-        dstr.i1 = radius;
-        dstr.i2 = radius;
-        dstr.i3 = 25;
-        dstr.i4 = takhrib;
+        dstr.radiusX = radius;
+        dstr.radiusY = radius;
+        dstr.minHeight = 25;
+        dstr.depth = takhrib;
         explosions.Add(dstr);
     }
     void MoveMissile(float eTime)

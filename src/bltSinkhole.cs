@@ -99,10 +99,10 @@ public class bltSinkhole : Shellik
 		explosions.Add(new expData
 		{
 			pos = pos,
-			i1 = radius,
-			i2 = radius,
-			i3 = 25,
-			i4 = takhrib
+			radiusX = radius,
+			radiusY = radius,
+			minHeight = 25,
+			depth = takhrib
 		});
 	}
 }

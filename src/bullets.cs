@@ -114,10 +114,10 @@ public class bltFar : Shellik
         explosions.Add(new expData()
         {
             pos = pos,
-            i1 = radius,
-            i2 = radius,
-            i3 = 25,
-            i4 = takhrib,
+            radiusX = radius,
+            radiusY = radius,
+            minHeight = 25,
+            depth = takhrib,
         });
     }
 }
@@ -228,10 +228,10 @@ public class bltNear : Shellik
         explosions.Add(new expData()
         {
             pos = pos,
-            i1 = radius,
-            i2 = radius,
-            i3 = 25,
-            i4 = takhrib,
+            radiusX = radius,
+            radiusY = radius,
+            minHeight = 25,
+            depth = takhrib,
         });
     }
 }

@@ -6,8 +6,8 @@ using UnityEngine;
 public class expData
 {
     public Vector3 pos;
-    public int i1;
-    public int i2;
-    public int i3;
-    public int i4;
+    public int radiusX;
+    public int radiusY;
+    public int minHeight;
+    public int depth;
 }
