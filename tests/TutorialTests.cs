@@ -214,6 +214,8 @@ public class TutorialTests : BattleTest
         Pick("Bar1", 1, 3);
         Pick("Bar1", 2, 0);
         Assert.True(At(50, 3));
+        // The trainer's aim and the bombs are random: a fixed seed makes the battle repeatable.
+        EngineHost.Seed(1);
         Click("SelectBullet/btnStartBattle");
         FramesUntil(() => At(50, 7));
         Assert.Equal("100.0%", TextOf("BattleCanvas/HealthBar2/HealthText"));
