@@ -112,6 +112,10 @@ public class BulletTests1 : BattleTest
     public void ABouncerBouncesOffTheGroundAndExplodesOnItsLastHit()
     {
         Begin("bouncer");
+        // The bot drives until the aiming phase begins, so where it stops depends on how soon the
+        // server answers: it is put out of the bouncer's way.
+        bot.transform.position = new Vector3(1250, 0);
+        bot.SetAbsoluteOnGround();
         Shellik shell = Fire(0, 45, 40).Single();
         FramesUntil(() => shell._bounce == 1);
         float first = shell.transform.position.x;
